@@ -1,0 +1,24 @@
+namespace Zennevia.BannerZest.ThemesManager
+{
+    public enum AspectRatio
+    {
+        Fixed,
+        Free
+    }
+
+    public enum ImageScaleMode
+    {
+        DefinedInSettings,
+        Rectangle,
+        Scale
+    }
+
+
+    public enum ThemeType
+    {
+        Standard,
+        Pro,
+        SDK
+    }
+
+}

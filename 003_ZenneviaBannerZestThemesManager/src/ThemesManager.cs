@@ -1,0 +1,12 @@
+namespace Zennevia.BannerZest.ThemesManager
+{
+    public class ThemesManager
+    {
+        #region Constructors
+
+        public ThemesManager()
+        {
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite
+{
+    using Zennevia.Collections;
+    using Zennevia.IO;
+    using Zennevia.MediaManager.IO;
+
+    #region Usings
+
+    #endregion
+}

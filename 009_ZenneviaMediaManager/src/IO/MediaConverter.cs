@@ -1,0 +1,60 @@
+using System;
+using System.Linq;
+using System.ComponentModel;
+using System.Globalization;
+
+namespace Zennevia.MediaManager.IO
+{
+    /// <summary>
+    /// this converter convert a libary media to file and vice versa
+    /// </summary>
+    public class MediaConverter : TypeConverter
+    {
+        #region TypeConverter Members
+
+        /// <summary>
+        /// Determines whether this instance can convert to.
+        /// </summary>
+        /// <param name="context">The context.</param>
+        /// <param name="destinationType">Type of the destination.</param>
+        /// <returns></returns>
+        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
+        {
+            // String and IMedia are both accepted targets, but ConvertTo always returns the path
+            // string whatever type was asked for.
+            return (destinationType.Equals(typeof(string)) || destinationType.Equals(typeof(IMedia)));
+        }
+
+        /// <summary>
+        /// Converts the library media to the specified destination type.
+        /// </summary>
+        /// <param name="context">The context.</param>
+        /// <param name="culture">The culture.</param>
+        /// <param name="value">The value.</param>
+        /// <param name="destinationType">Type of the destination.</param>
+        /// <returns></returns>
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            // A value that is not IMedia becomes null here and throws on the next line.
+            IMedia media = value as IMedia;
+            return media.File.AbsolutePath;
+        }
+
+        /// <summary>
+        /// Convert from a file to a library media
+        /// </summary>
+        /// <param name="context">The context.</param>
+        /// <param name="culture">The culture.</param>
+        /// <param name="value">The value.</param>
+        /// <returns></returns>
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            // Non-string input is passed on as a null path to the Media constructor.
+            string path = value as string;
+            IMedia media = new Media(path);
+            return media;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,197 @@
+using System;
+using System.Collections;
+using System.Timers;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Interop;
+using System.Windows.Threading;
+using Zennevia.Wpf.Behaviors;
+using Zennevia.Wpf.Drawing.Cropping;
+using Zennevia.Wpf.Globalization;
+using Zennevia.Wpf.Reporting;
+using Microsoft.Practices.Composite.Events;
+using Microsoft.Practices.Unity;
+
+
+namespace Zennevia.Modules.BannerZest.Projects.Views
+{
+    public partial class WebBrowserView : UserControl, IView, IDisposable
+    {
+        /// <summary>
+        /// Makes Dispose(bool) run its cleanup only once.
+        /// </summary>
+        private bool disposed;
+        /// <summary>
+        /// Debounce interval in milliseconds before the hidden browser is redrawn and shown again.
+        /// </summary>
+        private Timer invalidateTimer = new Timer(500);
+
+        public WebBrowserView() {
+            ElapsedEventHandler elapsedEventHandler = null;
+            this.InitializeComponent();
+
+            this.webBrowser.LayoutUpdated += this.OnLayoutUpdated;
+            if (elapsedEventHandler == null) {
+                elapsedEventHandler = new ElapsedEventHandler(this.OnWebBrowserExInvalidateVisual);
+            }
+            this.invalidateTimer.Elapsed += elapsedEventHandler;
+        }
+
+        private void OnLayoutUpdated(object sender, EventArgs e) {
+        }
+
+        /// <summary>
+        /// While the drop area is not visible, the browser area is hidden during resizing;
+        /// restarting the timer pushes the redraw to 500 ms after the last size change.
+        /// </summary>
+        private void OnLayoutUpdated(object sender, SizeChangedEventArgs e) {
+            if (!this.dropGrid.IsVisible) {
+                this.browserBorder.Visibility = Visibility.Hidden;
+                this.invalidateTimer.Stop();
+                this.invalidateTimer.Start();
+            }
+        }
+
+        public void Dispose() {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// Refuses the drop here and opens the thumbnail popup so the drop lands on the list
+        /// instead.
+        /// </summary>
+        public void OnDragOverEvent(object sender, DragEventArgs e) {
+            e.Effects = DragDropEffects.None;
+            this.miniaturePopup.IsOpen = true;
+        }
+
+        private void OnNavigated(object sender, System.Windows.Navigation.NavigationEventArgs e) {
+        }
+
+        /// <summary>
+        /// The timer goes first so its callback cannot touch the browser while it is being torn
+        /// down.
+        /// </summary>
+        private void Dispose(bool disposing) {
+            if (!this.disposed) {
+                if (disposing) {
+                    this.invalidateTimer.Stop();
+                    this.invalidateTimer.Dispose();
+                    // Unregistering the keyboard site detaches the hosted browser from WPF
+                    // keyboard routing before it is removed.
+                    IKeyboardInputSite keyboardInputSite = ((IKeyboardInputSink)this.webBrowser).KeyboardInputSite;
+                    if (keyboardInputSite != null) {
+                        keyboardInputSite.Unregister();
+                    }
+                    this.browserHostGrid.Children.Remove(this.webBrowser);
+                    // Navigating to a blank page before disposal unloads the previewed content.
+                    this.webBrowser.Source = new Uri("about:blank");
+                    this.webBrowser.Dispose();
+                    // Nulling the field lets the timer callback see the browser is gone and skip
+                    // the redraw.
+                    this.webBrowser = null;
+                    GC.Collect();
+                    this.cropControl.Dispose();
+                    this.cropControl = null;
+                }
+                this.disposed = true;
+            }
+        }
+
+        private void OnWebBrowserPropertyChanged(object sender, DependencyPropertyChangedEventArgs e) {
+        }
+
+        private void OnWebBrowserDragEnter(object sender, DragEventArgs e) {
+            Point pcurrent = e.GetPosition(sender as IInputElement);
+            DropTargetHelper.DragEnter(Window.GetWindow(sender as DependencyObject), e.Data, pcurrent, e.Effects);
+        }
+
+        private void OnWebBrowserDragOver(object sender, DragEventArgs e) {
+            Point pcurrent = e.GetPosition(sender as IInputElement);
+            DropTargetHelper.DragOver(pcurrent, e.Effects);
+        }
+
+        /// <summary>
+        /// The dropped text is a semicolon-separated list of item indices, e.g. "2;5;", whose empty
+        /// tokens are skipped. Each indexed item is added at a position starting one before the end
+        /// and advancing by one per item.
+        /// </summary>
+        private void OnWebBrowserDrop(object sender, DragEventArgs e) {
+            e.Effects = DragDropEffects.Copy;
+            DependencyObject dsender = sender as DependencyObject;
+            Point pcurrent = e.GetPosition(dsender as IInputElement);
+            DropTargetHelper.Drop(e.Data, pcurrent, e.Effects);
+            int ipos = this.miniatureList.Items.Count - 1;
+            if (e.Data.GetDataPresent(DataFormats.Text)) {
+                string str = (string)e.Data.GetData(DataFormats.Text);
+                foreach (string strToken in str.Split(new char[] { ';' })) {
+                    if (strToken != string.Empty) {
+                        // Throws on a token that is not an integer; an index outside the list
+                        // throws on lookup.
+                        int indexDrag = int.Parse(strToken);
+                        IList dragSource = this.miniatureList.Items;
+                        if (dragSource != null) {
+                            object itemToDrag = dragSource[indexDrag];
+                            DragDropBehavior.Helper.AddItem(this.miniatureList, itemToDrag, ipos);
+                            ipos++;
+                            if (indexDrag >= ipos) {
+                                indexDrag++;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Lets the popup close once the drag leaves it; entering sets it to stay open while
+        /// hovered.
+        /// </summary>
+        private void OnMouseLeave_PopupMiniature(object sender, DragEventArgs e) {
+            this.miniaturePopup.StaysOpen = false;
+        }
+
+        private void OnMouseEnter_PopupMiniature(object sender, DragEventArgs e) {
+            this.miniaturePopup.StaysOpen = true;
+        }
+
+        /// <summary>
+        /// Redirects keyboard focus from either tab to the tab control itself.
+        /// </summary>
+        private void OnGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e) {
+            this.tabControl.Focus();
+        }
+
+        private void OnPopupPreviewDrop(object sender, DragEventArgs e) {
+            this.miniaturePopup.StaysOpen = false;
+        }
+
+        object IView.DataContext {
+            get {
+                return DataContext;
+            }
+            set {
+                DataContext = value;
+            }
+        }
+
+        /// <summary>
+        /// Runs on a timer thread, so it stops the timer and marshals to the UI thread to touch
+        /// elements.
+        /// </summary>
+        private void OnWebBrowserExInvalidateVisual(object sender, ElapsedEventArgs e) {
+            this.invalidateTimer.Stop();
+            this.Dispatcher.Invoke(new Action(this.OnWebBrowserExInvalidateVisual));
+        }
+
+        private void OnWebBrowserExInvalidateVisual() {
+            // Skips the redraw when the browser was already disposed.
+            if (this.webBrowser != null) {
+                this.webBrowser.InvalidateVisual();
+                this.browserBorder.Visibility = Visibility.Visible;
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zennevia.Modules.Medias.Views
+{
+    public interface IMainView
+    {
+        /// <summary>
+        /// Matches the DataContext property that WPF elements already expose.
+        /// </summary>
+        object DataContext { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zennevia.Modules.RendaLin.Projects.Views
+{
+    public interface IMediaLibraryView
+    {
+        object DataContext { get; set; }
+    }
+}

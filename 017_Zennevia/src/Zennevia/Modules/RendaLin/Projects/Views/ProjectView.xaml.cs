@@ -1,0 +1,43 @@
+using AvalonDock;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using System.Drawing.Imaging;
+using Zennevia.Base;
+using Zennevia.TrialProtection;
+using Zennevia.Activation;
+using Zennevia.Wpf.Drawing;
+using System.Windows.Media.Animation;
+using Zennevia.Modules.Projects.Views;
+using Microsoft.Practices.Composite.Presentation.Events;
+using Microsoft.Practices.Composite.Events;
+
+namespace Zennevia.Modules.RendaLin.Projects.Views
+{
+    /// <summary>
+    /// Interaction logic for ProjectView.xaml
+    /// </summary>
+    public partial class ProjectView : ActiveDocumentContent, IProjectView
+    {
+        public ProjectView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Explicit implementation that forwards to the element's own DataContext, so a value set
+        /// through IProjectView reaches bindings in this view and its children.
+        /// </summary>
+        object IProjectView.DataContext
+        {
+            get
+            {
+                return base.DataContext;
+            }
+            set
+            {
+                base.DataContext = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+namespace Zennevia.Settings.DataModels
+{
+    /// <summary>
+    /// Control that holds child controls of type T.
+    /// </summary>
+    public interface IContentControl<T> : IControl where T : IControl
+    {
+        IList<T> Items
+        {
+            get;
+        }
+
+        void Add(T control);
+        IEnumerable<IControl> GetControls();
+    }
+}
