@@ -11,6 +11,25 @@ namespace Zennevia.Collections
     /// </summary>
     public class AdvancedTreeNode<T> : TreeNode<T>
     {
+        /// <summary>
+        /// NONE gives the children as they are; Level and TopDown walk them with LevelOrder or
+        /// TopDown.
+        /// </summary>
+        public static IEnumerable<TNode> PassThroughTree<TNode>(IEnumerable<TNode> children, SearchOption search, PassThrough passThrough, Func<TNode, SearchOption, PassThrough, IEnumerable<TNode>> recurse)
+            where TNode : ITreeNode<T>
+        {
+            switch (passThrough)
+            {
+                case PassThrough.Level:
+                    // LevelOrder reads the children twice; a deferred query runs only once.
+                    return LevelOrder(children != null ? children.ToList() : null, search, recurse);
+                case PassThrough.TopDown:
+                    return TopDown(children, search, recurse);
+                default:
+                    return children;
+            }
+        }
+
         protected static IEnumerable<TNode> LevelOrder<TNode>(IEnumerable<TNode> children, SearchOption search, Func<TNode, SearchOption, PassThrough, IEnumerable<TNode>> recurse)
             where TNode : ITreeNode<T>
         {

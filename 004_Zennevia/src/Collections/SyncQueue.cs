@@ -1,0 +1,11 @@
+using System.Collections.Concurrent;
+
+namespace Zennevia.Collections
+{
+    /// <summary>
+    /// Queue that several threads can use at once.
+    /// </summary>
+    public class SyncQueue<T> : ConcurrentQueue<T>
+    {
+    }
+}

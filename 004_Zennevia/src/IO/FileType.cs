@@ -1,0 +1,8 @@
+namespace Zennevia.IO
+{
+    public enum FileType
+    {
+        File,
+        Folder
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zennevia.IO
+{
+    public interface IAudioProperty
+    {
+        string Format { get; }
+
+        string Compression { get; }
+    }
+}

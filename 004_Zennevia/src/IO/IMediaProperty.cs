@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace Zennevia.IO
+{
+    public interface IMediaProperty
+    {
+        Duration? Duration { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Zennevia.IO
+{
+    public interface IPhotoProperty
+    {
+        DateTime? DateTaken { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Zennevia.IO.Packaging
+{
+    public class ProgressEventArgs : EventArgs
+    {
+        public int Progress { get; set; }
+    }
+}
