@@ -1,0 +1,11 @@
+// Stand-in for System.Windows.Interactivity (IAttachedObject): what behaviors, triggers, actions and their
+// collections share: being attached to one element and detached. Plain.
+namespace System.Windows.Interactivity
+{
+    public interface IAttachedObject
+    {
+        void Attach(DependencyObject dependencyObject);
+
+        void Detach();
+    }
+}
