@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using Zennevia.MediaManager.DataAccessLayer.ADONet;
 using Zennevia.MediaManager.DataAccessLayer;
 

@@ -11,7 +11,7 @@ using Microsoft.Practices.Composite;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Zennevia.Modules.MediaManager.Views;
 using Application=System.Windows.Application;
 

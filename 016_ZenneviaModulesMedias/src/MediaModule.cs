@@ -1,5 +1,5 @@
 using Zennevia.Composite.Infrastructure;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Composite.Modularity;
 using Zennevia.Modules.Medias.Views;
 using Microsoft.Practices.Composite.Regions;

@@ -5,7 +5,7 @@ using Zennevia.Modules.Medias.Views;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Zennevia.Modules.Medias
 {

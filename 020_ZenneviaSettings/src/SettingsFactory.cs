@@ -1,7 +1,7 @@
 using Zennevia.Data;
 using Zennevia.IO;
 using Zennevia.Settings.DataModels;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

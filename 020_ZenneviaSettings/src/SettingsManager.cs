@@ -1,5 +1,5 @@
 using Zennevia.Settings.DataModels;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Zennevia.Settings
 {

@@ -30,7 +30,7 @@ namespace Zennevia.BannerZest
     using Microsoft.Practices.Composite.Presentation.Events;
     using Microsoft.Practices.Composite.Presentation.Regions;
     using Microsoft.Practices.Composite.Regions;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     using Input = System.Windows.Input;
     /// <summary>

@@ -1,7 +1,7 @@
 using Zennevia.Modules.Menu.Views;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using Zennevia.Modules.Menu.ViewModels;
 
 namespace Zennevia.Modules.Menu

@@ -2,7 +2,7 @@ using Zennevia.Modules.ToolBar.ViewModels;
 using Zennevia.Modules.ToolBar.Views;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Zennevia.Modules.ToolBar
 {

@@ -5,7 +5,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Zennevia.Wpf.Reporting;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using Zennevia.BannerZest.Projects.Tracking;
 using Zennevia.Modules.BannerZest.Projects.ViewModels;
 

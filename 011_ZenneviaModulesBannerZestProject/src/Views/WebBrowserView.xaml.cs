@@ -11,7 +11,7 @@ using Zennevia.Wpf.Drawing.Cropping;
 using Zennevia.Wpf.Globalization;
 using Zennevia.Wpf.Reporting;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 
 
 namespace Zennevia.Modules.BannerZest.Projects.Views

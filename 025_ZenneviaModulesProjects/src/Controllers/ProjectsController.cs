@@ -10,7 +10,7 @@ using Zennevia.Wpf.Commands;
 using System.Windows;
 using System.Windows.Input;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using Zennevia.Modules.Projects.Services;
 using Zennevia.Modules.Projects.Models;
 using Zennevia.Composite.Infrastructure;

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using Microsoft.Practices.Composite.Regions;
 using System;
 using Zennevia.Modules.Projects.Views;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Composite.Events;
 using Zennevia.Modules.Projects.ViewModels;
 using Zennevia.Modules.Projects.Models;

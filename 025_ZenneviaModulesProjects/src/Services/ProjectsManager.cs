@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Collections.Generic;
 using Zennevia.Modules.Projects.Models;
 

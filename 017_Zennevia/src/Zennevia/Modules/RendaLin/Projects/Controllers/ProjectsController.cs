@@ -10,7 +10,7 @@ using Zennevia.Modules.Projects.Services;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Zennevia.Modules.RendaLin.Projects.Controllers
 {

@@ -2,7 +2,7 @@ using Zennevia.Composite.Infrastructure.EventAggregator;
 using Zennevia.Modules.RendaLin.Projects.ViewModels;
 using Zennevia.Modules.Projects.Models;
 using Zennevia.Modules.Projects.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Windows.Forms;
 
 namespace Zennevia.Modules.RendaLin.Projects.Services

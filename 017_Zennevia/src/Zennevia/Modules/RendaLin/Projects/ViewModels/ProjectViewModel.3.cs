@@ -14,7 +14,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Zennevia.MediaManager.IO;
 using Zennevia.Wpf.Net.Models;
-using Microsoft.Practices.Unity;
+using Unity;
 using Zennevia.Wpf.Net.Operations;
 using Zennevia.Wpf.Operations;
 using Zennevia.Modules.WebBrowser.ViewModels;

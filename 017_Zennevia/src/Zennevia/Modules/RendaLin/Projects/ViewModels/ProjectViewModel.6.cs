@@ -27,7 +27,7 @@ using Zennevia.Wpf.Controls;
 using Zennevia.Wpf.Net;
 using Ionic.Zip;
 using Microsoft.Practices.EnterpriseLibrary.Logging;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Win32;
 using System.Windows.Threading;
 using Microsoft.Practices.Composite.Events;

@@ -3,7 +3,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
-using Microsoft.Practices.Unity;
+using Unity;
 using Zennevia.Base;
 using Zennevia.Collections;
 using Zennevia.Composite.Infrastructure.EventAggregator;

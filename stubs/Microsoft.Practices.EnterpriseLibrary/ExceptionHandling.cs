@@ -1,0 +1,34 @@
+// Stand-in for Enterprise Library Exception Handling (Microsoft.Practices.EnterpriseLibrary.ExceptionHandling):
+// ExceptionPolicy.HandleException. Works itself: the exception is logged through Logger; appSettings
+// "exceptionPolicy:<policy name>" holds the post-handling action, and only "NotifyRethrow" asks the caller to
+// rethrow. "Logging Policy" needs no setting (no rethrow); any other policy must be configured.
+using System;
+using System.Configuration;
+using System.Diagnostics;
+using System.Globalization;
+
+using Microsoft.Practices.EnterpriseLibrary.Logging;
+
+namespace Microsoft.Practices.EnterpriseLibrary.ExceptionHandling
+{
+    public static class ExceptionPolicy
+    {
+        /// <summary>
+        /// Handles the exception by the named policy; true means the caller should rethrow it.
+        /// </summary>
+        public static bool HandleException(Exception exceptionToHandle, string policyName)
+        {
+            if (exceptionToHandle == null) throw new ArgumentNullException("exceptionToHandle");
+
+            string postHandlingAction = ConfigurationManager.AppSettings["exceptionPolicy:" + policyName];
+            if (postHandlingAction == null && policyName != "Logging Policy")
+                throw new ConfigurationErrorsException(string.Format(CultureInfo.CurrentCulture, "The policy with name '{0}' cannot be found. Exception handling aborted.", policyName));
+
+            LogEntry log = new LogEntry { Message = exceptionToHandle.ToString(), Severity = TraceEventType.Error };
+            log.Categories.Add(policyName);
+            Logger.Write(log);
+
+            return postHandlingAction == "NotifyRethrow";
+        }
+    }
+}
