@@ -1,4 +1,3 @@
-using Zennevia.Data;
 using Zennevia.IO;
 using Zennevia.Settings.DataModels;
 using Unity;
@@ -309,8 +308,8 @@ namespace Zennevia.Settings
       if (dict["control-type"].Equals("ColorWellAlpha"))
       {
         color = _container.Resolve<IAlphaColor>();
-        color.Value = dict.ContainsKey("value") ? dict["value"] as string : string.Empty;
         color.AlphaValue = dict.ContainsKey("valueAlpha") ? dict["valueAlpha"] : null;
+        color.Value = dict.ContainsKey("value") ? dict["value"] as string : string.Empty;
         color.AlphaName = dict.ContainsKey("nameAlpha") ? dict["nameAlpha"] as string : string.Empty;
         ParseControl(dict, color);
       }

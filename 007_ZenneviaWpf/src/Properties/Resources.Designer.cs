@@ -111,6 +111,15 @@ namespace Zennevia.Wpf.Properties {
         }
         
         /// <summary>
+        ///   Recherche une chaîne localisée semblable à Non.
+        /// </summary>
+        public static string No {
+            get {
+                return ResourceManager.GetString("No", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Recherche une chaîne localisée semblable à Valider.
         /// </summary>
         public static string Ok {
@@ -143,6 +152,15 @@ namespace Zennevia.Wpf.Properties {
         public static string SelectedColor {
             get {
                 return ResourceManager.GetString("SelectedColor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Oui.
+        /// </summary>
+        public static string Yes {
+            get {
+                return ResourceManager.GetString("Yes", resourceCulture);
             }
         }
     }

@@ -32,9 +32,13 @@ namespace Zennevia.Modules.Settings.ViewModels
                 if (_settings != value)
                 {
                     // Persist the expand states gathered for the previous settings set before
-                    // switching to another.
+                    // switching to another; its controls stop reporting here.
                     if (_settings != null)
+                    {
                         Properties.Settings.Default.Save();
+                        foreach (IControl item in _settings.GetControls())
+                            item.PropertyChanged -= SettingsPropertyChanged;
+                    }
 
                     _settings = value;
 

@@ -27,5 +27,16 @@ namespace Zennevia.Modules.Settings.Views
             get { return DataContext;}
             set { DataContext = value;}
         }
+
+        /// <summary>
+        /// Applies the preset chosen in the list. The first selection, made when the list is bound,
+        /// replaces nothing and applies nothing, so the loaded values stay.
+        /// </summary>
+        private void PresetSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ComboBox comboBox = (ComboBox)sender;
+            if (e.RemovedItems.Count > 0)
+                ((PresetPopupButton)comboBox.DataContext).SetPresetCommand.Execute(comboBox.SelectedItem);
+        }
     }
 }

@@ -30,11 +30,11 @@ namespace Zennevia.Settings.DataModels
         }
 
 
-        public override IEnumerable<Tuple<string, object>> GetKeysValues()
+        public override IEnumerable<Zennevia.Collections.Tuple<string, object>> GetKeysValues()
         {
             // Substring(3) drops "#" and the alpha pair, so "#FF336699" is reported as "0x336699";
             // a stored string shorter than three characters throws.
-            yield return new Tuple<string, object>() { Item1 = Name, Item2 = Value as string != null ? "0x" + (Value as string).Substring(3) : Value };
+            yield return new Zennevia.Collections.Tuple<string, object>() { Item1 = Name, Item2 = Value as string != null ? "0x" + (Value as string).Substring(3) : Value };
 
         }
 
@@ -161,12 +161,12 @@ namespace Zennevia.Settings.DataModels
         /// Nécessaire pour eviter le code dupliqué à cause du yield return
         /// </summary>
         /// <returns></returns>
-        private IEnumerable<Tuple<string, object>> GetKeysValuesEnumerator()
+        private IEnumerable<Zennevia.Collections.Tuple<string, object>> GetKeysValuesEnumerator()
         {
             return base.GetKeysValues();
         }
 
-        public override IEnumerable<Tuple<string, object>> GetKeysValues()
+        public override IEnumerable<Zennevia.Collections.Tuple<string, object>> GetKeysValues()
         {
             foreach (var kv in GetKeysValuesEnumerator())
             {
@@ -174,7 +174,7 @@ namespace Zennevia.Settings.DataModels
             }
             // Reported after the colour pair, under AlphaName, as the stored double rather than
             // hex.
-            yield return new Tuple<string, object>() { Item1 = AlphaName, Item2 = AlphaValue };
+            yield return new Zennevia.Collections.Tuple<string, object>() { Item1 = AlphaName, Item2 = AlphaValue };
         }
 
 

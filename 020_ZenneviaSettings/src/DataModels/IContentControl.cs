@@ -15,4 +15,11 @@ namespace Zennevia.Settings.DataModels
         void Add(T control);
         IEnumerable<IControl> GetControls();
     }
+
+    /// <summary>
+    /// Control that holds child controls of any kind.
+    /// </summary>
+    public interface IContentControl : IContentControl<IControl>
+    {
+    }
 }

@@ -9,7 +9,6 @@ using Zennevia.IO;
 using Zennevia.Modules.ToolBar.Properties;
 using Zennevia.Wpf.Events;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Composite.Presentation.Commands;
 
 namespace Zennevia.Modules.ToolBar.ViewModels
 {

@@ -163,7 +163,7 @@ namespace Zennevia.Wpf.Drawing.Cropping
 
             System.Drawing.Point clipSize = UnitsToPx(clipRect.Width, clipRect.Height);
             System.Drawing.Point clipStart = UnitsToPx(clipRect.Left + margins.Left, clipRect.Top + margins.Top);
-            System.Drawing.Point renderSize = UnitsToPx(AdornedElement.RenderSize.Width + margins.Left, AdornedElement.RenderSize.Height + margins.Left);
+            System.Drawing.Point renderSize = UnitsToPx(AdornedElement.RenderSize.Width + margins.Left, AdornedElement.RenderSize.Height + margins.Top);
 
             clipSize.X = Math.Max(Math.Min(renderSize.X - clipStart.X, clipSize.X), 0);
             clipSize.Y = Math.Max(Math.Min(renderSize.Y - clipStart.Y, clipSize.Y), 0);

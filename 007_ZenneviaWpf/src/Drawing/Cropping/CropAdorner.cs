@@ -692,9 +692,9 @@ namespace Zennevia.Wpf.Drawing.Cropping
             s_dpiX = dc2.DpiX;
             s_dpiY = dc2.DpiY;
 
-            System.Windows.Input.Cursor grab = new System.Windows.Input.Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Base.UserControls;component/Wpf/Images/grab.cur", UriKind.Absolute)).Stream);
+            System.Windows.Input.Cursor grab = new System.Windows.Input.Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Presentation;component/Wpf/Images/grab.cur", UriKind.Absolute)).Stream);
             grabCursor = grab;
-            System.Windows.Input.Cursor grabbing = new System.Windows.Input.Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Base.UserControls;component/Wpf/Images/grabbing.cur", UriKind.Absolute)).Stream);
+            System.Windows.Input.Cursor grabbing = new System.Windows.Input.Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Presentation;component/Wpf/Images/grabbing.cur", UriKind.Absolute)).Stream);
             grabbingCursor = grabbing;
         }
 

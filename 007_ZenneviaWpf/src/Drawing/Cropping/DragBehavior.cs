@@ -160,7 +160,7 @@ namespace Zennevia.Wpf.Drawing.Cropping
         /// <summary>
         /// Identifies the <see cref="DragParentProperty"/> dependency property.
         /// </summary>
-        public static readonly DependencyProperty DragParentProperty = DependencyProperty.Register("DragParent", typeof(FrameworkElement), typeof(DragBehavior), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty DragParentProperty = DependencyProperty.Register("DragParent", typeof(FrameworkElement), typeof(DragBehavior), new UIPropertyMetadata(null, new PropertyChangedCallback(DragParentChangedCallback)));
         
         public FrameworkElement DragParent
         {
@@ -174,6 +174,20 @@ namespace Zennevia.Wpf.Drawing.Cropping
             }
         }
         
+        /// <summary>
+        /// Hooks the drag parent once the behavior is attached; before that, OnAttached hooks it.
+        /// </summary>
+        /// <param name="d">The d.</param>
+        /// <param name="e">The <see cref="System.Windows.DependencyPropertyChangedEventArgs" /> instance containing the event data.</param>
+        private static void DragParentChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            DragBehavior behavior = d as DragBehavior;
+            if (behavior.AssociatedObject != null && e.NewValue != null)
+            {
+                behavior.AttachDragParent();
+            }
+        }
+
         /// <summary>
         /// Scales the changed callback.
         /// </summary>
@@ -245,8 +259,8 @@ namespace Zennevia.Wpf.Drawing.Cropping
 
         static DragBehavior()
         {
-            grabCursor = new Cursor(Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Base.UserControls;component/Wpf/Images/grab.cur", UriKind.Absolute)).Stream);
-            grabbingCursor = new Cursor(Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Base.UserControls;component/Wpf/Images/grabbing.cur", UriKind.Absolute)).Stream);
+            grabCursor = new Cursor(Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Presentation;component/Wpf/Images/grab.cur", UriKind.Absolute)).Stream);
+            grabbingCursor = new Cursor(Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Presentation;component/Wpf/Images/grabbing.cur", UriKind.Absolute)).Stream);
         }
 
         private Point mouseStartPosition;
@@ -303,9 +317,9 @@ namespace Zennevia.Wpf.Drawing.Cropping
             // stacked on the current zoom.
             ResetTransform();
 
-            // Fit uses the explicit Width and Height, not the actual sizes, so both the element
-            // and the snap element must have them set or the ratios become NaN.
-            double parentRatio = ((FrameworkElement)AssociatedObject).Width / ((FrameworkElement)AssociatedObject).Height;
+            // The element's ratio comes from its laid-out size, since an image has no explicit
+            // Width and Height; the snap element must have them set or the ratio becomes NaN.
+            double parentRatio = ((FrameworkElement)AssociatedObject).ActualWidth / ((FrameworkElement)AssociatedObject).ActualHeight;
             double rectRatio = SnapElement.Width / SnapElement.Height;
             double newscale = parentRatio / rectRatio;
             
@@ -373,7 +387,18 @@ namespace Zennevia.Wpf.Drawing.Cropping
                 ApplyTransform();
             };
 
-            // DragParent has to be set before the behavior attaches; otherwise this line throws.
+            // A DragParent set later is hooked by its change callback.
+            if (DragParent != null)
+            {
+                AttachDragParent();
+            }
+        }
+
+        /// <summary>
+        /// Hooks the size and mouse handlers on the drag parent.
+        /// </summary>
+        private void AttachDragParent()
+        {
             DragParent.SizeChanged += (sender, e) =>
             {
                 ApplyTransform();
@@ -515,9 +540,8 @@ namespace Zennevia.Wpf.Drawing.Cropping
         bool IsMouseOverAssociatedObject(Point p)
         {
             Point point1 = AssociatedObject.TranslatePoint(new Point(0, 0), DragParent);
-            // The hit test uses explicit Width and Height, not the actual sizes, so an element
-            // without them set gives a NaN rectangle that contains no point.
-            Point point2 = AssociatedObject.TranslatePoint(new Point(((FrameworkElement)AssociatedObject).Width, ((FrameworkElement)AssociatedObject).Height), DragParent);
+            // The hit test uses the laid-out size, since an image has no explicit Width and Height.
+            Point point2 = AssociatedObject.TranslatePoint(new Point(((FrameworkElement)AssociatedObject).ActualWidth, ((FrameworkElement)AssociatedObject).ActualHeight), DragParent);
             Rect r = new Rect(point1, point2);
             return r.Contains(p);
         }

@@ -3,6 +3,7 @@ namespace Zennevia.Wpf.Drawing.Cropping
     using System;
     using System.Windows;
     using System.Windows.Controls;
+    using System.Windows.Data;
     using System.Windows.Media;
     using System.Windows.Media.Imaging;
 
@@ -118,6 +119,16 @@ namespace Zennevia.Wpf.Drawing.Cropping
         {
             InitializeComponent();
 
+            // The image is dragged inside the outer grid and snaps to the frame. Its position and
+            // scale follow this control's X, Y and Scale both ways, so values set here move it and
+            // a drag is kept in the crop setting.
+            cropBehavior.DragParent = dragParent;
+            cropBehavior.SnapElement = clippingRect;
+            cropBehavior.ClippingRectangle = clippingRect;
+            BindingOperations.SetBinding(cropBehavior, DragBehavior.XProperty, new Binding("X") { Source = this, Mode = BindingMode.TwoWay });
+            BindingOperations.SetBinding(cropBehavior, DragBehavior.YProperty, new Binding("Y") { Source = this, Mode = BindingMode.TwoWay });
+            BindingOperations.SetBinding(cropBehavior, DragBehavior.ScaleProperty, new Binding("Scale") { Source = this, Mode = BindingMode.TwoWay });
+
             SizeChanged += FixedCrop_SizeChanged;
             Loaded += FixedCrop_Loaded;
             vbox.SizeChanged += vbox_SizeChanged;
@@ -179,6 +190,15 @@ namespace Zennevia.Wpf.Drawing.Cropping
         {
             cropBehavior.ResetTransform();
         }
+
+        /// <summary>
+        /// The view boxes always fit the picture in the control, so there is no scale mode to
+        /// apply.
+        /// </summary>
+        /// <param name="mode">The scale mode.</param>
+        public override void ZoomTo(ScaleMode mode)
+        {
+        }
         
         /// <summary>
         /// Return true if <see cref="Crop"/> will have some transparency area.
@@ -214,10 +234,9 @@ namespace Zennevia.Wpf.Drawing.Cropping
                 if (!imageBounds.Contains(clipBounds))
                 {
                     // Where the frame reaches past the image, the uncovered area shows the
-                    // background, so its alpha decides the answer. The cast assumes the background
-                    // is a solid colour brush.
-                    if (Background != null)
-                        return ((SolidColorBrush)Background).Color.A < 255;
+                    // background colour, so its alpha decides the answer.
+                    if (BackgroundColor != null)
+                        return BackgroundColor.Color.A < 255;
                     else
                         return true;
                 }
@@ -247,10 +266,11 @@ namespace Zennevia.Wpf.Drawing.Cropping
                                         clippingRect.TranslatePoint(new Point(clippingRect.ActualWidth, clippingRect.ActualHeight), parent));
 
             double scale = 1;
-            // When the frame is narrower than the image's aspect ratio (and a ratio is set), the
-            // image height decides the pixel scale; otherwise the width does. For example, a 1000
-            // x 500 image under a frame of ratio 1 uses 500 / frame height.
-            if (Ratio < 1.0 * (imageWidth / imageHeight) && Ratio != null)
+            // When the frame is narrower than the image's aspect ratio, the image height decides
+            // the pixel scale; otherwise the width does. Without a ratio the frame is square, as
+            // with a ratio of 1. For example, a 1000 x 500 image under a frame of ratio 1 uses
+            // 500 / frame height.
+            if ((Ratio ?? 1) < 1.0 * (imageWidth / imageHeight))
             {
                 scale = imageHeight / clipBounds.Height;
             }

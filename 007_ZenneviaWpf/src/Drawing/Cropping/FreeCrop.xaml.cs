@@ -298,14 +298,14 @@ namespace Zennevia.Wpf.Drawing.Cropping
             if (size != null)
             {
                 // The cap applies only when the longer side at source resolution exceeds size.
-                // Size 0 leaves source resolution. The new scale divides size by the preview
-                // width, not by the frame's longer side.
+                // Size 0 leaves source resolution. The new scale divides size by the frame's
+                // longer side, so that side comes out at size pixels.
                 double dimension = Math.Max(w * scale, h * scale);
                 if (dimension > (int)size && size != null)
                 {
                     if (size != 0)
                     {
-                        scale = (int)size / preview.ActualWidth;
+                        scale = (int)size / Math.Max(w, h);
                     }
                 }
             }
@@ -330,14 +330,12 @@ namespace Zennevia.Wpf.Drawing.Cropping
             Rect rect2 = new Rect(0, 0, preview.ActualWidth, preview.ActualHeight);
 
             // Alpha is only possible when the frame reaches outside the picture and the uncovered
-            // part shows a background that is absent or translucent.
+            // part shows a background colour that is absent or translucent.
             if (!rect2.Contains(rect1))
             {
-                if (Background != null)
+                if (BackgroundColor != null)
                 {
-                    // This cast assumes Background is a SolidColorBrush. Any other brush type
-                    // throws here.
-                    return ((SolidColorBrush)Background).Color.A < 255;
+                    return BackgroundColor.Color.A < 255;
                 }
 
                 return true;

@@ -117,11 +117,14 @@ namespace Zennevia.Wpf.Drawing.Cropping
         {
             InitializeComponent();
 
-            // The adorner layer is looked up from the grid at construction. The overlay is
-            // attached here rather than on load.
-            AdornerLayer myAdornerLayer = AdornerLayer.GetAdornerLayer(grid);
+            // The image is dragged inside the scaled grid and snaps to the clip.
+            dragBehavior.DragParent = dragParent;
+            dragBehavior.SnapElement = clipRect;
+            dragBehavior.ClippingRectangle = clipRect;
+
+            // The grid has no adorner layer until the control is in a window, so the overlay is
+            // added to it on load.
             _adorner = new Adorner(grid, clipRect);
-            myAdornerLayer.Add(_adorner);
 
             // Starts unscaled; Loaded then applies whatever ScaleMode is current at that point.
             ScaleMode = Cropping.ScaleMode.None;
@@ -131,6 +134,10 @@ namespace Zennevia.Wpf.Drawing.Cropping
 
         void ScrollFixedCrop_Loaded(object sender, RoutedEventArgs e)
         {
+            AdornerLayer myAdornerLayer = AdornerLayer.GetAdornerLayer(grid);
+            if (myAdornerLayer != null && VisualTreeHelper.GetParent(_adorner) == null)
+                myAdornerLayer.Add(_adorner);
+
             ZoomTo(ScaleMode);
         }
 
@@ -261,8 +268,8 @@ namespace Zennevia.Wpf.Drawing.Cropping
                 clipedRect.Width -= 2;
                 clipedRect.Height -= 2;
                 if (!imgRect.Contains(clipedRect))
-                    if (Background != null)
-                        return ((SolidColorBrush)Background).Color.A < 255;
+                    if (BackgroundColor != null)
+                        return BackgroundColor.Color.A < 255;
                     else
                         return true;
                 else
@@ -285,7 +292,7 @@ namespace Zennevia.Wpf.Drawing.Cropping
             Rect clipedRect = new Rect(clipRect.TranslatePoint(new Point(0, 0), dragParent), clipRect.TranslatePoint(new Point(clipRect.Width, clipRect.Height), dragParent));
             double scale = 1;
             //Determine resolution scale
-            if (Ratio < 1 * (width / height))
+            if ((Ratio ?? 1) < 1 * (width / height))
             {
                 scale = height / clipedRect.Height;
             }
@@ -319,7 +326,7 @@ namespace Zennevia.Wpf.Drawing.Cropping
             DrawingContext dc = visual.RenderOpen();
             // The background is painted first so areas the image doesn't cover get BackgroundColor
             // instead of transparency.
-            dc.DrawRectangle(BackgroundColor, null, new Rect(0, 0, dragParent.Width, dragParent.Height));
+            dc.DrawRectangle(BackgroundColor, null, new Rect(0, 0, dragParent.RenderSize.Width, dragParent.RenderSize.Height));
             dc.Close();
 
 
@@ -349,11 +356,11 @@ namespace Zennevia.Wpf.Drawing.Cropping
             if (source != null)
             {
                 // Width over height in pixels; MeasureClip compares it against Ratio to choose
-                // which side of the image the clip fills.
+                // which side of the image the clip fills, and without a ratio the clip is the
+                // whole image.
                 ImageRatio = (double)((BitmapSource)source).PixelWidth / (double)((BitmapSource)source).PixelHeight;
 
-                if(Ratio.HasValue)
-                    MeasureClip();
+                MeasureClip();
             }
         }
       

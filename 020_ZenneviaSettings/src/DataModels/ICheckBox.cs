@@ -1,0 +1,9 @@
+namespace Zennevia.Settings.DataModels
+{
+    /// <summary>
+    /// Check box control with no members beyond IControl.
+    /// </summary>
+    public interface ICheckBox : IControl
+    {
+    }
+}

@@ -1,0 +1,295 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq.Expressions;
+using System.Threading;
+using System.Windows.Threading;
+using Xunit;
+using Zennevia.DataVirtualization;
+using Zennevia.Splash;
+using Zennevia.Wpf.Commands;
+using Zennevia.Wpf.Controls;
+using Zennevia.Wpf.Drawing.Cropping;
+using Zennevia.Wpf.Events;
+using Zennevia.Wpf.MVVM.ViewModels;
+
+namespace Zennevia.Tests
+{
+    public class PresentationTests
+    {
+        // ---- DelegateCommand ----
+
+        [Fact]
+        public void CommandRunsAndAsksItsPredicate()
+        {
+            int runs = 0;
+            bool allowed = false;
+            var command = new DelegateCommand(() => runs++, () => allowed);
+            int changes = 0;
+            command.CanExecuteChanged += (s, e) => changes++;
+
+            Assert.False(command.CanExecute(null));
+            allowed = true;
+            command.RaiseCanExecuteChanged();
+            Assert.True(command.CanExecute(null));
+            command.Execute(null);
+
+            Assert.Equal(1, runs);
+            Assert.Equal(1, changes);
+        }
+
+        // XAML passes "ViewBox" as a string; CropBase's ScaleModeCommand takes a ScaleMode.
+        [Theory]
+        [InlineData("ViewBox", ScaleMode.ViewBox)]
+        [InlineData(ScaleMode.CropSize, ScaleMode.CropSize)]
+        [InlineData(null, ScaleMode.None)]
+        public void GenericCommandConvertsItsParameter(object parameter, ScaleMode expected)
+        {
+            ScaleMode received = (ScaleMode)(-1);
+            new DelegateCommand<ScaleMode>(m => received = m).Execute(parameter);
+            Assert.Equal(expected, received);
+        }
+
+        // The search commands refuse ""; SearchTextBox passes null for an empty box.
+        [Theory]
+        [InlineData("", false)]
+        [InlineData(null, true)]
+        [InlineData("jpg", true)]
+        public void SearchCommandPredicate(string text, bool expected)
+        {
+            var command = new DelegateCommand<string>(s => { }, x => x != string.Empty);
+            Assert.Equal(expected, command.CanExecute(text));
+        }
+
+        // ---- Notify ----
+
+        public class Owner : INotifyPropertyChanged
+        {
+            public event PropertyChangedEventHandler PropertyChanged;
+            public bool Flag { get; set; }
+            public int Count { get; set; }
+            public object Item { get; set; }
+            public string Id { get { return null; } set { this.RaisePropertyChanged(); } }
+
+            public void RaiseFlag() { PropertyChanged.Notify(() => Flag); }
+            public void RaiseItem() { PropertyChanged.Notify(() => this.Item); }
+            public void RaiseCountAsObject() { Expression<Func<object>> f = () => Count; PropertyChanged.Notify(f); }
+            public void RaiseThroughThis() { this.Notify(() => Count); }
+        }
+
+        public class DerivedOwner : Owner
+        {
+        }
+
+        [Fact]
+        public void NotifyNamesThePropertyAndItsOwner()
+        {
+            var owner = new DerivedOwner();
+            var raised = new List<string>();
+            owner.PropertyChanged += (s, e) => { Assert.Same(owner, s); raised.Add(e.PropertyName); };
+
+            owner.RaiseFlag();
+            owner.RaiseItem();
+            owner.RaiseCountAsObject();
+            owner.RaiseThroughThis();
+            owner.Id = "x";
+
+            Assert.Equal(new[] { "Flag", "Item", "Count", "Count", "Id" }, raised);
+        }
+
+        [Fact]
+        public void NotifyWithoutSubscriberDoesNothing()
+        {
+            var owner = new Owner();
+            owner.RaiseFlag();
+            owner.RaiseThroughThis();
+            owner.Id = "x";
+        }
+
+        // ---- TreeViewItemViewModel ----
+
+        public class Node : TreeViewItemViewModel
+        {
+            public int Loads;
+            public Node(Node parent, bool lazy) : base(parent, lazy) { }
+            protected override void LoadChildren() { Loads++; Children.Add(new Node(this, false)); }
+        }
+
+        [Fact]
+        public void FirstExpansionLoadsChildrenOnceAndExpandsParent()
+        {
+            var root = new Node(null, true);
+            var child = new Node(root, true);
+            Assert.Single(child.Children);
+
+            child.IsExpanded = false;
+            Assert.Equal(0, child.Loads);
+
+            child.IsExpanded = true;
+            child.IsExpanded = false;
+            child.IsExpanded = true;
+
+            Assert.Equal(1, child.Loads);
+            Assert.Single(child.Children);
+            Assert.IsType<Node>(child.Children[0]);
+            Assert.True(root.IsExpanded);
+            Assert.Equal(1, root.Loads);
+        }
+
+        // ---- AsyncQueueDataRef ----
+
+        private static void Pump(Dispatcher dispatcher, Func<bool> done, int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (!done() && DateTime.Now < end)
+            {
+                var frame = new DispatcherFrame();
+                dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => frame.Continue = false));
+                Dispatcher.PushFrame(frame);
+                Thread.Sleep(10);
+            }
+        }
+
+        [Fact]
+        public void QueuedReferenceLoadsOnTheDispatcherAndCanBePaused()
+        {
+            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            int loaderThread = 0;
+            Func<string, string> loader = s => { loaderThread = Thread.CurrentThread.ManagedThreadId; return s.ToUpperInvariant(); };
+
+            var first = new AsyncQueueDataRef<string, string>("a", "wait", loader, dispatcher);
+            int notifiedThread = 0;
+            first.PropertyChanged += (s, e) => notifiedThread = Thread.CurrentThread.ManagedThreadId;
+            Assert.Equal("wait", first.Data);
+
+            DateTime before = DateTime.Now;
+            first.FetchData();
+            Pump(dispatcher, first.IsCached, 5000);
+
+            Assert.Equal("A", first.Data);
+            Assert.InRange(first.CachedTime, before, DateTime.Now);
+            Assert.Equal(Thread.CurrentThread.ManagedThreadId, notifiedThread);
+            Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, loaderThread);
+
+            first.ResetData("wait");
+            Assert.Equal("wait", first.GetData());
+            Assert.False(first.IsCached());
+
+            // Stopped: requests wait; stopping again drops them.
+            AsyncQueueDataRef<string, string>.StopQueue();
+            var second = new AsyncQueueDataRef<string, string>("b", "wait", loader, dispatcher);
+            second.FetchData();
+            Pump(dispatcher, second.IsCached, 300);
+            Assert.False(second.IsCached());
+            AsyncQueueDataRef<string, string>.StopQueue();
+            AsyncQueueDataRef<string, string>.StartQueue();
+            Pump(dispatcher, second.IsCached, 300);
+            Assert.Equal("wait", second.Data);
+
+            second.FetchData();
+            Pump(dispatcher, second.IsCached, 5000);
+            Assert.Equal("B", second.Data);
+        }
+
+        // ---- MessageListener ----
+
+        [Fact]
+        public void MessageListenerKeepsTheLastMessage()
+        {
+            string notified = null;
+            PropertyChangedEventHandler handler = (s, e) => notified = e.PropertyName;
+            MessageListener.Instance.PropertyChanged += handler;
+            MessageListener.Instance.ReceiveMessage("Load module X");
+            MessageListener.Instance.PropertyChanged -= handler;
+
+            Assert.Equal("Load module X", MessageListener.Instance.Message);
+            Assert.Equal("Message", notified);
+        }
+
+        // ---- Application ----
+
+        // Another application domain has no entry assembly, as when Publish's static initialiser
+        // runs from a host: the names then come from Zennevia.Presentation itself.
+        [Fact]
+        public void ApplicationNamesWithoutEntryAssembly()
+        {
+            AppDomain domain = AppDomain.CreateDomain("no-entry", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(ReadApplication);
+                Version version = typeof(Zennevia.Windows.Application).Assembly.GetName().Version;
+
+                Assert.Equal(true, domain.GetData("noEntry"));
+                Assert.Equal("Zennevia.Presentation", domain.GetData("name"));
+                Assert.Equal(version, domain.GetData("version"));
+                Assert.Equal("Zennevia.Presentation " + version.Major, domain.GetData("major"));
+                Assert.Equal("Zennevia.Presentation " + version, domain.GetData("versioned"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void ReadApplication()
+        {
+            AppDomain.CurrentDomain.SetData("noEntry", System.Reflection.Assembly.GetEntryAssembly() == null);
+            AppDomain.CurrentDomain.SetData("name", Zennevia.Windows.Application.Name);
+            AppDomain.CurrentDomain.SetData("version", Zennevia.Windows.Application.Version);
+            AppDomain.CurrentDomain.SetData("major", Zennevia.Windows.Application.MajorVersionedName);
+            AppDomain.CurrentDomain.SetData("versioned", Zennevia.Windows.Application.VersionedName);
+        }
+
+        // ---- Colour maths of the ColorPicker ----
+
+        [Theory]
+        [InlineData("#80FF0000", true, 0x80, 255, 0, 0)]
+        [InlineData("#FF0000", true, 255, 255, 0, 0)]
+        [InlineData("#80FF0000", false, 255, 255, 0, 0)]
+        [InlineData(" 1A2B3C4D", true, 0x1A, 0x2B, 0x3C, 0x4D)]
+        public void HexadecimalIsRead(string text, bool alphaEnabled, int a, int r, int g, int b)
+        {
+            byte pa, pr, pg, pb;
+            Assert.True(ColorMath.TryParseHexadecimal(text, alphaEnabled, out pa, out pr, out pg, out pb));
+            Assert.Equal(new[] { a, r, g, b }, new int[] { pa, pr, pg, pb });
+        }
+
+        [Theory]
+        [InlineData("#12345")]
+        [InlineData("#GG0000")]
+        [InlineData(null)]
+        public void BadHexadecimalIsRefused(string text)
+        {
+            byte a, r, g, b;
+            Assert.False(ColorMath.TryParseHexadecimal(text, true, out a, out r, out g, out b));
+        }
+
+        [Fact]
+        public void HexadecimalAndOpacityAreWritten()
+        {
+            Assert.Equal("#80FF0000", ColorMath.ToHexadecimal(0x80, 255, 0, 0));
+            Assert.Equal(128, ColorMath.FromScA(ColorMath.ToScA(128)));
+            Assert.Equal(255, ColorMath.FromScA(1.5));
+        }
+
+        [Theory]
+        [InlineData(255, 0, 0, 0, 1, 1)]
+        [InlineData(0, 255, 0, 120, 1, 1)]
+        [InlineData(0, 0, 255, 240, 1, 1)]
+        [InlineData(255, 0, 255, 300, 1, 1)]
+        [InlineData(128, 128, 128, 0, 0, 128 / 255.0)]
+        [InlineData(51, 102, 153, 210, 2 / 3.0, 0.6)]
+        public void HsvRoundTrip(int r, int g, int b, double hue, double saturation, double value)
+        {
+            double h, s, v;
+            ColorMath.RgbToHsv((byte)r, (byte)g, (byte)b, out h, out s, out v);
+            Assert.Equal(hue, h, 6);
+            Assert.Equal(saturation, s, 6);
+            Assert.Equal(value, v, 6);
+
+            byte rr, rg, rb;
+            ColorMath.HsvToRgb(h, s, v, out rr, out rg, out rb);
+            Assert.Equal(new[] { r, g, b }, new int[] { rr, rg, rb });
+        }
+    }
+}

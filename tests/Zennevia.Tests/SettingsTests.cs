@@ -1,0 +1,39 @@
+using System.IO;
+using System.Xml.Serialization;
+using Xunit;
+using Zennevia.Collections;
+using Zennevia.Modules.Settings.ViewModels;
+
+namespace Zennevia.Tests
+{
+    // Settings 020, 018, 029: gaps/10-settings.md, "Tests that can run under Mono". The settings
+    // controls, SettingsFactory, the settings view model, view and module, UnityConverter and the
+    // toolbar view model name PresentationCore or ClickOnce types and do not load under Mono: they
+    // are only built. PListParser and FormatBytes are covered in CoreTests.
+    public class SettingsTests
+    {
+        [Fact]
+        public void SectionStatesRoundTripAsTheUserSettingStoresThem()
+        {
+            ThemesSections sections = new ThemesSections
+            {
+                { "theme1", new SerializableDictionary<string, SectionDetails> { { "Text", new SectionDetails { Name = "Text", IsExpanded = true } }, { "Colors", new SectionDetails { Name = "Colors" } } } },
+                { "theme2", new SerializableDictionary<string, SectionDetails> { { "Text", new SectionDetails { Name = "Text" } } } }
+            };
+            // The user setting Sections (018 Properties/Settings.Designer.cs) has no string
+            // converter, so the settings provider stores it with XmlSerializer.
+            XmlSerializer serializer = new XmlSerializer(typeof(ThemesSections));
+            StringWriter writer = new StringWriter();
+            serializer.Serialize(writer, sections);
+
+            ThemesSections copy = (ThemesSections)serializer.Deserialize(new StringReader(writer.ToString()));
+
+            Assert.Equal(new[] { "theme1", "theme2" }, copy.Keys);
+            Assert.Equal(new[] { "Text", "Colors" }, copy["theme1"].Keys);
+            Assert.True(copy["theme1"]["Text"].IsExpanded);
+            Assert.False(copy["theme1"]["Colors"].IsExpanded);
+            Assert.Equal("Colors", copy["theme1"]["Colors"].Name);
+            Assert.False(copy["theme2"]["Text"].IsExpanded);
+        }
+    }
+}
