@@ -203,13 +203,15 @@ namespace Zennevia.Net
 
         public override IEnumerable<IFolder> GetFolders()
         {
-            throw new NotImplementedException();
+            return this.GetFolders(this.GetRootFolder());
         }
 
         public override IEnumerable<IFolder> GetFolders(string path)
         {
             try
             {
+                if (string.IsNullOrEmpty(path))
+                    path = _ftp.GetCurrentDirectory();
                 string abspath = path.EndsWith("/") ? path : path + "/";
                 var folders = _ftp.GetDirectoryList(path).Where(f => f.IsDirectory).Select(f=> (IFolder)new TransferProtocolFolder() {Name = f.Name, AbsolutePath= abspath+f.Name});
                 return folders;
@@ -228,7 +230,7 @@ namespace Zennevia.Net
 
         public override IEnumerable<IFile> GetFiles(IFolder folder)
         {
-            throw new NotImplementedException();
+            return this.GetFiles(folder, f => true);
         }
 
         public override IEnumerable<IFile> GetFiles(string path)
@@ -238,7 +240,19 @@ namespace Zennevia.Net
         }
         public override IEnumerable<IFile> GetFiles(IFolder folder, Predicate<IFile> filter)
         {
-            throw new NotImplementedException();
+            try
+            {
+                string path = string.IsNullOrEmpty(folder.AbsolutePath) ? folder.RelativePath : folder.AbsolutePath;
+                if (string.IsNullOrEmpty(path))
+                    path = _ftp.GetCurrentDirectory();
+                string abspath = path.EndsWith("/") ? path : path + "/";
+                var files = _ftp.GetDirectoryList(path).Where(f => !f.IsDirectory).Select(f => (IFile)new TransferProtocolFile() { Name = f.Name, AbsolutePath = abspath + f.Name, FileType = FileType.File }).Where(f => filter(f));
+                return files.ToList();
+            }
+            catch (FTPException ex)
+            {
+                throw new Zennevia.Net.FtpException(ex.Message);
+            }
         }
 
         #endregion
@@ -246,7 +260,8 @@ namespace Zennevia.Net
 
         public override IFolder GetRootFolder()
         {
-            return new TransferProtocolFolder { AbsolutePath = _ftp.GetCurrentDirectory() };
+            string path = _ftp.GetCurrentDirectory();
+            return new TransferProtocolFolder { Name = path == "/" ? path : Path.GetFileName(path), AbsolutePath = path };
         }
 
         public override void Close()

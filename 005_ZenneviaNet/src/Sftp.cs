@@ -23,10 +23,6 @@ namespace Zennevia.Net
         public Sftp(IServer server)
             : base(server)
         {
-            _sftp = Create();
-            _sftp.OnTransferStart += new FileTransferEvent(Sftp_OnTransferStart);
-            _sftp.OnTransferEnd += new FileTransferEvent(Sftp_OnTransferEnd);
-            _sftp.OnTransferProgress += new FileTransferEvent(Sftp_OnTransferProgress);
         }
 
         void Sftp_OnTransferStart(string src, string dst, int transferredBytes, int totalBytes, string message)
@@ -70,6 +66,10 @@ namespace Zennevia.Net
             if (!string.IsNullOrEmpty(_server.Host))
             {
                 OnStartConnection();
+                _sftp = Create();
+                _sftp.OnTransferStart += new Tamir.SharpSsh.FileTransferEvent(Sftp_OnTransferStart);
+                _sftp.OnTransferEnd += new Tamir.SharpSsh.FileTransferEvent(Sftp_OnTransferEnd);
+                _sftp.OnTransferProgress += new Tamir.SharpSsh.FileTransferEvent(Sftp_OnTransferProgress);
                 _sftp.Connect();
                 OnConnected();
             }
@@ -113,7 +113,14 @@ namespace Zennevia.Net
         /// </summary>
         public override void MakeDir(string dir)
         {
-            _sftp.Mkdir(dir);
+            try
+            {
+                _sftp.Mkdir(dir);
+            }
+            catch (Exception ex)
+            {
+                ThrowException(ex);
+            }
         }
 
         /// <summary>
@@ -214,7 +221,7 @@ namespace Zennevia.Net
 
         public override IEnumerable<IFolder> GetFolders()
         {
-            throw new NotImplementedException();
+            return this.GetFolders(this.GetRootFolder());
         }
 
         public override IEnumerable<IFolder> GetFolders(Zennevia.IO.IFolder folder)
@@ -226,18 +233,43 @@ namespace Zennevia.Net
 
         public override IEnumerable<IFile> GetFiles(IFolder folder)
         {
-            throw new NotImplementedException();
+            return this.GetFiles(folder, f => true);
         }
 
         public override IEnumerable<IFile> GetFiles(IFolder folder, Predicate<IFile> filter)
         {
-            throw new NotImplementedException();            
+            try
+            {
+                List<IFile> files = new List<IFile>();
+                string path = string.IsNullOrEmpty(folder.AbsolutePath) ? folder.RelativePath : folder.AbsolutePath;
+
+                if (string.IsNullOrEmpty(path))
+                    path = _sftp.Pwd();
+
+                foreach (ChannelSftp.LsEntry entry in ((Tamir.SharpSsh.Sftp)_sftp).GetFileListDetails(path))
+                {
+                    if (!entry.getLongname().startsWith("d"))
+                    {
+                        var folderPath = path.EndsWith("/") ? path : path + "/";
+                        IFile file = new TransferProtocolFile() { AbsolutePath = folderPath + entry.getFilename(), Name = entry.getFilename(), FileType = FileType.File };
+                        if (filter(file))
+                            files.Add(file);
+                    }
+                }
+
+                return files;
+            }
+            catch (Exception ex)
+            {
+                ThrowException(ex);
+            }
+            return new IFile[] { };
         }
 
         public override IFolder GetRootFolder()
         {
             string path = _sftp.Pwd();
-            return new TransferProtocolFolder { Name = Path.GetFileName(path), AbsolutePath= path};
+            return new TransferProtocolFolder { Name = path == "/" ? path : Path.GetFileName(path), AbsolutePath= path};
 
         }
         public override IEnumerable<IFolder> GetFolders(string path)
@@ -269,7 +301,8 @@ namespace Zennevia.Net
 
         public override IEnumerable<IFile> GetFiles(string path)
         {
-            throw new NotImplementedException();
+            TransferProtocolFolder folder = new TransferProtocolFolder(path);
+            return this.GetFiles(folder);
         } 
         #region IDisposable Members
 

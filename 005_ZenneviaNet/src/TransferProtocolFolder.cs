@@ -130,14 +130,14 @@ namespace Zennevia.Net
         #region ICloneable implement
         public object Clone()
         {
-            throw new NotImplementedException();
+            return MemberwiseClone();
         } 
         #endregion
 
 
         public IList<ITreeNode<IFolderData>> Children
         {
-            get { throw new NotImplementedException(); }
+            get { return new List<ITreeNode<IFolderData>>(); }
         }
 
         public IFolderData Data

@@ -84,11 +84,19 @@ DependencyProperty.Register("SelectedPath", typeof(String), typeof(NetworkBrowse
 
         /// <summary>
         /// Window.GetWindow returns null until the control sits in a window's tree, so the parent
-        /// window is looked up again on every visibility change.
+        /// window is looked up again on every visibility change. On becoming visible the tree is
+        /// rebuilt from the Source and SelectedPath the caller has set by then.
         /// </summary>
         void NetworkBrowser_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             vm.ParentWindow = Window.GetWindow(this);
+            if (IsVisible)
+                vm.Refresh();
+        }
+
+        void tree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            vm.NavigateCommand.Execute(e.NewValue);
         }
 
         void vm_PropertyChanged(object sender, PropertyChangedEventArgs e)

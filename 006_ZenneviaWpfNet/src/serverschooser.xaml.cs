@@ -40,6 +40,7 @@ namespace Zennevia.Wpf.Net
 
             ServersViewModel model = new ServersViewModel();
             model.Parent = this;
+            model.PropertyChanged += new PropertyChangedEventHandler(SelectedServer_PropertyChanged);
             this.DataContext = model;
 
             // The explicit source ties this binding to the view model created here even if
@@ -54,20 +55,35 @@ namespace Zennevia.Wpf.Net
 
         #region Events
 
+        /// <summary>
+        /// Set while the box is filled from the selected server, so that PasswordBox_PasswordChanged
+        /// does not write it back.
+        /// </summary>
+        private bool _showingPassword;
+
         private void SelectedServer_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            var pass = ((ServersViewModel)this.DataContext).SelectedServer.SecurePassword;
-            // Acts only on SecurePassword changes with a non-empty value. A null or empty one
-            // leaves the box unchanged.
-            if (e.PropertyName == "SecurePassword" && pass != null && pass.Length > 0)
+            // On each new selection the box shows that server's password, or nothing when it has
+            // none.
+            if (e.PropertyName == "SelectedServer")
             {
-                var valuePtr = System.Runtime.InteropServices.Marshal.SecureStringToBSTR(pass);
-                password.SecurePassword.Clear();
-                for (int x = 0; x < pass.Length; x++)
+                var server = ((ServersViewModel)this.DataContext).SelectedServer;
+                string text = string.Empty;
+                if (server != null && server.SecurePassword != null)
                 {
-                    byte b = System.Runtime.InteropServices.Marshal.ReadByte(valuePtr);
-                    password.SecurePassword.AppendChar((char)b);
+                    var valuePtr = System.Runtime.InteropServices.Marshal.SecureStringToBSTR(server.SecurePassword);
+                    try
+                    {
+                        text = System.Runtime.InteropServices.Marshal.PtrToStringBSTR(valuePtr);
+                    }
+                    finally
+                    {
+                        System.Runtime.InteropServices.Marshal.ZeroFreeBSTR(valuePtr);
+                    }
                 }
+                _showingPassword = true;
+                password.Password = text;
+                _showingPassword = false;
             }
         }
 
@@ -76,7 +92,7 @@ namespace Zennevia.Wpf.Net
         private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
             // With no server selected, the typed password is kept only in the box.
-            if(((ServersViewModel)this.DataContext).SelectedServer != null)
+            if(!_showingPassword && ((ServersViewModel)this.DataContext).SelectedServer != null)
             {
                 ((ServersViewModel)this.DataContext).SelectedServer.SecurePassword = password.SecurePassword;
             }
@@ -88,11 +104,6 @@ namespace Zennevia.Wpf.Net
         public void Save()
         {
             Settings.Default.Save();
-        }
-
-        private void Test_Click(object sender, RoutedEventArgs e)
-        {
-
         }
     }
 }

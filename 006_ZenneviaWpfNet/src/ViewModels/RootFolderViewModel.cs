@@ -282,6 +282,16 @@ namespace Zennevia.Wpf.Net.ViewModels
             }
         }
 
+        /// <summary>
+        /// Drops the tree so the next read of Folders builds the root for the current Source and
+        /// SelectedPath. The view calls it when it is shown, once the callers have set both.
+        /// </summary>
+        public void Refresh()
+        {
+            _folders = null;
+            PropertyChanged.Notify(() => Folders);
+        }
+
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
     }
 }

@@ -222,10 +222,7 @@ namespace Zennevia.Wpf.Net.ViewModels
                                 _testConnectionWorker.ReportProgress(70, string.Format(Properties.Resources.CheckUrl, strWebSite));
                                 // The same file name is requested under the site URL, so the test
                                 // passes only if WebSite serves RootFolder.
-                                HttpWebRequest myReq = (HttpWebRequest)WebRequest.Create(strWebSite + "/" + strFileName);
-                                myReq.Method = "Get";
-                                // Each attempt times out after 10 seconds.
-                                myReq.Timeout = 10000;
+                                ICredentials credentials = null;
 
                                 int iTries = 0;
                                 bool success = false;
@@ -233,53 +230,65 @@ namespace Zennevia.Wpf.Net.ViewModels
                                 // The first failure is followed by up to three retries, so there
                                 // are at most four requests, and the fourth failure is rethrown. A
                                 // 401 response asks for credentials first, and cancelling that
-                                // dialog aborts the test. Other errors are simply retried.
-                                while (!success)
+                                // dialog aborts the test. Other errors are simply retried. Each try
+                                // sends a new request with the credentials given so far, and the
+                                // file is deleted once, after the last try.
+                                try
                                 {
-
-
-                                    try
+                                    while (!success)
                                     {
-                                        HttpWebResponse response = (HttpWebResponse)myReq.GetResponse();
-                                        success = true;
-                                    }
-                                    catch (WebException webEx)
-                                    {
-                                        if (iTries == 3)
+                                        HttpWebRequest myReq = (HttpWebRequest)WebRequest.Create(strWebSite + "/" + strFileName);
+                                        myReq.Method = "Get";
+                                        // Each attempt times out after 10 seconds.
+                                        myReq.Timeout = 10000;
+                                        myReq.Credentials = credentials;
+
+                                        try
                                         {
-                                            throw webEx;
+                                            HttpWebResponse response = (HttpWebResponse)myReq.GetResponse();
+                                            response.Close();
+                                            success = true;
                                         }
-                                        iTries++;
-
-                                        if (webEx.Status == WebExceptionStatus.ProtocolError)
+                                        catch (WebException webEx)
                                         {
-                                            HttpWebResponse response = (HttpWebResponse)webEx.Response;
-
-                                            //Need to connect to the website
-                                            if (response.StatusCode == HttpStatusCode.Unauthorized)
+                                            if (iTries == 3)
                                             {
-                                                Nullable<bool> result = null;
-                                                // Invoke blocks the worker until the dialog closes
-                                                // on the UI thread. That way result and Credentials
-                                                // are both set before the check below.
-                                                _dispatch.Invoke(new Action(() =>
-                                                {
-                                                    Wpf.Controls.LoginDialogBox oDlg = new Wpf.Controls.LoginDialogBox();
-                                                    oDlg.Owner = _owner;
-                                                    oDlg.TextDescription = string.Format(Properties.Resources.ConnectToSite, strWebSite);
-                                                    result = oDlg.ShowDialog();
-                                                    myReq.Credentials = oDlg.GetCredential();
+                                                throw webEx;
+                                            }
+                                            iTries++;
 
-                                                }));
-                                                if (result.HasValue == false || result.Value == false)
-                                                    throw new Exception(String.Format(Properties.Resources.CannotConnectToSite, strWebSite));
+                                            if (webEx.Status == WebExceptionStatus.ProtocolError)
+                                            {
+                                                HttpWebResponse response = (HttpWebResponse)webEx.Response;
+                                                HttpStatusCode statusCode = response.StatusCode;
+                                                response.Close();
+
+                                                //Need to connect to the website
+                                                if (statusCode == HttpStatusCode.Unauthorized)
+                                                {
+                                                    Nullable<bool> result = null;
+                                                    // Invoke blocks the worker until the dialog closes
+                                                    // on the UI thread. That way result and credentials
+                                                    // are both set before the check below.
+                                                    _dispatch.Invoke(new Action(() =>
+                                                    {
+                                                        Wpf.Controls.LoginDialogBox oDlg = new Wpf.Controls.LoginDialogBox();
+                                                        oDlg.Owner = _owner;
+                                                        oDlg.TextDescription = string.Format(Properties.Resources.ConnectToSite, strWebSite);
+                                                        result = oDlg.ShowDialog();
+                                                        credentials = oDlg.GetCredential();
+
+                                                    }));
+                                                    if (result.HasValue == false || result.Value == false)
+                                                        throw new Exception(String.Format(Properties.Resources.CannotConnectToSite, strWebSite));
+                                                }
                                             }
                                         }
                                     }
-                                    finally
-                                    {
-                                        exTP.Delete(strServerFilPath);
-                                    }
+                                }
+                                finally
+                                {
+                                    exTP.Delete(strServerFilPath);
                                 }
 
                             }

@@ -1,0 +1,26 @@
+using System;
+using System.Net;
+
+namespace Zennevia.Net
+{
+    /// <summary>
+    /// The reply of an HttpWebRequestHelper request
+    /// </summary>
+    public class HttpResponseCompleteEventArgs : EventArgs
+    {
+        /// <summary>
+        /// Gets the body of the reply
+        /// </summary>
+        public string Response { get; internal set; }
+
+        /// <summary>
+        /// Gets the status code of the reply, 0 when no reply came
+        /// </summary>
+        public HttpStatusCode StatusCode { get; internal set; }
+
+        /// <summary>
+        /// Gets the error of the request, null on success
+        /// </summary>
+        public Exception Error { get; internal set; }
+    }
+}
