@@ -19,7 +19,7 @@ namespace RendaLin
     /// <summary>
     /// Interaction logic for App.xaml
     /// </summary>
-    public partial class App : Application
+    public partial class App : System.Windows.Application
     {
         #region const
 
@@ -44,7 +44,7 @@ namespace RendaLin
         protected override void OnStartup(StartupEventArgs e)
         {
             // Only the first copy, identified by the fixed application GUID, gets past this check;
-            // a second copy skips startup and creates no window.
+            // a second copy hands its command line over, creates no window and shuts down.
             if (SingleInstanceApp.CanStart(_appGuid))
             {
                 base.OnStartup(e);
@@ -63,6 +63,8 @@ namespace RendaLin
                 // main window closes.
                 ShutdownMode = System.Windows.ShutdownMode.OnMainWindowClose;
             }
+            else
+                Shutdown();
         }
 
         /// <summary>

@@ -45,8 +45,11 @@ namespace RendaLin
                     {
                         WindowStyle = (Style)Application.Current.FindResource("WindowTemplate"),
                     });
+                // The Center documents live in an AvalonDock pane, itself a Selector.
+                regionAdapterMappings.RegisterMapping(typeof(AvalonDock.DocumentPane),
+                    new DocumentPaneRegionAdapter(Container.TryResolve<IRegionBehaviorFactory>()));
             }
-            // The base mappings are still added after the Window mapping.
+            // The base mappings are still added after the Window and DocumentPane mappings.
             return base.ConfigureRegionAdapterMappings();
         }
 

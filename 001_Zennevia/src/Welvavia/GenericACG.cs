@@ -424,8 +424,8 @@ namespace Welvavia
 			string rc = tmpBase.extractStringWithBaseChars ("0123456789");
 			StringBuilder sNumbers = new StringBuilder ();
 			
-			// Pad with 0
-			rc = rc.PadLeft (mNumberLength, '0');
+			// Pad with 0 to a whole number of groups
+			rc = rc.PadLeft ((rc.Length + mNumberLength - 1) / mNumberLength * mNumberLength, '0');
 
 			// Decode Numbers from ACG_NUMBERS_MODES
 			if (mNumberModes.Length < rc.Length / mNumberLength)

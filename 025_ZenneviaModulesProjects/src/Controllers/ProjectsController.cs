@@ -14,6 +14,8 @@ using Unity;
 using Zennevia.Modules.Projects.Services;
 using Zennevia.Modules.Projects.Models;
 using Zennevia.Composite.Infrastructure;
+using System.IO;
+using Microsoft.Practices.EnterpriseLibrary.Logging;
 
 namespace Zennevia.Modules.Projects.Controllers
 {
@@ -131,15 +133,47 @@ namespace Zennevia.Modules.Projects.Controllers
             CreateViewModel(_projectsManager.New(), null);
         }
 
+        /// <summary>
+        /// Opens the file named by the action, or the file the user picks when there is no action
+        /// (File > Open, Ctrl+O) or it asks for a dialog. A file already open is only made active.
+        /// </summary>
         public virtual void Open(OpenAction openAction)
         {
-          
+            string path = (openAction == null || openAction.Action == OpenActionEnum.OpenDialog)
+                ? AskOpenPath()
+                : openAction.Params[0] as string;
 
+            // No file named (a start without a document) or a file that is gone: nothing to open.
+            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+                return;
 
+            if (_projectsManager.IsOpen(path))
+            {
+                IProjectViewModel openedViewModel = _listVM.FirstOrDefault(vm => vm.Project != null && vm.Project.FileName == path);
+                if (openedViewModel != null)
+                    openedViewModel.IsActive = true;
+                return;
+            }
 
+            IProject project = _projectsManager.New();
+            CreateViewModel(project, Path.GetFileName(path));
+            if (ActiveViewModel != null && ActiveViewModel.Project == project)
+                OpenInViewModel(ActiveViewModel, path);
+        }
 
+        /// <summary>
+        /// Asks the user for the file to open; null when none is chosen. The base has no dialog.
+        /// </summary>
+        protected virtual string AskOpenPath()
+        {
+            return null;
+        }
 
-
+        /// <summary>
+        /// Loads the file into the new document's view model. The base loads nothing.
+        /// </summary>
+        protected virtual void OpenInViewModel(IProjectViewModel viewModel, string path)
+        {
         }
 
         /// <summary>
@@ -149,8 +183,8 @@ namespace Zennevia.Modules.Projects.Controllers
         protected virtual void CreateViewModel(IProject project, string projectName)
         {
 
-            // Any failure while resolving or adding the view is swallowed; steps already done,
-            // such as adding to the list, are not undone.
+            // Any failure while resolving or adding the view is logged and swallowed; steps already
+            // done, such as adding to the list, are not undone.
             try
             {
 
@@ -174,8 +208,9 @@ namespace Zennevia.Modules.Projects.Controllers
 
                 mainRegion.Add(view);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.Write(string.Format("ProjectsController.CreateViewModel error : {0}{1}{2}", ex.Message, Environment.NewLine, ex.StackTrace));
             }
         }
 

@@ -14,11 +14,9 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Deployment.Application;
-using Zennevia.Windows.Wpf.Controls;
 using System.Windows.Navigation;
 using Zennevia.Net;
 using System.Diagnostics;
-using Zennevia.Themes;
 using Zennevia.Activation.Properties;
 using Zennevia.Patterns;
 using Zennevia.Windows;
@@ -47,6 +45,7 @@ namespace Zennevia.Activation
         internal static string volumeSerial;
         private static string _applicationHashString;
         private static string _email;
+        private static string _activationCode;
 
         public static event EventHandler<ActivationArgs> ActivationProcessed;
 
@@ -271,8 +270,8 @@ namespace Zennevia.Activation
                 // Posts the code, the e-mail, the application id, the major version and the
                 // Windows user name to the activation path under the configured base URL.
                 HttpWebRequestHelper helper = new HttpWebRequestHelper(
-                    new Uri(Zennevia.Activation.Properties.Settings.Default.ActivationUrl),
-                    "aqd/aqdaccount/activation",
+                    new Uri(new Uri(Zennevia.Activation.Properties.Settings.Default.ActivationUrl), "aqd/aqdaccount/activation"),
+                    "POST",
                     new KeyValuePair<string, string>("code", activationCode),
                     new KeyValuePair<string, string>("email", email),
                     new KeyValuePair<string, string>("appid", Windows.Application.Id),
@@ -283,9 +282,10 @@ namespace Zennevia.Activation
                 if (!string.IsNullOrEmpty(oldSerial))
                     helper.PostValues.Add("serial", oldSerial);
 
-                // Stored before the request starts, so the e-mail is available when the response
-                // arrives.
+                // Stored before the request starts, so the e-mail and the code are available when
+                // the response arrives.
                 Email = email;
+                _activationCode = activationCode;
 
                 // A new handler is attached on each call to a new helper, and the response is
                 // marshalled to the UI thread.
@@ -314,8 +314,8 @@ namespace Zennevia.Activation
         private static string _activationHash;
         /// <summary>
         /// Must be set before any offline check, since it creates the decoder used by
-        /// OnActivationBackgroundWorkHandle. The value must be Base64 of UTF-16 text, or
-        /// FormatException is thrown.
+        /// OnActivationBackgroundWorkHandle. A value that is not Base64 of UTF-16 text is kept
+        /// but leaves no decoder, so every offline check then fails.
         /// </summary>
         public static string ActivationKey
         {
@@ -323,7 +323,15 @@ namespace Zennevia.Activation
             set
             {
                 _activationHash = value;
-                _aquaCrypto = new Welvavia.GenericACG(System.Text.Encoding.Unicode.GetString(System.Convert.FromBase64String(_activationHash)));
+                try
+                {
+                    _aquaCrypto = new Welvavia.GenericACG(System.Text.Encoding.Unicode.GetString(System.Convert.FromBase64String(_activationHash)));
+                }
+                catch (FormatException ex)
+                {
+                    _aquaCrypto = null;
+                    Logger.Write(string.Format("Licence.ActivationKey error : {0}{1}{2}", ex.Message, Environment.NewLine, ex.StackTrace));
+                }
             }
         }
 
@@ -353,9 +361,9 @@ namespace Zennevia.Activation
         }
 
         /// <summary>
-        /// Runs on the BackgroundWorker thread. The code must carry both "user" and "exp" fields,
-        /// and the user seed must match the e-mail. Only an expiry that decodes to 0 is saved as an
-        /// activation.
+        /// Runs on the BackgroundWorker thread. The code must carry both "Name" and "Expires"
+        /// fields, and the user seed must match the e-mail. Only an expiry that decodes to 0 is
+        /// saved as an activation.
         /// </summary>
         private static void OnActivationBackgroundWorkHandle(string aquaCryptoKey, string email)
         {
@@ -365,6 +373,7 @@ namespace Zennevia.Activation
             String actMessage = Resources.ActivationKeyError;
             String actComment = Resources.ActivationKeyErrorComment;
             TaskDialog td = null;
+            Product foundProduct = null;
 
             try
             {
@@ -376,11 +385,11 @@ namespace Zennevia.Activation
                 // An empty or null result leaves the default key-error message.
                 if (myDictionary != null && myDictionary.Count>0)
                 {
-                    if (myDictionary.ContainsKey("user"))
-                        aquaEmail = myDictionary["user"];
+                    if (myDictionary.ContainsKey("Name"))
+                        aquaEmail = myDictionary["Name"];
 
-                    if (myDictionary.ContainsKey("exp"))
-                      aquaExpiration = myDictionary["exp"];
+                    if (myDictionary.ContainsKey("Expires"))
+                      aquaExpiration = myDictionary["Expires"];
 
                     // When either field is missing, the code is checked only to see whether it
                     // belongs to another product. Whatever the outcome, nothing is saved.
@@ -392,53 +401,20 @@ namespace Zennevia.Activation
                         var prods = Products.Where(item => serialPrefix == item.Key).Select(s => s.Value);
                         if (prods.Count() > 0)
                         {
-                            Product foundProduct = prods.First();
+                            foundProduct = prods.First();
                             if (foundProduct.Name != _applicationHashString)
                             {
-                                // These UI objects are built on the worker thread.
-                                TextBlock commentTextBlock = new TextBlock();
-                                commentTextBlock.Foreground = (System.Windows.Media.Brush)System.Windows.Application.Current.TryFindResource(Zennevia.Wpf.Themes.ResourcesKeys.NormalTextBrush);
-                                commentTextBlock.Text = string.Format(Zennevia.Activation.Properties.Resources.BadApplicationActivationCodeComment, Windows.Application.MajorVersionedName, foundProduct.Name);
-
-                                Hyperlink downloadHyperlink = new Hyperlink();
-                                downloadHyperlink.NavigateUri = foundProduct.DownloadUrl;
-                                TextBlock downloadTextBlock = new TextBlock();
-                                downloadTextBlock.Text = string.Format(Zennevia.Activation.Properties.Resources.DownloadApplication, foundProduct.Name);
-                                downloadHyperlink.Inlines.Add(downloadTextBlock);
-                                downloadHyperlink.RequestNavigate += new RequestNavigateEventHandler(OnHyperlinkNavigateHandle);
-
-                                Hyperlink buyHyperlink = new Hyperlink();
-                                buyHyperlink.NavigateUri = new Uri(Zennevia.Activation.Properties.Resources.BuyUrl);
-                                TextBlock buyTextBlock = new TextBlock();
-                                buyTextBlock.Text = string.Format(Zennevia.Activation.Properties.Resources.BuyApplication, Windows.Application.MajorVersionedName);
-                                buyHyperlink.Inlines.Add(buyTextBlock);
-                                buyHyperlink.RequestNavigate += new RequestNavigateEventHandler(OnHyperlinkNavigateHandle);
-
-                                commentTextBlock.Inlines.Add(new LineBreak());
-                                commentTextBlock.Inlines.Add(new LineBreak());
-                                commentTextBlock.Inlines.Add(downloadHyperlink);
-                                // Places the "or" text between the download link and the buy link.
-                                commentTextBlock.Inlines.Add(Zennevia.Activation.Properties.Resources.Or);
-                                commentTextBlock.Inlines.Add(buyHyperlink);
-
-                                td = new TaskDialog();
-                                td.Content = commentTextBlock;
-                                td.TaskDialogButton = TaskDialogButton.OK;
-                                td.Header = Zennevia.Activation.Properties.Resources.BadApplication;
-                                td.HeaderIcon = TaskDialogIcon.Warning;
-                                td.TaskDialogWindow.Title = Zennevia.Activation.Properties.Resources.BadApplicationTitle;
-                                td.Show();
-
-                                // Not Failed, so the generic error dialog in finally is skipped.
+                                // Not Failed, so the generic error dialog in finally is skipped; the
+                                // dialog naming the product is built there, on the UI thread.
                                 enumResult = ActivationEnum.BadApplication;
                             }
                         }
                     }
                     else
                     {
-                        // The seed derived from the entered e-mail must equal the "user" field
+                        // The seed derived from the entered e-mail must equal the "Name" field
                         // taken from the code.
-                        string testAquaEmail = _aquaCrypto.GetUserSeedForName(null, email);
+                        string testAquaEmail = _aquaCrypto.GetUserSeedForName(null, email, null);
 
                         // BadAddress is not Failed, so no dialog follows for this result.
                         if (aquaEmail != testAquaEmail)
@@ -482,9 +458,45 @@ namespace Zennevia.Activation
             finally 
             {
                 // Runs even after an exception, and blocks the worker until the UI thread has
-                // shown any dialog and reset the deployment settings.
+                // shown any dialog, reset the deployment settings and raised ActivationProcessed.
                 System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (enumResult == ActivationEnum.BadApplication)
+                    {
+                        // These UI objects are built on the UI thread.
+                        TextBlock commentTextBlock = new TextBlock();
+                        commentTextBlock.Foreground = (System.Windows.Media.Brush)System.Windows.Application.Current.TryFindResource(Zennevia.Wpf.Themes.ResourcesKeys.NormalTextBrush);
+                        commentTextBlock.Text = string.Format(Zennevia.Activation.Properties.Resources.BadApplicationActivationCodeComment, Windows.Application.MajorVersionedName, foundProduct.Name);
+
+                        Hyperlink downloadHyperlink = new Hyperlink();
+                        downloadHyperlink.NavigateUri = foundProduct.DownloadUrl;
+                        TextBlock downloadTextBlock = new TextBlock();
+                        downloadTextBlock.Text = string.Format(Zennevia.Activation.Properties.Resources.DownloadApplication, foundProduct.Name);
+                        downloadHyperlink.Inlines.Add(downloadTextBlock);
+                        downloadHyperlink.RequestNavigate += new RequestNavigateEventHandler(OnHyperlinkNavigateHandle);
+
+                        Hyperlink buyHyperlink = new Hyperlink();
+                        buyHyperlink.NavigateUri = new Uri(Zennevia.Activation.Properties.Resources.BuyUrl);
+                        TextBlock buyTextBlock = new TextBlock();
+                        buyTextBlock.Text = string.Format(Zennevia.Activation.Properties.Resources.BuyApplication, Windows.Application.MajorVersionedName);
+                        buyHyperlink.Inlines.Add(buyTextBlock);
+                        buyHyperlink.RequestNavigate += new RequestNavigateEventHandler(OnHyperlinkNavigateHandle);
+
+                        commentTextBlock.Inlines.Add(new LineBreak());
+                        commentTextBlock.Inlines.Add(new LineBreak());
+                        commentTextBlock.Inlines.Add(downloadHyperlink);
+                        // Places the "or" text between the download link and the buy link.
+                        commentTextBlock.Inlines.Add(Zennevia.Activation.Properties.Resources.Or);
+                        commentTextBlock.Inlines.Add(buyHyperlink);
+
+                        td = new TaskDialog();
+                        td.Content = commentTextBlock;
+                        td.TaskDialogButton = TaskDialogButton.OK;
+                        td.Header = Zennevia.Activation.Properties.Resources.BadApplication;
+                        td.HeaderIcon = TaskDialogIcon.Warning;
+                        td.TaskDialogWindow.Title = Zennevia.Activation.Properties.Resources.BadApplicationTitle;
+                        td.Show();
+                    }
                     if (enumResult == ActivationEnum.Failed)
                     {
                         td = new TaskDialog();
@@ -497,6 +509,7 @@ namespace Zennevia.Activation
                     }
                     // Reset Settings.
                     Deployment.Local.Reset();
+                    RaiseActivationProcessed(enumResult);
                 }), null);
             }
         }

@@ -1,0 +1,104 @@
+namespace Zennevia.Deployment.Properties {
+    /// <summary>
+    ///   Une classe de ressource fortement typée destinée, entre autres, à la consultation des chaînes localisées.
+    /// </summary>
+    // Cette classe a été générée automatiquement par la classe StronglyTypedResourceBuilder
+    // à l'aide d'un outil, tel que ResGen ou Visual Studio.
+    // Pour ajouter ou supprimer un membre, modifiez votre fichier .ResX, puis réexécutez ResGen
+    // avec l'option /str ou régénérez votre projet VS.
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class Resources {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal Resources() {
+        }
+        
+        /// <summary>
+        ///   Retourne l'instance ResourceManager mise en cache utilisée par cette classe.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Zennevia.Deployment.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///   Remplace la propriété CurrentUICulture du thread actuel pour toutes
+        ///   les recherches de ressource à l'aide de cette classe de ressource fortement typée.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        internal static string UpdateProblem {
+            get {
+                return ResourceManager.GetString("UpdateProblem", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateSucceed {
+            get {
+                return ResourceManager.GetString("UpdateSucceed", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateSucceedQuestion {
+            get {
+                return ResourceManager.GetString("UpdateSucceedQuestion", resourceCulture);
+            }
+        }
+        
+        internal static string NoUpdateAvailable {
+            get {
+                return ResourceManager.GetString("NoUpdateAvailable", resourceCulture);
+            }
+        }
+        
+        internal static string NotDeployedViaClickOnce {
+            get {
+                return ResourceManager.GetString("NotDeployedViaClickOnce", resourceCulture);
+            }
+        }
+        
+        internal static string ClickOnceProblemDownload {
+            get {
+                return ResourceManager.GetString("ClickOnceProblemDownload", resourceCulture);
+            }
+        }
+        
+        internal static string ClickOnceProblem {
+            get {
+                return ResourceManager.GetString("ClickOnceProblem", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateAvailable {
+            get {
+                return ResourceManager.GetString("UpdateAvailable", resourceCulture);
+            }
+        }
+        
+        internal static string UpdateAvailableQuestion {
+            get {
+                return ResourceManager.GetString("UpdateAvailableQuestion", resourceCulture);
+            }
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Collections;
+using System.Linq;
+using Microsoft.Practices.Composite.Events;
+using Unity;
+using Xunit;
+using Zennevia.Composite.Infrastructure;
+using Zennevia.Deployment;
+using Zennevia.Modules.Menu.ViewModels;
+using Zennevia.Modules.Projects.Models;
+using Zennevia.Modules.Projects.Services;
+
+namespace Zennevia.Tests
+{
+    // RendaLin start: command line (008), shared events (031), menu (028), projects manager (025);
+    // gaps/07-rendalin-start.md, "Tests that can run under Mono".
+    public class StartTests
+    {
+        [Theory]
+        [InlineData(new[] { @"/Rdl:C:\a b.mrz" }, @"/Rdl=C:\a b.mrz")]
+        [InlineData(new[] { "/a:b:c" }, "/a=b:c")]
+        [InlineData(new[] { "/a:1", "/a:2" }, "/a=2")]
+        [InlineData(new string[0], "")]
+        [InlineData(null, null)]
+        public void CommandLineIsReadAsNamedValues(string[] args, string expected)
+        {
+            Hashtable parsed = AppDeployment.ParseCommandLineArguments(args);
+
+            Assert.Equal(expected, parsed == null ? null : string.Join(" ", parsed.Keys.Cast<string>().Select(key => key + "=" + parsed[key])));
+        }
+
+        [Fact]
+        public void BarePathOnTheCommandLineIsRefused()
+        {
+            Assert.Throws<ArgumentException>(() => AppDeployment.ParseCommandLineArguments(new[] { @"C:\x.mrz" }));
+        }
+
+        // 017 publishes NewEvent<Size?> while the controllers listen to NewEvent<object>.
+        [Fact]
+        public void OpenEventDeliversItsActionAndNewEventsDifferByPayload()
+        {
+            EventAggregator aggregator = new EventAggregator();
+            OpenAction received = null;
+            object created = "nothing";
+            aggregator.GetEvent<OpenEvent>().Subscribe(action => received = action, true);
+            aggregator.GetEvent<NewEvent<object>>().Subscribe(payload => created = payload, true);
+            OpenAction sent = new OpenAction { Action = OpenActionEnum.OpenDocument, Params = new object[] { "a.mrz" } };
+
+            aggregator.GetEvent<OpenEvent>().Publish(sent);
+            aggregator.GetEvent<NewEvent<System.Windows.Size?>>().Publish(new System.Windows.Size(1, 1));
+
+            Assert.Same(sent, received);
+            Assert.Equal("nothing", created);
+        }
+
+        // The entries are built without filling their MenuItems: the menu recurses into them.
+        [Fact]
+        public void MenusWithTheSameIdShareOneTopItem()
+        {
+            EventAggregator aggregator = new EventAggregator();
+            MenuViewModel menu = new MenuViewModel(aggregator);
+            MenuItemData file = new MenuItemData { Id = "File", Name = "File" };
+            file.MenuItems.Add(new MenuItemData { Id = "New", Name = "New" });
+            file.MenuItems.Add(new MenuItemData { IsSeparator = true });
+            MenuItemData view = new MenuItemData { Id = "View", Name = "View" };
+            MenuItemData moreFile = new MenuItemData { Id = "File", Name = "Other" };
+            moreFile.MenuItems.Add(new MenuItemData { Id = "Open", Name = "Open" });
+
+            foreach (MenuItemData published in new[] { file, view, moreFile })
+                aggregator.GetEvent<MenuActionEvent>().Publish(published);
+
+            Assert.Equal(new[] { "File", "View" }, menu.MenuItems.Select(item => item.Name));
+            Assert.Equal(new[] { "New", null, "Open" }, menu.MenuItems[0].MenuItemsViewModel.Cast<MenuItemViewModel>().Select(item => item.Id));
+        }
+
+        private class Project : IProject
+        {
+            public string FileName { get; set; }
+            public string ProjectDirectory { get; set; }
+            public Guid Id { get; set; } = Guid.NewGuid();
+            public string Name { get; set; }
+            public int Closed;
+
+            public void Save()
+            {
+            }
+
+            public void Save(string fileName)
+            {
+            }
+
+            public void Close()
+            {
+                Closed++;
+            }
+        }
+
+        private class Manager : ProjectsManager
+        {
+            public Manager(IUnityContainer container)
+                : base(container)
+            {
+            }
+        }
+
+        [Fact]
+        public void ProjectsManagerKeepsTheOpenProjects()
+        {
+            UnityContainer container = new UnityContainer();
+            container.RegisterType<IProject, Project>();
+            Manager manager = new Manager(container);
+            IProject first = manager.New();
+            IProject second = manager.New();
+            first.FileName = "a.mrz";
+
+            Assert.Same(first, manager.Projects[first.Id]);
+            Assert.True(manager.IsOpen("a.mrz"));
+            Assert.False(manager.IsOpen("b.mrz"));
+
+            manager.CurrentProject = first;
+            manager.Close(first);
+            Assert.False(manager.IsOpen("a.mrz"));
+            Assert.Null(manager.CurrentProject);
+
+            manager.CurrentProject = second;
+            manager.CloseAll();
+            Assert.Empty(manager.Projects);
+            Assert.Null(manager.CurrentProject);
+            Assert.Equal(1, ((Project)second).Closed);
+        }
+    }
+}
