@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace Zennevia.MediaManager
 {
     /// <summary>
@@ -14,5 +16,13 @@ namespace Zennevia.MediaManager
         /// Initializes a new instance of the <see cref="LightRoomSource"/> class.
         /// </summary>
         public LightRoomSource(string name) : base(name) { ; }
+
+        /// <summary>
+        /// The root is the "Lightroom" folder, which GetFolders returns last.
+        /// </summary>
+        public override Zennevia.IO.IShellFolder GetRootFolder()
+        {
+            return GetFolders().LastOrDefault();
+        }
     }
 }

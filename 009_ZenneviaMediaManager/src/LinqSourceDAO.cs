@@ -1,4 +1,3 @@
-using Zennevia.Data;
 using Zennevia.IO;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;

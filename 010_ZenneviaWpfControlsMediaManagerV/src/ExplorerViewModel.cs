@@ -17,7 +17,6 @@ using Zennevia.IO;
 using Zennevia.DataVirtualization;
 using System.Threading;
 using Zennevia.Collections;
-using Zennevia.Wpf.Messaging;
 using Zennevia.MediaManager.IO;
 
 namespace Zennevia.Wpf.Controls.MediaManager.ViewModels

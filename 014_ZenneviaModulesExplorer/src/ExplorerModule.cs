@@ -2,13 +2,10 @@ using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
 using Unity;
-using Zennevia.Composite.Infrastructure.Events;
 using Zennevia.Modules.Explorer.ViewModels;
 using Zennevia.Modules.Explorer.Views;
 using Zennevia.Splash;
 using System.Windows;
-using Zennevia.MetaData;
-using Zennevia.Composite.Infrastructure.Explorer;
 
 namespace Zennevia.Modules.Explorer
 {

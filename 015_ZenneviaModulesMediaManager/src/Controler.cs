@@ -1,6 +1,5 @@
 using System;
 using Zennevia.Composite.Infrastructure;
-using Zennevia.Diagnostics;
 using Zennevia.Wpf.Controls.MediaManager.ViewModels;
 using Microsoft.Practices.Composite.Presentation.Events;
 using Microsoft.Practices.Composite.Events;

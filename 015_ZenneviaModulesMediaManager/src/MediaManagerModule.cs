@@ -56,6 +56,7 @@ namespace Zennevia.Modules.MediaManager
 
             // Get the MediaManager
             MediaManagerControl view = _container.Resolve<MediaManagerControl>();
+            view.DataContext = _container.Resolve<IControler>();
 
             // Add the View in the Region
             IRegion region = _regionManager.Regions[Settings.Default.RegionName];

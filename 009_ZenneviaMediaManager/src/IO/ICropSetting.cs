@@ -1,4 +1,3 @@
-using Zennevia.Data;
 using System;
 using System.ComponentModel;
 using System.Xml.Serialization;

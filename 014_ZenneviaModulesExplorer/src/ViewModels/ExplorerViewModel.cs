@@ -533,7 +533,7 @@ namespace Zennevia.Modules.Explorer.ViewModels
             {
                 try
                 {
-                    BitmapSource b = fi.Thumbnail.BitmapSource;
+                    var b = fi.Thumbnail.BitmapSource;
                 }
                 catch (Exception e)
                 {

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using Zennevia.Composite.Infrastructure.ViewModels;
 using Zennevia.IO;
 using System.Windows.Input;
 using Zennevia.DataVirtualization;

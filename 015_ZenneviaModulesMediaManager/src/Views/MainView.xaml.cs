@@ -56,6 +56,25 @@ namespace Zennevia.Modules.MediaManager.Views
             Application.Current.MainWindow.InputBindings.Add(kb);
         }
 
+        /// <summary>
+        /// The shortcut that shows or hides the panel.
+        /// </summary>
+        public KeyGesture KeyGesture
+        {
+            get { return new KeyGesture(Key.E, ModifierKeys.Control | ModifierKeys.Shift); }
+        }
+
+        /// <summary>
+        /// Shows the panel when it is hidden, hides it otherwise.
+        /// </summary>
+        public void ShowHide()
+        {
+            if (State == DockableContentState.Hidden)
+                Show();
+            else
+                Hide();
+        }
+
         protected override void OnLostKeyboardFocus(System.Windows.Input.KeyboardFocusChangedEventArgs e)
         {
             base.OnLostKeyboardFocus(e);

@@ -322,7 +322,7 @@ namespace Zennevia.Modules.Medias.ViewModels
 
         protected void SelectMedia(IMedia media)
         {
-           
+            SelectedMedia = media;
         }
 
         protected void DeleteMedia(IMedia media)

@@ -37,6 +37,17 @@ namespace Zennevia.Modules.Medias.Views
 
         }
 
+        /// <summary>
+        /// Shows the panel when it is hidden, hides it otherwise.
+        /// </summary>
+        public void ShowHide()
+        {
+            if (State == DockableContentState.Hidden)
+                Show();
+            else
+                Hide();
+        }
+
         #region Implementation of IMainView
 
         /// <summary>

@@ -90,7 +90,7 @@ namespace Zennevia.MediaManager.DataAccessLayer.FileSystem
                         WshShellClass wsh = new WshShellClass();
                         // Shortcuts with an empty target are dropped, so shortcuts to non-file
                         // items do not appear. Targets that are files, or that no longer exist,
-                        // are left for BuildFolder to handle.
+                        // are dropped below.
                         var links = from linkInfo in parentDirectory.GetFilesSafe("*.lnk")
                                     select new { info = linkInfo, shortcut = (IWshShortcut)wsh.CreateShortcut(linkInfo.FullName) } into c
                                     where c.shortcut.TargetPath != string.Empty
@@ -99,6 +99,7 @@ namespace Zennevia.MediaManager.DataAccessLayer.FileSystem
                         // Real subfolders and shortcut targets are merged and sorted by full path,
                         // so the order does not depend on the enumeration order of the disk.
                         var childsFolder = from d in parentDirectory.GetDirectoriesSafe().Union(links)
+                                           where d.Exists
                                            orderby d.FullName
                                            select BuildFolder(d, folder);
 

@@ -8,7 +8,6 @@ using Zennevia.MediaManager.Properties;
 using Zennevia.MediaManager.DataAccessLayer.ADONet;
 
 using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
-using Zennevia.MediaManager.DataAccessLayer.ADONet.CommandBuilder;
 using Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite.LightRoom2;
 using Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite.LightRoom;
 namespace Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite
@@ -121,7 +120,7 @@ namespace Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite
                 throw new ArgumentException("Params table is empty");
             }
             string connectionString = param[0] as string;
-            if (connectionString != string.Empty || connectionString != null)
+            if (!string.IsNullOrEmpty(connectionString))
             {
                 try
                 {

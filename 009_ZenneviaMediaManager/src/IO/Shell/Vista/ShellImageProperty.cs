@@ -1,6 +1,6 @@
 using Zennevia.IO;
 using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem.ShellProperties;
+using static Microsoft.WindowsAPICodePack.Shell.PropertySystem.ShellProperties;
 using System;
 using System.Windows;
 

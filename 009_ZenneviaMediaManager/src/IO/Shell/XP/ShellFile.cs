@@ -67,7 +67,7 @@ namespace Zennevia.MediaManager.IO.Shell.XP
         {
             get
             {
-                return File.GetCreationTime(_path);
+                return System.IO.File.GetCreationTime(_path);
             }
         }
 

@@ -63,16 +63,9 @@ namespace Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite.LightRoom2
 			dt = _db.GetDataTable(query.ToString(), new List<DbParameter>() { param });
 
 			// Rows are fetched now, but shell files are built and filtered only when the result is
-			// enumerated, and again on each enumeration. Text in rating or captureTime that cannot
-			// be parsed throws at that point.
+			// enumerated, and again on each enumeration.
 			IEnumerable<IShellFile> list = (from file in dt.Rows.Cast<DataRow>()
 				  let name = file["stackParent_fileName"].ToString()
-				  let strCaptureTime = file["captureTime"].ToString()
-				  let strRating = file["rating"].ToString()
-				  let rating = !string.IsNullOrEmpty(strRating) ? int.Parse(strRating) : 0
-				  let strDate = file["captureTime"].ToString()
-				  let creationTime = !string.IsNullOrEmpty(strDate) ? DateTime.SpecifyKind(DateTime.Parse(strDate), DateTimeKind.Utc) : DateTime.UtcNow
-				  let extension = Path.GetExtension(name).ToLower()
 				  select ShellFactory.Factory.CreateFile(folder.AbsolutePath + name) into newFile
 				  where filter(newFile)
 				  select newFile);

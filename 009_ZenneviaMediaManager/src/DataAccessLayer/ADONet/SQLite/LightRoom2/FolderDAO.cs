@@ -10,7 +10,6 @@ using Zennevia.Collections;
 using Zennevia.IO;
 using Zennevia.MediaManager;
 using Zennevia.MediaManager.IO;
-using Zennevia.MediaManager.DataAccessLayer.LightRoom;
 
 namespace Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite.LightRoom2
 {
@@ -118,13 +117,15 @@ namespace Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite.LightRoom2
             if (f == null)
                 yield break;
 
-            // Rebuilds the whole catalogue tree on every call and then copies the children of the
-            // node that equals f onto f.
-            foreach (IList<ITreeNode<IShellFolderData>> childrens in GetFolders().Where(folder => folder.Equals(f)).Select(folder => folder.Children))
+            // Rebuilds the whole catalogue tree on every call (read to the end first, so that each
+            // node has all its children) and then copies onto f the children of the node that
+            // equals f which f lacks.
+            foreach (IList<ITreeNode<IShellFolderData>> childrens in GetFolders().ToList().Where(folder => folder.Equals(f)).Select(folder => folder.Children))
             {
                 foreach (ITreeNode<IShellFolderData> child in childrens)
                 {
-                    f.Children.Add(child);
+                    if (!f.Children.Contains(child))
+                        f.Children.Add(child);
                     child.Parent = f;
 
                     yield return (IShellFolder)child;
@@ -134,10 +135,9 @@ namespace Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite.LightRoom2
 
         public IEnumerable<IShellFolder> GetFolders(IShellFolder f, SearchOption searchOption, PassThrough passThrough)
         {
-            // Count forces GetFolders(f) to run, so f's children are populated once before
+            // ToList runs GetFolders(f) once, so f's children are populated once before
             // PassThroughTree walks them.
-            IEnumerable<IShellFolder> folders = GetFolders(f);
-            int count = folders.Count();
+            IEnumerable<IShellFolder> folders = GetFolders(f).ToList();
 
             return AdvancedTreeNode<IShellFolderData>.PassThroughTree(folders, searchOption, passThrough, GetFolders);
         }

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
-using Zennevia.Configuration;
 
 namespace Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite.LightRoom2
 {
