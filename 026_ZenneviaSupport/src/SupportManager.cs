@@ -168,7 +168,7 @@ namespace Zennevia.Support
             // Skipping CanSend avoids endless recursion, since setting CanSend raises
             // PropertyChanged again.
             if (e.PropertyName != "CanSend")
-            CanSend = !(string.IsNullOrEmpty(Description) || string.IsNullOrEmpty(ShortSummary) || !_emailIsValid);
+            CanSend = !(string.IsNullOrEmpty(Description) || string.IsNullOrEmpty(ShortSummary) || !EMailIsValid);
         }
 
         #region Combo Ressources
@@ -272,7 +272,7 @@ namespace Zennevia.Support
             {
                 string tempPath = Path.GetTempPath();
                 string executablePath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                string logFilename = string.Format("{0}\\{1}.log", tempPath, Windows.Application.Name);
+                string logFilename = Path.Combine(tempPath, Windows.Application.Name + ".log");
                 string tmpLogFilename = logFilename + ".tmp";
                 try
                 {
@@ -315,7 +315,7 @@ namespace Zennevia.Support
                                       new KeyValuePair<string, string>(SupportToken.Locale, System.Globalization.CultureInfo.CurrentCulture.ToString()),
                                       new KeyValuePair<string, string>(SupportToken.Build, Zennevia.Windows.Application.Version.ToString(4)),
                                       new KeyValuePair<string, string>(SupportToken.OS, "Windows"),
-                                      new KeyValuePair<string, string>(SupportToken.OSVersion, OperatingSystem.Infos),
+                                      new KeyValuePair<string, string>(SupportToken.OSVersion, Zennevia.OperatingSystem.Infos),
                                       new KeyValuePair<string, string>(SupportToken.Platform, "Intel"),
                                       new KeyValuePair<string, string>(SupportToken.Mail, EMail),
                                       new KeyValuePair<string, string>(SupportToken.Priority, Priority.ToString()),
@@ -346,12 +346,17 @@ namespace Zennevia.Support
         }
 
         Regex regex = new Regex(@"^([a-zA-Z0-9_\-\.]+)@((\[[0-9]{1,3}\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([a-zA-Z0-9\-]+\.)+))([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$");
-        bool _emailIsValid;
 
         /// <summary>
-        /// Only EMail is validated. The result is cached in _emailIsValid, which CanSend reads, so
-        /// CanSend reflects the last validation run. An empty address returns no message but still
-        /// blocks sending.
+        /// Read by CanSend each time it is computed, so it always matches the current address.
+        /// </summary>
+        bool EMailIsValid
+        {
+            get { return !string.IsNullOrEmpty(EMail) && regex.IsMatch(EMail); }
+        }
+
+        /// <summary>
+        /// Only EMail is validated. An empty address returns no message but still blocks sending.
         /// </summary>
         public string this[string columnName]
         {
@@ -361,20 +366,11 @@ namespace Zennevia.Support
                 {
                     if (!string.IsNullOrEmpty(EMail))
                     {
-                        if (!regex.IsMatch(EMail))
+                        if (!EMailIsValid)
                         {
-                            _emailIsValid = false;
                             return Zennevia.Support.Properties.Resources.EmailNotValid;
                         }
-                        else
-                        {
-                            _emailIsValid = true;
-                        }
 
-                    }
-                    else
-                    {
-                        _emailIsValid = false; 
                     }
 
                 }
