@@ -8,6 +8,7 @@ namespace mshtml
     /// </summary>
     [ComImport]
     [Guid("332C4425-26CB-11D0-B483-00C04FD90119")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLDocument2 : IHTMLDocument
     {
         object bgColor {

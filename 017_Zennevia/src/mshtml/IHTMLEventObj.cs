@@ -8,6 +8,7 @@ namespace mshtml
     /// </summary>
     [ComImport]
     [Guid("3050F32D-98B5-11CF-BB82-00AA00BDCE0B")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLEventObj
     {
         object returnValue {

@@ -54,7 +54,7 @@ namespace Zennevia.Ave
                 }
                 else
                 {
-                    using (var fs = File.Open(file, FileMode.Open))
+                    using (var fs = File.Open(file, FileMode.Open, FileAccess.Read))
                     {
                         // Only the first 40960 bytes are hashed, so changes past that offset leave
                         // the fingerprint unchanged; a 100000-byte file contributes just its first

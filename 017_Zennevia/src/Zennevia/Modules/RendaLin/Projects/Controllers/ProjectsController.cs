@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using Zennevia.Collections;
 using Zennevia.IO;
-using Zennevia.Logs;
 using Zennevia.MediaManager.IO;
 using Zennevia.Modules.RendaLin.Projects.Models;
 using Zennevia.Modules.Projects.Controllers;
@@ -10,15 +9,23 @@ using Zennevia.Modules.Projects.Services;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
 using Microsoft.Practices.Composite.Regions;
+using Microsoft.Win32;
+using System.IO;
+using System.Windows;
 using Unity;
+using Zennevia.Composite.Infrastructure;
+using Zennevia.Modules.RendaLin.Projects.ViewModels;
+using Zennevia.Wpf.Commands;
+using Zennevia.Wpf.Controls;
 
 namespace Zennevia.Modules.RendaLin.Projects.Controllers
 {
     public class ProjectsController : Zennevia.Modules.Projects.Controllers.ProjectsController
     {
         /// <summary>
-        /// The base controller takes care of registrations and regions. This subclass only changes
-        /// how shell files are converted.
+        /// The base controller takes care of registrations, regions and the File menu. This
+        /// subclass changes how shell files are converted, opens and saves .mrz documents, starts
+        /// documents of a chosen size and adds the windows of this module to the menu.
         /// </summary>
         public ProjectsController(
             IUnityContainer container,
@@ -30,6 +37,139 @@ namespace Zennevia.Modules.RendaLin.Projects.Controllers
             // Registers RendaLinFileConverter for IShellFile at runtime, so every TypeDescriptor
             // lookup for that type in the process uses this converter from now on.
             TypeDescriptor.AddAttributes(typeof(IShellFile), new TypeConverterAttribute(typeof(RendaLinFileConverter)));
+
+            // A size chosen in the create window starts a document of that size once its page is
+            // loaded.
+            _eventAggregator.GetEvent<NewEvent<Size?>>().Subscribe(size =>
+            {
+                New();
+                var viewModel = ActiveViewModel as ViewModels.ProjectViewModel;
+                if (viewModel != null && size.HasValue)
+                {
+                    viewModel.NewOnReady(size.Value);
+                }
+            }, true);
+
+            MenuItemData file = new MenuItemData { Id = "File", Name = "File" };
+            file.MenuItems.Add(new MenuItemData { Id = "Create", Name = "New from...", Command = new DelegateCommand(ShowCreateWindow) });
+            file.MenuItems.Add(new MenuItemData { Id = "SaveAs", Name = "Save as...", Command = new DelegateCommand(() => Save(true)) });
+            file.MenuItems.Add(new MenuItemData { Id = "SaveAsTemplate", Name = "Save as template...", Command = new DelegateCommand(ShowCreateTemplateWindow) });
+            file.MenuItems.Add(new MenuItemData { Id = "Export", Name = "Export...", Command = new DelegateCommand(ShowExportWindow) });
+            _eventAggregator.GetEvent<MenuActionEvent>().Publish(file);
+
+            var help = new MenuItemData { Id = "Help", Name = "Help" };
+            help.MenuItems.Add(new MenuItemData { Id = "About", Name = "About", Command = new DelegateCommand(() =>
+                new Zennevia.Modules.RendaLin.AboutWindow { Owner = System.Windows.Application.Current.MainWindow }.ShowDialog()) });
+            help.MenuItems.Add(new MenuItemData { Id = "Support", Name = "Support", Command = new DelegateCommand(() =>
+                new Zennevia.Support.SupportDialog { Owner = System.Windows.Application.Current.MainWindow }.ShowDialog()) });
+            help.MenuItems.Add(new MenuItemData { Id = "CheckUpdates", Name = "Check for updates",
+                Command = new DelegateCommand(Zennevia.Deployment.AppDeployment.CheckUpdates) });
+            _eventAggregator.GetEvent<MenuActionEvent>().Publish(help);
+        }
+
+        private Views.CreateTemplateWindow _createTemplateWindow;
+        private Views.ExportView _exportView;
+
+        /// <summary>
+        /// Saves the active document in its file; a new document, or a read-only one such as a
+        /// template, asks for another file first.
+        /// </summary>
+        public override void Save()
+        {
+            var project = ActiveViewModel == null ? null : ActiveViewModel.Project as Models.IProject;
+            if (project != null)
+            {
+                Save(string.IsNullOrEmpty(project.FileName) || project.IsReadOnly);
+            }
+        }
+
+        private void Save(bool askPath)
+        {
+            var viewModel = ActiveViewModel as ViewModels.ProjectViewModel;
+            if (viewModel == null || viewModel.Project == null)
+            {
+                return;
+            }
+
+            string path = viewModel.Project.FileName;
+            if (askPath)
+            {
+                var dlg = new SaveFileDialog();
+                dlg.DefaultExt = ".mrz";
+                dlg.Filter = "MotionComposer documents (.mrz)|*.mrz";
+                dlg.InitialDirectory = Properties.Settings.Default.SaveOpenDirectory;
+                if (dlg.ShowDialog(System.Windows.Application.Current.MainWindow) != true)
+                {
+                    return;
+                }
+                path = dlg.FileName;
+            }
+
+            try
+            {
+                viewModel.Save(path);
+            }
+            catch (IOException ex)
+            {
+                // A read-only target brings the texts of its message in Data.
+                TaskDialog.Show(System.Windows.Application.Current.MainWindow, ex.Data["Title"] as string, ex.Data["Header"] as string, ex.Data["Comment"] as string, ex.Message, null, TaskDialogButton.OK, TaskDialogResult.OK, TaskDialogIcon.Error);
+            }
+        }
+
+        protected override string AskOpenPath()
+        {
+            var dlg = new OpenFileDialog();
+            dlg.Filter = "MotionComposer documents (.mrz)|*.mrz";
+            dlg.InitialDirectory = Properties.Settings.Default.SaveOpenDirectory;
+            return dlg.ShowDialog(System.Windows.Application.Current.MainWindow) == true ? dlg.FileName : null;
+        }
+
+        protected override void OpenInViewModel(Zennevia.Modules.Projects.ViewModels.IProjectViewModel viewModel, string path)
+        {
+            ((ViewModels.IProjectViewModel)viewModel).Open(path);
+        }
+
+        /// <summary>
+        /// The create window: a new document of a chosen size, a recent project or a template.
+        /// </summary>
+        private void ShowCreateWindow()
+        {
+            new Views.CreateWindow
+            {
+                DataContext = _container.Resolve<ICreateWindowViewModel>(),
+                Owner = System.Windows.Application.Current.MainWindow
+            }.ShowDialog();
+        }
+
+        /// <summary>
+        /// The template and export windows hide when closed, so one of each serves every document.
+        /// </summary>
+        private void ShowCreateTemplateWindow()
+        {
+            if (ActiveViewModel != null)
+            {
+                if (_createTemplateWindow == null)
+                {
+                    _createTemplateWindow = new Views.CreateTemplateWindow { Owner = System.Windows.Application.Current.MainWindow };
+                }
+                _createTemplateWindow.DataContext = ActiveViewModel;
+                _createTemplateWindow.Show();
+                _createTemplateWindow.Activate();
+            }
+        }
+
+        private void ShowExportWindow()
+        {
+            if (ActiveViewModel != null)
+            {
+                if (_exportView == null)
+                {
+                    _exportView = new Views.ExportView { Owner = System.Windows.Application.Current.MainWindow };
+                }
+                _exportView.DataContext = ActiveViewModel;
+                _exportView.Show();
+                _exportView.Activate();
+            }
         }
     }
 }

@@ -5,6 +5,7 @@ using Zennevia.Wpf.Drawing.Cropping;
 using System;
 using System.ComponentModel;
 using System.IO;
+using File = System.IO.File;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -202,6 +203,11 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
 
                     output = string.Format("{0}\\{1}{2}", outPutDir, name, ImageUtils.GetExtension(extension));
 
+                    if (!Directory.Exists(outPutDir))
+                    {
+                        Directory.CreateDirectory(outPutDir);
+                    }
+
                     if (croppedSource == null)
                     {
                         if (media.File.Extension == ".png" || media.File.Extension == ".jpg")
@@ -222,16 +228,12 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
                     }
 
                     BitmapEncoder encoder = CreateBitmapEncoder(extension);
-                    if (!Directory.Exists(outPutDir))
-                    {
-                        Directory.CreateDirectory(outPutDir);
-                    }
 
                     try
                     {
                         // IOExceptions are swallowed, so the returned path may point to a file
                         // that was not written.
-                        using (FileStream fileStream = new FileStream(output, FileMode.OpenOrCreate))
+                        using (FileStream fileStream = new FileStream(output, FileMode.Create))
                         {
                             encoder.Frames.Add(origFrame);
                             encoder.Save(fileStream);

@@ -5,12 +5,9 @@ using System.Linq;
 using Zennevia.Collections;
 using Zennevia.Events;
 using Zennevia.MediaManager.IO;
-using Zennevia.MediaManager.Presentation.IO;
-using Zennevia.MediaManager.Presentation.Services;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.IO;
-using Zennevia.Events;
 using System.Windows;
 
 namespace Zennevia.Modules.RendaLin.Projects.Models

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using File = System.IO.File;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
@@ -12,12 +13,10 @@ using Zennevia.IO.Packaging;
 using Zennevia.Threading.Tasks;
 using Zennevia.Wpf.Events;
 using Zennevia.IO;
-using Zennevia.Modules.ProjectWorkspace;
 using Zennevia.MediaManager.IO;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using Zennevia.MediaManager.IO.Properties;
 
 
 namespace Zennevia.Modules.RendaLin.Projects.Models

@@ -180,6 +180,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
         public string HtmlCode { get; set; }
         public string HtmlCodeWithoutJavascript { get; set; }
         public string LastPublication { get; set; }
+        public bool ShowMadeByZennevia { get; set; }
         public string LocalPath
         {
             get
@@ -274,8 +275,10 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
                     }
                     else
                     {
-                        NetworkPath = null;
-                        AbsoluteNetworkPath = null;
+                        // Cleared without going through the Server getter, which would pick the
+                        // first server again and clear that server's path.
+                        _absoluteNetworkPath = null;
+                        _propertyChanged.Notify(() => NetworkPath);
                     }
                 }
                 _propertyChanged.Notify(() => Server);
@@ -408,9 +411,10 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
 
             string docPath = File.ReadAllText(String.Format(htmlPathFormat, Settings.Default.MzDocPath));
 
-            string commonDirPath = medias
+            var commonDirPaths = medias
                 .Select(m=> Path.GetDirectoryName(m))
-                .FirstOrDefault();
+                .Distinct()
+                .OrderByDescending(d => d.Length);
 
             var assetsPath = Path.Combine(TempPath, "assets");
 
@@ -422,11 +426,12 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
             // runs do not collide.
             medias.ForEach(x => File.Copy(x, Path.Combine(assetsPath,Path.GetFileName(x))));
 
-            if (commonDirPath != null)
+            foreach (var commonDirPath in commonDirPaths)
             {
                 // Media paths appear in jsDoc as escaped script strings, so the folder is matched
-                // with doubled backslashes. Example: C:\\m\\a.png becomes ./assets/a.png. Only the
-                // folder of the first media item is rewritten.
+                // with doubled backslashes. Example: C:\\m\\a.png becomes ./assets/a.png. The
+                // folder of every media item is rewritten, the longest first, so a folder inside
+                // another is not cut at its parent.
                 jsDoc = jsDoc.Replace(commonDirPath.Replace("\\", @"\\") + @"\\", @"./assets/");
             }
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.ComponentModel;
 using System.Globalization;
 
-using Zennevia.Base;
 using Zennevia.IO;
 using Zennevia.MediaManager;
 using Zennevia.MediaManager.IO;

@@ -16,9 +16,9 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
 
         public STABackgroundWorker()
         {
-            // Captures the creating thread's dispatcher; construct on the UI thread so completion
-            // is reported there.
-            _dispacther = Dispatcher.CurrentDispatcher;
+            // Captures the application's dispatcher when there is one, else the creating thread's,
+            // so completion is reported on the UI thread.
+            _dispacther = System.Windows.Application.Current != null ? System.Windows.Application.Current.Dispatcher : Dispatcher.CurrentDispatcher;
         }
 
         /// <summary>

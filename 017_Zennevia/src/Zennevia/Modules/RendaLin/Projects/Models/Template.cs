@@ -5,10 +5,8 @@ using System.Windows.Media;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using System.Windows.Media.Imaging;
-using Zennevia.Base.Types;
 using Zennevia.MediaManager.IO.Shell;
 using Zennevia.Wpf.Events;
-using Zennevia.Base.Utils;
 using System.Windows.Media.Effects;
 using System.Threading.Tasks;
 

@@ -1,4 +1,3 @@
-using Zennevia.Composite.Infrastructure.EventAggregator;
 using Zennevia.Modules.RendaLin.Projects.ViewModels;
 using Zennevia.Modules.Projects.Models;
 using Zennevia.Modules.Projects.Services;

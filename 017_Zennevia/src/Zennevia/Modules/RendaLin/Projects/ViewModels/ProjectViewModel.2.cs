@@ -1,7 +1,4 @@
-using Zennevia.Base.Net.UIManagement;
 using Zennevia.Modules.Projects;
-using Zennevia.Presentation.UIManagement.Dialogs;
-using Zennevia.Presentation.UIManagement.ViewModels;
 using Microsoft.Practices.Composite.Events;
 using System;
 using System.Windows.Input;

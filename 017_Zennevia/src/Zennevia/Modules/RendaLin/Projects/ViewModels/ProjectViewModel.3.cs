@@ -1,4 +1,5 @@
 using Zennevia.Collections;
+using Zennevia.Composite.Infrastructure;
 using Zennevia.Events;
 using Zennevia.Wpf.Commands;
 using Microsoft.Practices.Composite.Events;
@@ -15,8 +16,6 @@ using System.Windows.Input;
 using Zennevia.MediaManager.IO;
 using Zennevia.Wpf.Net.Models;
 using Unity;
-using Zennevia.Wpf.Net.Operations;
-using Zennevia.Wpf.Operations;
 using Zennevia.Modules.WebBrowser.ViewModels;
 using Zennevia.Wpf.Controls;
 using Zennevia.Net;
@@ -28,7 +27,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
     {
         /// <summary>
         /// Precondition: Project must already be set, because the current project's media list is
-        /// cleared right away. The new project is only created later, inside the queued task.
+        /// cleared right away. The file is opened into that project later, inside the queued task.
         /// </summary>
         public void Open(string filePath)
         {
@@ -37,13 +36,26 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                 // fire those handlers.
                 IsLoading = true;
                 WebBrowserViewModel.Refreshed();
-                // This work is queued rather than run inline, so the Clear below runs first on the
-                // old project. The new Project is resolved, opened and given its first media as
-                // the selection only when the queue executes.
+                // This work is queued rather than run inline, so the Clear below runs first. The
+                // project is opened and given its first media as the selection only when the
+                // queue executes.
                 tasks.Enqueue(() =>
                 {
-                    Project = (Modules.Projects.Models.IProject)_container.Resolve<IProject>();
-                    (Project as RendaLin.Projects.Models.Project).Open(filePath);
+                    // Opening crops the media with WPF controls, which need an STA thread. As
+                    // with any queued action, an error leaves the project as it is.
+                    var openThread = new System.Threading.Thread(() =>
+                    {
+                        try
+                        {
+                            (Project as RendaLin.Projects.Models.Project).Open(filePath);
+                        }
+                        catch
+                        {
+                        }
+                    });
+                    openThread.SetApartmentState(System.Threading.ApartmentState.STA);
+                    openThread.Start();
+                    openThread.Join();
                     // If the opened project has no media, SelectedMedia is left as it was.
                     if ((((IProject)Project).Medias as CustomObservableCollection<IMedia>).Count > 0)
                     {
@@ -349,7 +361,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
             {
                 RendaLin.Projects.Models.Project prj = Project as RendaLin.Projects.Models.Project;
 
-                _eventAggregator.GetEvent<LoadedEvent<IObservableCollection<IMedia>>>().Publish((IObservableCollection<IMedia>)prj.Medias);
+                _eventAggregator.GetEvent<LoadedEvent<ObservableCollection<IMedia>>>().Publish(prj.Medias);
 
             }
 
@@ -444,7 +456,11 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
 
         protected void RemoveMediaFromLibrary(string libraryId)
         {
-            
+            WebBrowserViewModel.InvokeScript(new Script()
+            {
+                ScriptName = "nRemoveMediaFromLibrary",
+                Params = new object[] { libraryId }
+            });
         }
         #endregion
 

@@ -4,35 +4,16 @@ using Zennevia.Modules.RendaLin.Projects.Models;
 using System.Windows;
 using Zennevia.Modules.Projects.ViewModels;
 using Microsoft.Practices.Composite.Events;
-using Zennevia.Modules.MediaManager.Events;
 using Zennevia.MediaManager.IO;
-using Zennevia.Modules.MediaManager.ViewModels;
-using Zennevia.Modules.Projects.PageOptions;
-using Zennevia.Modules.MediaManager.Models;
 using Zennevia.Wpf.Controls;
-using Zennevia.Modules.Projects.Events;
 using Microsoft.Practices.EnterpriseLibrary.Logging;
-using Zennevia.Modules.Projects.Helpers;
-using Zennevia.Modules.Projects.Command;
 using Microsoft.Practices.Composite.Presentation.Commands;
 using Zennevia.Support;
 using Zennevia.Modules.Projects;
 using System.Windows.Controls;
-using Zennevia.Base;
-using Zennevia.Modules.RendaLin.Projects.Command;
-using Zennevia.Modules.RendaLin.Projects.Events;
-using Zennevia.Modules.RendaLin.LightTable.ViewModels;
-using Zennevia.Dialogs;
-using Zennevia.GenerationProcess;
-using Quaredor;
-using Zennevia.Presentation;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Zennevia.Base.Net;
 using Zennevia.MediaManager;
-using Zennevia.Composite.Infrastructure.Events;
-using Zennevia.Modules.WebBrowser.Events;
-using Zennevia.Composite.Infrastructure.Services;
 using Zennevia.Modules.WebBrowser.ViewModels;
 
 namespace Zennevia.Modules.RendaLin.Projects.ViewModels
@@ -58,7 +39,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
             #region remove image placeholder
             // Only a result that carries a component id is read further. A null result skips the
             // placeholder step entirely.
-            if (result != null && !(result.componentId is DBNull))
+            if (result != null && !(result.ComponentId is DBNull))
             {
                 string componentId = result.ComponentId;
                 string oldId = result.OldId;

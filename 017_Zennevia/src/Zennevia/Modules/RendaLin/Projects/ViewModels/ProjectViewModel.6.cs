@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
+using File = System.IO.File;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
@@ -11,7 +12,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Interop;
 using Zennevia.Ave;
-using Zennevia.Base;
 using Zennevia.Composite.Infrastructure;
 using Zennevia.Crypts;
 using Zennevia.Deployment;
@@ -20,7 +20,6 @@ using Zennevia.MediaManager.IO;
 using Zennevia.Modules.RendaLin.Projects.Models;
 using Zennevia.Modules.WebBrowser.ViewModels;
 using Zennevia.Net;
-using Zennevia.Support.WebServices;
 using Zennevia.Text;
 using Zennevia.Wpf.Commands;
 using Zennevia.Wpf.Controls;
@@ -164,10 +163,17 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                             // so the XML can refer to them.
                             this.OpenXml(((Zennevia.Modules.RendaLin.Projects.Models.IProject)Project).RendaLinXml);
                             this.SaveXml();
-                            this.bz(this, new EventArgs());
+                            ProjectOpened?.Invoke(this, new EventArgs());
                         }));
                     }
                 });
+            }
+            else if (_newSize.HasValue)
+            {
+                // A document size asked for before the page was loaded starts that document now.
+                var size = _newSize.Value;
+                _newSize = null;
+                this.New(size);
             }
             else
             {
@@ -298,17 +304,22 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                         {"__URL__", "MotionComposer/motionComposerElement.html"}
                     };
 
-            ((Models.IProject)Project).Publish.BannerName = "";
-            ((Models.IProject)Project).Publish.LocalPath = "";
+            IPublish publish = ((Models.IProject)Project).Publish;
+            string bannerName = publish.BannerName;
+            string localPath = publish.LocalPath;
+            publish.BannerName = "";
+            publish.LocalPath = "";
 
             // BannerName and LocalPath are cleared first, so the digital publish leaves its output
-            // in the publish temp folder that is moved below.
+            // in the publish temp folder that is moved below. They are given back once it is done.
             t = PublishDigital();
             if (t != null)
             {
                 // This continuation runs after the digital publish whether or not it succeeded.
                 t = t.ContinueWith(_ =>
                 {
+                    publish.BannerName = bannerName;
+                    publish.LocalPath = localPath;
 
                     if (File.Exists(ZaveName))
                         File.Delete(ZaveName);
@@ -371,6 +382,11 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                     z.Dispose();
 
                 });
+            }
+            else
+            {
+                publish.BannerName = bannerName;
+                publish.LocalPath = localPath;
             }
 
             return t;
@@ -825,7 +841,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
             Project.Save(fileName);
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                this.ca(this, new EventArgs());
+                ProjectSaved?.Invoke(this, new EventArgs());
             }));
         }
 
@@ -845,11 +861,5 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
             set
             { this._isBusy = value; OnNotifyPropertyChanged(() => IsBusy); }
         }
-    }
-
-    public enum ExportType
-    {
-        Digital,
-        AveMag
     }
 }

@@ -4,9 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using Unity;
-using Zennevia.Base;
 using Zennevia.Collections;
-using Zennevia.Composite.Infrastructure.EventAggregator;
 using Zennevia.Modules.RendaLin.Projects.Models;
 using Zennevia.Modules.WebBrowser.ViewModels;
 using Zennevia.Wpf.Controls;
@@ -31,9 +29,8 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
             var medias = (Project as IProject).Medias;
             IRendaLinImage image = medias.GetMedia(id) as IRendaLinImage;
 
-            // Starts true, so the callback below moves the dialog window only if something sets
-            // this to false first.
-            bool computed = true;
+            // Starts false, so the callback below moves the dialog window over the main window once.
+            bool computed = false;
             int x = (int)Application.Current.MainWindow.Left;
             int y = (int)Application.Current.MainWindow.Top;
             int w = (int)Application.Current.MainWindow.Width;
@@ -125,18 +122,21 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                             AbsolutePath = templateDir
                         };
 
-                        // OpenOrCreate does not truncate, so a smaller JPEG written over a larger
-                        // old preview.jpg leaves stray bytes at the end of the file.
-                        using (var fileStream = new FileStream(newImageFile, FileMode.OpenOrCreate))
+                        using (var fileStream = new FileStream(newImageFile, FileMode.Create))
                         {
                             bmpEncoder.Frames.Add(BitmapFrame.Create(TemplateSaved.ImageSource as BitmapSource));
                             bmpEncoder.Save(fileStream);
                         }
 
                         // The project is read-only only while it is written to project.mrz. If
-                        // that save throws, the project stays read-only.
+                        // that save throws, the project stays read-only. Its own file name and
+                        // document id, which the save changes, are given back afterwards.
                         project.IsReadOnly = true;
+                        string fileName = project.FileName;
+                        string documentId = project.Publish.DocumentId;
                         SaveWithoutThread(Path.Combine(templateDir, "project.mrz"));
+                        project.FileName = fileName;
+                        project.Publish.DocumentId = documentId;
                         project.IsReadOnly = false;
 
                         var serializer = new XmlSerializer(typeof(Template));

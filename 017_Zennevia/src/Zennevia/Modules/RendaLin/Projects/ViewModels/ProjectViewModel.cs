@@ -1,3 +1,4 @@
+using System.Linq;
 using Zennevia.Modules.WebBrowser.ViewModels;
 using Zennevia.Wpf.Controls;
 
@@ -5,15 +6,6 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
 {
     public partial class ProjectViewModel : Modules.Projects.ViewModels.ProjectViewModel, IProjectViewModel
     {
-        #region Properties
-
-        /// <summary>
-        /// Liaison avec le viewModel web browser
-        /// </summary>
-        public IWebBrowserViewModel WebBrowserViewModel { get; set; }
-
-        #endregion
-
         #region IProjectViewModel
 
         #region IProjectSettingsViewModel
@@ -55,7 +47,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
         /// </summary>
         public void callFlashMethod(string functionName, string[] param)
         {
-            WebBrowserViewModel.InvokeScript(new Script() { ScriptName = "nCallMethod", Params = new object[] {10, 10} });
+            WebBrowserViewModel.InvokeScript(new Script() { ScriptName = "nCallMethod", Params = new object[] { functionName }.Concat(param).ToArray() });
         }
 
         #endregion

@@ -1,10 +1,7 @@
 using Zennevia.Composite.Infrastructure;
 using Zennevia.Deployment;
 using Zennevia.Flash;
-using Zennevia.Flash.Builders;
-using Zennevia.MediaManager.IO.Controls;
 using Zennevia.MediaManager.IO.Shell;
-using Zennevia.Modules.RendaLin.Projects.Infrastructure;
 using Zennevia.Modules.RendaLin.Projects.Models;
 using Zennevia.Modules.WebBrowser.ViewModels;
 using Zennevia.Wpf.Commands;

@@ -42,8 +42,13 @@ namespace Zennevia.Modules.RendaLin.Projects.Views
             set { SetValue(SnapShotProperty, value); }
         }
 
+        /// <summary>
+        /// Saves the template of the document this window shows, then hides the window.
+        /// </summary>
         private void Validate_Click(object sender, RoutedEventArgs e)
         {         
+            ((ViewModels.ProjectViewModel)DataContext).SaveTemplateCommand.Execute(null);
+            Hide();
         }
 
         /// <summary>
@@ -61,6 +66,10 @@ namespace Zennevia.Modules.RendaLin.Projects.Views
             TakeScreenShot();
             // This assigns the source directly, and it replaces any binding on Image.Source.
             img.SetValue(Image.SourceProperty, SnapShot);
+            // The template is saved with this snapshot as its preview image, written from a
+            // background task, hence frozen.
+            SnapShot.Freeze();
+            ((ViewModels.ProjectViewModel)DataContext).TemplateSaved.ImageSource = SnapShot;
         }
     }
 }

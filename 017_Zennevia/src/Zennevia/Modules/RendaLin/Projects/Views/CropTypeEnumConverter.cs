@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Windows.Data;
 using Zennevia.IO;
 using Zennevia.Wpf.Drawing.Cropping;
-using Zennevia.Wpf.Extensions;
 
 namespace Zennevia.Modules.RendaLin.Projects.Views
 {

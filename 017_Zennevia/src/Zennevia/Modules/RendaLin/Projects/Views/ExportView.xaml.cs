@@ -111,7 +111,23 @@ namespace Zennevia.Modules.RendaLin.Projects.Views
 
         void Next_Click(object sender, RoutedEventArgs e)
         {
+            // The chosen target is the export type: AVE makes an AveMag package, InDesign a
+            // digital publication.
+            ((ViewModels.ProjectViewModel)DataContext).ExportType = radioAve.IsChecked == true ? ViewModels.ExportType.AveMag : ViewModels.ExportType.Digital;
             NextTransition(500);
+        }
+
+        /// <summary>
+        /// Runs the export when its settings are complete, then closes the window.
+        /// </summary>
+        void Finish_Click(object sender, RoutedEventArgs e)
+        {
+            var exportCommand = ((ViewModels.ProjectViewModel)DataContext).ExportCommand;
+            if (exportCommand.CanExecute(null))
+            {
+                exportCommand.Execute(null);
+                Close();
+            }
         }
 
         /// <summary>

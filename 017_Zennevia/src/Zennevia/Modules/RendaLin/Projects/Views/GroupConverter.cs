@@ -10,12 +10,12 @@ namespace Zennevia.Modules.RendaLin.Projects.Views
         /// <summary>
         /// This direction always yields null.
         /// </summary>
-        public object Convert (object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        public object ConvertBack (object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             return null;
         }
 
-        public object ConvertBack (object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        public object Convert (object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // The binding's value must be a CollectionViewGroup whose first item is a Template; an
             // empty group throws.

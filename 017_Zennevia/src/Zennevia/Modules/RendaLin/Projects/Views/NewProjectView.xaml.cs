@@ -14,7 +14,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Views
 
         /// <summary>
         /// The constructor only loads the XAML; the template button and the command binding are
-        /// wired in markup.
+        /// wired in markup. Each banner size raises New with its size.
         /// </summary>
         public NewProjectView()
         {
@@ -23,12 +23,12 @@ namespace Zennevia.Modules.RendaLin.Projects.Views
 
         private void CommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-
+            ((ViewModels.NewProjectViewModel)DataContext).NewCommand.Execute(e.Parameter);
         }
 
         private void templateButton_Click(object sender, RoutedEventArgs e)
         {
-
+            ((ViewModels.NewProjectViewModel)DataContext).OpenTemplateCommand.Execute(null);
         }
     }
 }

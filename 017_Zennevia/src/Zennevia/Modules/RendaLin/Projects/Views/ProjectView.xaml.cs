@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Drawing.Imaging;
-using Zennevia.Base;
-using Zennevia.TrialProtection;
 using Zennevia.Activation;
 using Zennevia.Wpf.Drawing;
 using System.Windows.Media.Animation;
@@ -38,6 +36,21 @@ namespace Zennevia.Modules.RendaLin.Projects.Views
             {
                 base.DataContext = value;
             }
+        }
+
+        private void ResetZoom_Click(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.ProjectViewModel)DataContext).ResetZoom();
+        }
+
+        private void ZoomIn_Click(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.ProjectViewModel)DataContext).ZoomIn();
+        }
+
+        private void ZoomOut_Click(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.ProjectViewModel)DataContext).ZoomOut();
         }
     }
 }

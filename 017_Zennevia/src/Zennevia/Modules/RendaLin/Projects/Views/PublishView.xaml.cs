@@ -54,14 +54,14 @@ namespace Zennevia.Modules.RendaLin.Projects.Views
             // The shared transition is set up again on every click, because moving forward slides
             // left and moving back slides right.
             slideTrans.Duration = TimeSpan.FromMilliseconds(500);
-            slideTrans.Direction = FluidKit.Controls.Direction.Left;
+            slideTrans.Direction = FluidKit.Controls.Direction.RightToLeft;
             _trans.ApplyTransition(first, second);
         }
 
         private void Back_Click(object sender, RoutedEventArgs e)
         {
             slideTrans.Duration = TimeSpan.FromMilliseconds(500);
-            slideTrans.Direction = FluidKit.Controls.Direction.Right;
+            slideTrans.Direction = FluidKit.Controls.Direction.LeftToRight;
             _trans.ApplyTransition(second, first);
             // Settings are saved only on the way back to the first panel.
             Zennevia.Wpf.Net.Properties.Settings.Default.Save();
@@ -70,14 +70,14 @@ namespace Zennevia.Modules.RendaLin.Projects.Views
         private void FlashPlayerPref_Click(object sender, RoutedEventArgs e)
         {
             slideTrans.Duration = TimeSpan.FromMilliseconds(500);
-            slideTrans.Direction = FluidKit.Controls.Direction.Left;
+            slideTrans.Direction = FluidKit.Controls.Direction.RightToLeft;
             _trans.ApplyTransition(first, third);
         }
 
         private void BackFlashPlayer_Click(object sender, RoutedEventArgs e)
         {
             slideTrans.Duration = TimeSpan.FromMilliseconds(500);
-            slideTrans.Direction = FluidKit.Controls.Direction.Right;
+            slideTrans.Direction = FluidKit.Controls.Direction.LeftToRight;
             _trans.ApplyTransition(third, first);
             Zennevia.Wpf.Net.Properties.Settings.Default.Save();
         }
