@@ -2,12 +2,8 @@ using System;
 using System.Linq;
 using Zennevia.IO;
 using Zennevia.MediaManager.IO;
-using Zennevia.MediaManager.Media;
 using System.ComponentModel;
 using System.Globalization;
-using Zennevia.Base.External;
-using Zennevia.MediaManager.Conversion;
-using Zennevia.Base.Runtime;
 
 namespace Zennevia.BannerZest.Projects
 {
@@ -37,7 +33,7 @@ namespace Zennevia.BannerZest.Projects
             if (destinationType.Equals(typeof(string)))
             {
                 // convert the media to a string
-                result = base.ConvertTo(value, destinationType);
+                result = file.AbsolutePath;
             }
             else if (destinationType.Equals(typeof(IMedia)))
             {

@@ -38,6 +38,12 @@ namespace Zennevia.BannerZest.Projects
                 _absolutePath = value;
                 // FileName follows the path. A null or empty path sets it to an empty string.
                 FileName = !string.IsNullOrEmpty(_absolutePath) ? Path.GetFileName(_absolutePath) : string.Empty;
+                // The shell file of the old path is released; the next access to File creates
+                // one for this path.
+                var disp = _file as IDisposable;
+                if (disp != null)
+                    disp.Dispose();
+                _file = null;
             }
         }
         
@@ -314,7 +320,7 @@ namespace Zennevia.BannerZest.Projects
                 setting.BackgroundColor == "#00000000")
             {
                 ConvertToPNG = FileExtension.SupportAlpha(File.Extension);
-                imageSource = new BitmapImage(new Uri("file://" + AbsolutePath));
+                imageSource = LoadBitmap(BitmapCreateOptions.None);
             }
             else
             {
@@ -327,24 +333,15 @@ namespace Zennevia.BannerZest.Projects
 
                     cropControl.CropType = (CropTypeEnum)setting.CropType;
 
-                    BitmapImage bitmap = new BitmapImage();
+                    BitmapImage bitmap;
                    
                     try
                     {
-                        bitmap.BeginInit();
-                        bitmap.CacheOption = BitmapCacheOption.None;
-                        bitmap.UriSource = new Uri("file://" + AbsolutePath);
-                        bitmap.EndInit();
+                        bitmap = LoadBitmap(BitmapCreateOptions.None);
                     }
                     catch (ArgumentException)
                     {
-                        bitmap = new BitmapImage();
-
-                        bitmap.BeginInit();
-                        bitmap.CacheOption = BitmapCacheOption.None;
-                        bitmap.CreateOptions = BitmapCreateOptions.IgnoreColorProfile;
-                        bitmap.UriSource = new Uri("file://" + AbsolutePath);
-                        bitmap.EndInit();
+                        bitmap = LoadBitmap(BitmapCreateOptions.IgnoreColorProfile);
                     }
 
                     cropControl.Source = bitmap;
@@ -577,6 +574,24 @@ namespace Zennevia.BannerZest.Projects
 
                 lastSetting.CropType = setting.CropType;
             }
+        }
+
+        /// <summary>
+        /// Loads the file through a stream, so a "%" or "#" in its name is not taken for URI
+        /// syntax. OnLoad decodes the image at EndInit, so the file is not held open afterwards.
+        /// </summary>
+        internal BitmapImage LoadBitmap(BitmapCreateOptions options)
+        {
+            BitmapImage bitmap = new BitmapImage();
+            using (FileStream stream = new FileStream(AbsolutePath, FileMode.Open, FileAccess.Read))
+            {
+                bitmap.BeginInit();
+                bitmap.CacheOption = BitmapCacheOption.OnLoad;
+                bitmap.CreateOptions = options;
+                bitmap.StreamSource = stream;
+                bitmap.EndInit();
+            }
+            return bitmap;
         }
 
         private void InitUTI(string path)

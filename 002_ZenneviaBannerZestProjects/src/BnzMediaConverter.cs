@@ -3,13 +3,7 @@ using System.Linq;
 using System.ComponentModel;
 using Zennevia.MediaManager.IO;
 using Zennevia.IO;
-using Zennevia.MediaManager.Media;
-using Zennevia.MediaManager.UI;
 using System.Windows.Controls;
-using Zennevia.Base.Logger;
-using Zennevia.Base.Impl;
-using Zennevia.MediaManager.IO.Impl;
-using Microsoft.Practices.EnterpriseLibrary.Logging;
 using System.Globalization;
 using System.IO;
 
@@ -31,14 +25,13 @@ namespace Zennevia.BannerZest.Projects
         /// <returns>A <see cref="IMedia"/> object or null.</returns>
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            // A value that is not a string gives null, and Path.GetExtension then returns null, so
-            // the ToLower call throws.
+            // A value that is not a string gives null.
             string path = value as string;
 
             var extensions = Properties.Settings.Default.FilterExtension;
             // Only extensions listed in the FilterExtension setting are turned into images; the
             // compare is done in lower case, so the listed values must be lower case too.
-            if (extensions.Contains(Path.GetExtension(path).ToLower()))
+            if (path != null && extensions.Contains(Path.GetExtension(path).ToLower()))
             {
                 IMedia media = (IMedia)new BnzImage(path);
                 return media;

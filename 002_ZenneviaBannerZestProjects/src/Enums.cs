@@ -1,5 +1,3 @@
-using Zennevia.MediaManager.Conversion;
-
 namespace Zennevia.BannerZest.Projects
 {
     /// <summary>

@@ -4,7 +4,6 @@ using Zennevia.MediaManager.IO;
 using System.Linq.Expressions;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
-using Zennevia.Base.Extensions.ImageExtension;
 
 
 namespace Zennevia.BannerZest.Projects

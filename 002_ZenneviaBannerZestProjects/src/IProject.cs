@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Zennevia.Base.Logger;
 using Zennevia.MediaManager.IO;
-using Zennevia.Activation;
 using System.Media;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
-using Zennevia.Base.External;
-using Zennevia.Base.Global;
 using Zennevia.BannerZest.ThemesManager;
-using Zennevia.Activation.IO;
 using Zennevia.Collections;
 
 namespace Zennevia.BannerZest.Projects

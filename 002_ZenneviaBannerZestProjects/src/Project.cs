@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Reflection;
 
-using Zennevia.Base.External.Misc;
 using Zennevia.BannerZest.ThemesManager;
 using Zennevia.Collections;
 using Zennevia.Crypts;
@@ -20,6 +19,7 @@ using Zennevia.Serialization;
 using Zennevia.Wpf.Events;
 using Zennevia.Xml.Serialization;
 using System.Threading;
+using File = System.IO.File;
 
 namespace Zennevia.BannerZest.Projects
 {
@@ -174,9 +174,10 @@ namespace Zennevia.BannerZest.Projects
         /// <param name="themes">Themes.</param>
         public Project(Dictionary<string, ITheme> themes)
         {
-            // The given dictionary itself becomes Themes. This constructor selects no theme and
-            // does not subscribe to Medias changes.
+            // The given dictionary itself becomes Themes. This constructor selects no theme.
             this._themesDictionnary = themes;
+            _id = Guid.NewGuid();
+            Medias.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(Medias_CollectionChanged);
         }
 
         /// <summary>
@@ -364,7 +365,7 @@ namespace Zennevia.BannerZest.Projects
                 this.PropertyChanged.Notify(() => this.SelectedTheme);
 
                 // Only the first assignment captures the baseline. Later theme changes are
-                // measured against it, and Open replaces it with the file's plist.
+                // measured against it, and Open replaces it with the opened project.
                 if (this._originalPlist == null) { this._originalPlist = this.ToPList(); }
 
             }
@@ -480,6 +481,53 @@ namespace Zennevia.BannerZest.Projects
         }
 
         /// <summary>
+        /// Creates a deep copy of the project with a new Id: themes with their settings, media,
+        /// audio and publish settings.
+        /// </summary>
+        /// <returns>The copy.</returns>
+        public object Clone()
+        {
+            Project project = new Project(new Dictionary<string, ITheme>());
+            project._documentId = _documentId;
+            project._fileName = _fileName;
+            project.IsInitialized = IsInitialized;
+
+            foreach (ITheme theme in Themes.Values)
+            {
+                // A cloned theme reads its settings file again, so the edited values are copied.
+                ITheme themeCopy = (ITheme)theme.Clone();
+                themeCopy.Settings.Init(theme.Settings.ToDictionary());
+                project.Themes.Add(themeCopy.Id, themeCopy);
+            }
+            if (SelectedTheme != null)
+            {
+                project._selectedTheme = project.Themes[SelectedTheme.Id];
+            }
+
+            lock (Medias)
+            {
+                foreach (IMedia media in Medias)
+                {
+                    project.Medias.Add((IMedia)((ICloneable)media).Clone());
+                }
+            }
+
+            if (!String.IsNullOrEmpty(Audio.AbsolutePath))
+            {
+                project._audio = new BnzAudio(Audio.AbsolutePath)
+                {
+                    FileName = Audio.FileName
+                };
+            }
+
+            project._publish = (IPublish)Publish.Clone();
+            project._publish.PublishedProject = project;
+            project._originalPlist = _originalPlist;
+
+            return project;
+        }
+
+        /// <summary>
         /// Converts a bitmap to another format, to use it with a viewer that does not handle all formats.
         /// </summary>
         /// <param name="bnzMedia">The media.</param>
@@ -491,7 +539,7 @@ namespace Zennevia.BannerZest.Projects
             {
                 if (!bnzImage.IsDisposed)
                 {
-                    string destFile = String.Format("{0}\\{1}{2}", _tempPath, bnzImage.Id, this.GetExtension(bnzMedia.File.Extension));
+                    string destFile = Path.Combine(_tempPath, bnzImage.Id + this.GetExtension(bnzMedia.File.Extension));
 
                     ImageSource result = null;
                     // Images already marked as resized are left untouched, and their path is not
@@ -517,24 +565,16 @@ namespace Zennevia.BannerZest.Projects
                                 {
                                     try
                                     {
-                                        // "%" is escaped so a literal percent in a file name is
-                                        // not read as an escape. For example, "50%20off.jpg" would
-                                        // otherwise load as "50 off.jpg".
-                                        frame = BitmapFrame.Create(new Uri("file://" + bnzMedia.AbsolutePath.Replace("%", "%25")));
+                                        // The file is read through a stream, so a "%" or "#" in
+                                        // its name is not taken for URI syntax.
+                                        frame = BitmapFrame.Create(bnzImage.LoadBitmap(BitmapCreateOptions.None));
                                     }
                                     catch(ArgumentException)
                                     {
                                         // The fallback ignores the embedded color profile. OnLoad
                                         // decodes the image fully at EndInit, so the source file
                                         // is not held open afterwards.
-                                        BitmapImage biSrc = new BitmapImage();
-                                        biSrc.BeginInit();
-                                        biSrc.CreateOptions = BitmapCreateOptions.IgnoreColorProfile;
-                                        biSrc.CacheOption = BitmapCacheOption.OnLoad;
-                                        biSrc.UriSource = new Uri("file://" + bnzMedia.AbsolutePath.Replace("%", "%25"));
-                                        biSrc.EndInit();
-
-                                        frame = BitmapFrame.Create(biSrc);
+                                        frame = BitmapFrame.Create(bnzImage.LoadBitmap(BitmapCreateOptions.IgnoreColorProfile));
                                     }
                                 }
                                 else
@@ -555,6 +595,7 @@ namespace Zennevia.BannerZest.Projects
                         }
 
                         ((BnzImage)bnzMedia).AbsolutePath = destFile;
+                        ((BnzImage)bnzMedia).InitFromPath(destFile);
                         this.OnMediasChanged();
                     }
                 }
@@ -807,9 +848,9 @@ namespace Zennevia.BannerZest.Projects
                     var plist = PListSerializer.Deserialize(this.BnzXmlFile);
                     this.FileName = fileName;
                     this.FromPList(plist);
-                    // The plist read from disk becomes the baseline. This happens after FromPList,
-                    // whose SelectedTheme assignment no longer touches an already set baseline.
-                    _originalPlist = plist;
+                    // The opened project, as ToPList writes it, becomes the baseline. The plist
+                    // read from disk holds the media paths of the previous run.
+                    _originalPlist = this.ToPList();
                 }
             }
             else
@@ -887,6 +928,7 @@ namespace Zennevia.BannerZest.Projects
 
                     using (ZipPackage package = new ZipPackage(fileName))
                     {
+                        this.SeparateMediaFileNames();
                         //Sérialiser en plist le projet
                         PList plist = this.ToPList();
                         // The saved plist becomes the new baseline, so HasChanged reports false
@@ -1103,6 +1145,7 @@ namespace Zennevia.BannerZest.Projects
             if (!String.IsNullOrEmpty(audioFilePath))
             {
                 // Copy audio file in temp directory (original file could be removed)
+                Directory.CreateDirectory(ProjectPath);
                 string destFile = System.IO.Path.Combine(ProjectPath, Crypt.Hash(audioFilePath) + ".mp3");
                 File.Copy(audioFilePath, destFile, true);
 
@@ -1156,7 +1199,7 @@ namespace Zennevia.BannerZest.Projects
 
             // The crop path has the form ProjectPath\<theme id>\<CropGuid><extension>, one folder
             // per theme. Crops for different themes therefore never overwrite each other.
-            return String.Format("{0}\\{1}{2}", themeDirPath, media.CropGuid, extension);
+            return Path.Combine(themeDirPath, media.CropGuid + extension);
         }
 
 
@@ -1215,6 +1258,33 @@ namespace Zennevia.BannerZest.Projects
                 throw new InvalidDataException("Invalid file name in project!");
             }
             return path;
+        }
+
+        /// <summary>
+        /// Media are saved under Save by file name and read back by it. A media whose file name
+        /// another media's different file already has gets a copy named
+        /// TempPath\<Id><extension>, which becomes its file.
+        /// </summary>
+        private void SeparateMediaFileNames()
+        {
+            Dictionary<string, string> files = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            lock (Medias)
+            {
+                foreach (BnzImage bnzImage in Medias.Cast<BnzImage>())
+                {
+                    string name = Path.GetFileName(bnzImage.AbsolutePath);
+                    string file;
+                    if (files.TryGetValue(name, out file) && file != bnzImage.AbsolutePath)
+                    {
+                        string copy = Path.Combine(_tempPath, bnzImage.Id + Path.GetExtension(bnzImage.AbsolutePath));
+                        File.Copy(bnzImage.AbsolutePath, copy, true);
+                        bnzImage.AbsolutePath = copy;
+                        bnzImage.InitFromPath(copy);
+                        name = Path.GetFileName(copy);
+                    }
+                    files[name] = bnzImage.AbsolutePath;
+                }
+            }
         }
 
         private void InitThemes(Dictionary<string, object> themes)

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Linq.Expressions;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Media.Effects;
-using Zennevia.MediaManager.Media;
 using SwfDotNet.IO;
 using SwfDotNet.IO.Tags;
 
@@ -142,7 +141,7 @@ namespace Zennevia.BannerZest.Projects
             });
 
             // Keys are tested in dictionary order, and a tag holding more than one marker is
-            // converted once for each marker, always from the original data.
+            // converted for the first one only.
             Dictionary<string, Func<byte[], byte[]>> tokens = new Dictionary<string, Func<byte[], byte[]>>()
             {
                 {ImagesAndXmlTagCode, createImageAndXml},
@@ -186,6 +185,7 @@ namespace Zennevia.BannerZest.Projects
                         // The header size is shifted by the difference in data length; for
                         // example, replacing 10 bytes with 2,000 adds 1,990.
                         swf.Header.FileSize += (uint)converted.Length;
+                        break;
                     }
                 }
             }

@@ -250,8 +250,10 @@ namespace Zennevia.BannerZest.ThemesManager
             ret._width = w;
             ret._height = h;
             ret._settings = null;
-            ret.Settings.Controls[UI.SettingsTags.Settings.Width].First().Value = w;
-            ret.Settings.Controls[UI.SettingsTags.Settings.Height].First().Value = h;
+            if (ret.Settings.Controls.ContainsKey(UI.SettingsTags.Settings.Width))
+                ret.Settings.Controls[UI.SettingsTags.Settings.Width].First().Value = w;
+            if (ret.Settings.Controls.ContainsKey(UI.SettingsTags.Settings.Height))
+                ret.Settings.Controls[UI.SettingsTags.Settings.Height].First().Value = h;
 
             ret.SettingsDictionnary = Settings.ToDictionary();
             ret._settingsHasChanged = false;

@@ -13,8 +13,8 @@ namespace Zennevia.BannerZest.ThemesManager
 {
     public static class ThemesFactory
     {
-        private static string ThemesFolderPath = @"{0}\FlashBox\Themes"; // DirectoryPath
-        private static string ThemesInfosPath = @"{0}\{1}"; // DirectoryPath | InfosFilePath
+        private static string ThemesFolderPath = Path.Combine("{0}", "FlashBox", "Themes"); // DirectoryPath
+        private static string ThemesInfosPath = Path.Combine("{0}", "{1}"); // DirectoryPath | InfosFilePath
         private static string ThemesInfosAbsolutePath = @"{0}\{1}\{2}"; // DirectoryPath | Directory | InfosFilePath
         private static Dictionary<string, ITheme> _themes;
 
@@ -42,7 +42,7 @@ namespace Zennevia.BannerZest.ThemesManager
         {
             string signature = Signature.Sign(theme);
 
-            using (FileStream stream = new FileStream(theme.SignatureAbsolutePath, FileMode.OpenOrCreate))
+            using (FileStream stream = new FileStream(theme.SignatureAbsolutePath, FileMode.Create))
             {
                 using (StreamWriter sw = new StreamWriter(stream))
                 {
@@ -77,7 +77,7 @@ namespace Zennevia.BannerZest.ThemesManager
                     {
                         try
                         {
-                            CreateTheme(themeDirectory.FullName);
+                            SignTheme(CreateTheme(themeDirectory.FullName) as Theme);
                         }
                         catch (FileNotFoundException) { }
                         catch (DirectoryNotFoundException) { }
@@ -91,11 +91,10 @@ namespace Zennevia.BannerZest.ThemesManager
         {
             string themesFilesPath = String.Format(ThemesFolderPath, currentDir);
             DirectoryInfo themesInfosDirectories = new DirectoryInfo(themesFilesPath);
+            _themes = new Dictionary<string, ITheme>();
 
             if (Directory.Exists(themesFilesPath))
             {
-                _themes = new Dictionary<string, ITheme>();
-
                 foreach (DirectoryInfo themeDirectory in themesInfosDirectories.GetDirectories())
                 {
                     if (!themeDirectory.Name.StartsWith("."))
@@ -107,8 +106,7 @@ namespace Zennevia.BannerZest.ThemesManager
                                 _themes.Add(th.Id, th);
 
                         }
-                        catch (FileNotFoundException) { }
-                        catch (DirectoryNotFoundException) { }
+                        catch (Exception) { }
                     }
                 }
             }
@@ -118,7 +116,7 @@ namespace Zennevia.BannerZest.ThemesManager
 
         public static ITheme CreateTheme(string themePath)
         {
-            PList theme = PListSerializer.Deserialize(String.Format(ThemesInfosAbsolutePath, themePath));
+            PList theme = PListSerializer.Deserialize(String.Format(ThemesInfosPath, themePath, "Info.plist"));
 
             string id = String.Empty;
             if (theme != null && theme.Items.Count > 0)
@@ -160,7 +158,7 @@ namespace Zennevia.BannerZest.ThemesManager
                     Preview = preview,
                     SwfPath = "FlashBox/" + Path.GetFileName(themePath) + "/Objects/FlashBoxHTMLObject.swf",
                     SwfAbsolutePath = String.Format(ThemesInfosPath, themePath, "Objects/FlashBoxHTMLObject.swf"),
-                    SignatureAbsolutePath = string.Format(@"{0}\{1}", themePath, "Signature.xml"),
+                    SignatureAbsolutePath = Path.Combine(themePath, "Signature.xml"),
                     InfosFile = infosFilePath,
                     ThemeAbsolutePath = themePath
                 };
