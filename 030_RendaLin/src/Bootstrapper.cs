@@ -16,6 +16,7 @@ using Microsoft.Practices.EnterpriseLibrary.Logging;
 
 using CompositeWPFContrib.Composite.Presentation.Regions;
 
+using Zennevia.Composite.Infrastructure;
 using Zennevia.Splash;
 using Zennevia.Wpf.Themes;
 

@@ -18,6 +18,15 @@ namespace Zennevia.Composite.Infrastructure
         OpenDialog
     }
 
+    /// <summary>
+    /// The settings page an OpenDialog action asks for, passed as its first parameter.
+    /// </summary>
+    public enum ESettingsPanel
+    {
+        SERVERS,
+        REGISTRATION
+    }
+
     public class OpenAction
     {
         public OpenActionEnum Action { get; set; }

@@ -7,7 +7,6 @@ using Zennevia.BannerZest.ThemesManager;
 using Zennevia.Modules.WebBrowser.ViewModels;
 using Zennevia.Wpf.Drawing.Cropping;
 using Zennevia.BannerZest.Projects;
-using Zennevia.BannerZest.Projects.Tracking;
 using Microsoft.Practices.Unity.InterceptionExtension;
 
 
@@ -61,6 +60,11 @@ namespace Zennevia.Modules.BannerZest.Projects.ViewModels
         void ChangeSettings(List<Zennevia.Collections.Tuple<string, object>> settings);
 
         void ChangeTheme(ITheme theme);
+
+        /// <summary>
+        /// Asks to save a changed project, then raises Closing; false when the user cancels.
+        /// </summary>
+        bool Close();
 
         /// <summary>
         /// Tagged so the matching interception policy applies to SaveProject calls.

@@ -3,10 +3,8 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Zennevia.Wpf.Reporting;
 using Microsoft.Practices.Composite.Events;
 using Unity;
-using Zennevia.BannerZest.Projects.Tracking;
 using Zennevia.Modules.BannerZest.Projects.ViewModels;
 
 
@@ -79,11 +77,16 @@ namespace Zennevia.Modules.BannerZest.Projects.Views
         }
 
         /// <summary>
-        /// The browser is freed only when no handler cancelled the close, so a cancelled close
-        /// keeps the preview working.
+        /// The view model asks to save a changed project first; cancelling there keeps the
+        /// document. The browser is freed only when no handler cancelled the close, so a cancelled
+        /// close keeps the preview working.
         /// </summary>
         protected override void OnClosing(CancelEventArgs e) {
             base.OnClosing(e);
+            IBnzProjectViewModel viewModel = this.DataContext as IBnzProjectViewModel;
+            if (viewModel != null && !viewModel.Close()) {
+                e.Cancel = true;
+            }
             if (!e.Cancel) {
                 this.webBrowserViewer.Dispose();
                 System.GC.Collect();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
@@ -8,10 +9,9 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using Zennevia.Wpf.Behaviors;
 using Zennevia.Wpf.Drawing.Cropping;
-using Zennevia.Wpf.Globalization;
-using Zennevia.Wpf.Reporting;
 using Microsoft.Practices.Composite.Events;
 using Unity;
+using Zennevia.Modules.BannerZest.Projects.ViewModels;
 
 
 namespace Zennevia.Modules.BannerZest.Projects.Views
@@ -26,6 +26,10 @@ namespace Zennevia.Modules.BannerZest.Projects.Views
         /// Debounce interval in milliseconds before the hidden browser is redrawn and shown again.
         /// </summary>
         private Timer invalidateTimer = new Timer(500);
+        /// <summary>
+        /// The document's view model, whose page this view shows.
+        /// </summary>
+        private BnzProjectViewModel viewModel;
 
         public WebBrowserView() {
             ElapsedEventHandler elapsedEventHandler = null;
@@ -68,6 +72,59 @@ namespace Zennevia.Modules.BannerZest.Projects.Views
         }
 
         private void OnNavigated(object sender, System.Windows.Navigation.NavigationEventArgs e) {
+        }
+
+        /// <summary>
+        /// Takes the document's view model: the page reaches it as window.external, its Source is
+        /// navigated to in code (the browser's Source is not bindable) and its script calls run
+        /// here.
+        /// </summary>
+        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e) {
+            if (this.viewModel != null) {
+                this.viewModel.PropertyChanged -= this.OnViewModelPropertyChanged;
+                if (this.viewModel.View == this) {
+                    this.viewModel.View = null;
+                }
+            }
+            this.viewModel = this.DataContext as BnzProjectViewModel;
+            if (this.viewModel != null) {
+                this.viewModel.View = this;
+                this.viewModel.PropertyChanged += this.OnViewModelPropertyChanged;
+                this.webBrowser.ObjectForScripting = this.viewModel;
+                this.Navigate();
+            }
+        }
+
+        /// <summary>
+        /// Only the first load navigates; a view shown again keeps its page.
+        /// </summary>
+        private void OnLoaded(object sender, RoutedEventArgs e) {
+            if (this.webBrowser != null && this.webBrowser.Source == null) {
+                this.Navigate();
+            }
+        }
+
+        private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e) {
+            if (e.PropertyName == "Source") {
+                this.Navigate();
+            }
+        }
+
+        /// <summary>
+        /// Loads the view model's Source; nothing while the view is not loaded, has no source or
+        /// its browser was disposed.
+        /// </summary>
+        internal void Navigate() {
+            if (this.IsLoaded && this.webBrowser != null && this.viewModel != null && !string.IsNullOrEmpty(this.viewModel.Source)) {
+                this.webBrowser.Navigate(new Uri(this.viewModel.Source));
+            }
+        }
+
+        /// <summary>
+        /// Runs a function of the page; null once the browser was disposed.
+        /// </summary>
+        internal object InvokeScript(string scriptName, object[] args) {
+            return this.webBrowser == null ? null : this.webBrowser.InvokeScript(scriptName, args);
         }
 
         /// <summary>

@@ -17,6 +17,7 @@ using Zennevia.Interop;
 using Zennevia.Modules.BannerZest.Publish.Properties;
 using Zennevia.Modules.BannerZest.Publish.Views;
 using Zennevia.Net;
+using Zennevia.Text;
 using Zennevia.Wpf;
 using Zennevia.Wpf.Commands;
 using Zennevia.Wpf.Controls;
@@ -63,8 +64,8 @@ namespace Zennevia.Modules.BannerZest.Publish.ViewModels
             get
             {
                 // Reads straight through to the project's publish state, so it reflects publishing
-                // started by any caller, not just this panel.
-                return Project.Publish.PublishingIsInProgress;
+                // started by any caller, not just this panel; false without a project.
+                return Project != null && Project.Publish.PublishingIsInProgress;
             }
             set
             {
@@ -105,11 +106,11 @@ namespace Zennevia.Modules.BannerZest.Publish.ViewModels
                     // List order is the order shown to the user, with the "ask" choice first.
                     _targets = new List<UrlTargetViewModel>() 
                     { 
-                        new UrlTargetViewModel() {TargetUrl=TargetURLEnum._ASK_,Name=Resources.AskTarget}, 
-                        new UrlTargetViewModel() {TargetUrl=TargetURLEnum._BLANK_,Name=Resources.BlankTarget}, 
-                        new UrlTargetViewModel() {TargetUrl=TargetURLEnum._PARENT_,Name=Resources.ParentTarget},
-                        new UrlTargetViewModel() {TargetUrl=TargetURLEnum._SELF_,Name=Resources.SelfTarget},
-                        new UrlTargetViewModel() {TargetUrl=TargetURLEnum._TOP_, Name=Resources.TopTarget},
+                        new UrlTargetViewModel() {TargetUrl=TargetURLEnum.AskJS,Name=Resources.AskTarget}, 
+                        new UrlTargetViewModel() {TargetUrl=TargetURLEnum.Blank,Name=Resources.BlankTarget}, 
+                        new UrlTargetViewModel() {TargetUrl=TargetURLEnum.Parent,Name=Resources.ParentTarget},
+                        new UrlTargetViewModel() {TargetUrl=TargetURLEnum.Self,Name=Resources.SelfTarget},
+                        new UrlTargetViewModel() {TargetUrl=TargetURLEnum.Top, Name=Resources.TopTarget},
                     };
                 }
                 return _targets;
@@ -121,12 +122,12 @@ namespace Zennevia.Modules.BannerZest.Publish.ViewModels
             {
                 if (_mediasViewers == null)
                 {
-                    // NONE comes first so that "no viewer" is the first choice offered.
+                    // None comes first so that "no viewer" is the first choice offered.
                     _mediasViewers = new List<MediasViewerViewModel>()
                     { 
-                        new MediasViewerViewModel() {Type=MediasViewerType.NONE, Name=Resources.None}, 
-                        new MediasViewerViewModel() {Type=MediasViewerType.LIGHTBOX, Name=Resources.LightBoxMediasViewer}, 
-                        new MediasViewerViewModel() {Type=MediasViewerType.SHADOWBOX,Name=Resources.ShadowBoxMediaViewer}
+                        new MediasViewerViewModel() {Type=MediasViewerType.None, Name=Resources.None}, 
+                        new MediasViewerViewModel() {Type=MediasViewerType.LightBox, Name=Resources.LightBoxMediasViewer}, 
+                        new MediasViewerViewModel() {Type=MediasViewerType.ShadowBox,Name=Resources.ShadowBoxMediaViewer}
                     };
                 }
                 return _mediasViewers;
@@ -271,6 +272,38 @@ namespace Zennevia.Modules.BannerZest.Publish.ViewModels
         }
         public bool CanPublish { get; set; }
 
+        /// <summary>
+        /// The local radio button: checking it publishes the project to its local folder.
+        /// </summary>
+        public bool IsLocalLocation
+        {
+            get { return Project != null && Project.Publish.Location == LocationEnum.Local; }
+            set
+            {
+                if (value && Project != null)
+                {
+                    Project.Publish.Location = LocationEnum.Local;
+                    PropertyChanged.Notify(() => IsNetworkLocation);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The distant radio button: checking it publishes the project to its server.
+        /// </summary>
+        public bool IsNetworkLocation
+        {
+            get { return Project != null && Project.Publish.Location == LocationEnum.Network; }
+            set
+            {
+                if (value && Project != null)
+                {
+                    Project.Publish.Location = LocationEnum.Network;
+                    PropertyChanged.Notify(() => IsLocalLocation);
+                }
+            }
+        }
+
         private void OnPublish(ActionMessage<IPublish> msg)
         {
             if (Project != null)
@@ -373,6 +406,8 @@ namespace Zennevia.Modules.BannerZest.Publish.ViewModels
                 // Raised even when the value is null, so bindings clear when no project is
                 // selected.
                 PropertyChanged.Notify(() => Project);
+                PropertyChanged.Notify(() => IsLocalLocation);
+                PropertyChanged.Notify(() => IsNetworkLocation);
             }
         }
 

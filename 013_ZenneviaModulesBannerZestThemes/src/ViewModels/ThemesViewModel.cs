@@ -10,8 +10,6 @@ using Zennevia.Wpf;
 using Zennevia.Wpf.Commands;
 using Zennevia.Wpf.Events;
 using Microsoft.Practices.Composite.Events;
-using Zennevia.Wpf.Converters;
-using Zennevia.Wpf.Localization;
 using Zennevia.Wpf.Controls;
 using System.Windows.Controls;
 
@@ -66,8 +64,9 @@ namespace Zennevia.Modules.BannerZest.Themes.ViewModels
         public void SelectTheme(ITheme theme)
         {
             // The instance is looked up by Id so the selection is the factory's own object, the
-            // one listed in Themes. A null theme throws here.
-            SelectedTheme = ThemesFactory.Themes[theme.Id];
+            // one listed in Themes. A null theme is ignored.
+            if (theme != null)
+                SelectedTheme = ThemesFactory.Themes[theme.Id];
         }
 
         public ObservableCollection<ITheme> Themes

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Controls;
 using Zennevia.Wpf.Controls;
+using Zennevia.Modules.BannerZest.Themes.ViewModels;
 
 namespace Zennevia.Modules.BannerZest.Themes.Views
 {
@@ -34,6 +35,10 @@ namespace Zennevia.Modules.BannerZest.Themes.Views
 
         private void TilePanel_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
+            // The binding has already set SelectedTheme; the view model announces it. A selection
+            // that came from the document's own theme is announced too, and the document skips it.
+            ((IThemesViewModel)DataContext).SelectionChangedCommand.Execute(null);
+
             // Deferred at background priority so the scroll runs after the panel has finished
             // handling the selection change and laying out, and so scrolls to the item that ends
             // up selected.

@@ -5,7 +5,7 @@ using Microsoft.Practices.Composite.Regions;
 
 using AvalonDock;
 
-namespace RendaLin
+namespace Zennevia.Composite.Infrastructure
 {
     /// <summary>
     /// Makes a region of an AvalonDock DocumentPane: each view of the region is a document of the
