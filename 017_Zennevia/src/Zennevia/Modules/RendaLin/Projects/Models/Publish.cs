@@ -248,7 +248,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
                 if (_server == null)
                 {
                     ServersList serversList = Zennevia.Wpf.Net.Properties.Settings.Default.ServersList;
-                    if (serversList.Count > 0)
+                    if (serversList != null && serversList.Count > 0)
                     {
                         this.Server = serversList[0];
                     }
