@@ -26,17 +26,19 @@ namespace AvalonDock
         /// <summary>
         /// Selects the content in its pane and makes it the manager's active content (and active
         /// document for a document). Every flag is set before any event is raised, so handlers see
-        /// all contents in step. Without a manager above the pane only this content's flags change.
+        /// all contents in step. Without a manager above the pane only this content's flags change;
+        /// a content outside a pane is left as it is and raises no event.
         /// </summary>
         public void SetAsActive()
         {
             Pane pane = Parent as Pane;
-            DockingManager manager = null;
-            if (pane != null)
+            if (pane == null)
             {
-                pane.SelectedItem = this;
-                manager = pane.GetManager();
+                return;
             }
+
+            pane.SelectedItem = this;
+            DockingManager manager = pane.GetManager();
 
             ManagedContent previous = null;
             if (manager != null)

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace Zennevia.IO
 {
     /// <summary>
-    /// The files last opened, most recent first. Nothing records them yet, so the list stays null
-    /// (no recent file).
+    /// The files last opened or saved, most recent first. The list stays null until the first file
+    /// is added (no recent file).
     /// </summary>
     public class RecentFileList
     {
@@ -13,6 +13,19 @@ namespace Zennevia.IO
         public IEnumerable<string> RecentFiles
         {
             get { return _recentFiles; }
+        }
+
+        /// <summary>
+        /// Puts the file first; an earlier entry of the same file is dropped.
+        /// </summary>
+        public void Add(string fileName)
+        {
+            if (_recentFiles == null)
+            {
+                _recentFiles = new List<string>();
+            }
+            _recentFiles.Remove(fileName);
+            _recentFiles.Insert(0, fileName);
         }
     }
 }

@@ -15,6 +15,7 @@ using System.Windows;
 using Unity;
 using Zennevia.Composite.Infrastructure;
 using Zennevia.Modules.RendaLin.Projects.ViewModels;
+using Zennevia.Patterns;
 using Zennevia.Wpf.Commands;
 using Zennevia.Wpf.Controls;
 
@@ -108,6 +109,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Controllers
             try
             {
                 viewModel.Save(path);
+                Singleton<RecentFileList>.Instance.Add(path);
             }
             catch (IOException ex)
             {
@@ -127,6 +129,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Controllers
         protected override void OpenInViewModel(Zennevia.Modules.Projects.ViewModels.IProjectViewModel viewModel, string path)
         {
             ((ViewModels.IProjectViewModel)viewModel).Open(path);
+            Singleton<RecentFileList>.Instance.Add(path);
         }
 
         /// <summary>
