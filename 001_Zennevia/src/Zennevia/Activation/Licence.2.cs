@@ -32,6 +32,10 @@ namespace Zennevia.Activation
                     name = "ServerProblem";
                 else if (status == ActivationEnum.Succeed)
                     name = "ThankYouRegistering";
+                else if (status == ActivationEnum.NearActivationLimit)
+                    name = "ActivationLimit";
+                else if (status == ActivationEnum.Expired)
+                    name = "ActivationKeyExpired";
 
                 TaskDialog td = new TaskDialog();
                 td.Content = Zennevia.Activation.Properties.Resources.ResourceManager.GetString(name + "Comment", Zennevia.Activation.Properties.Resources.Culture);
