@@ -34,8 +34,9 @@ namespace Zennevia.Modules.Explorer.Views
 
         private void SearchTextChanged(object sender, TextChangedEventArgs e)
         {
-            if (Explorer != null && Explorer.SearchCommand.CanExecute(_search.Text))
-                Explorer.SearchCommand.Execute(_search.Text);
+            string text = string.IsNullOrEmpty(_search.Text) ? null : _search.Text;
+            if (Explorer != null && Explorer.SearchCommand.CanExecute(text))
+                Explorer.SearchCommand.Execute(text);
         }
 
         private void FilesSelectionChanged(object sender, SelectionChangedEventArgs e)

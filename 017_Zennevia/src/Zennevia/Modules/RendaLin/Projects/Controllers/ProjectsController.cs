@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using Zennevia.Collections;
 using Zennevia.IO;
@@ -48,6 +49,21 @@ namespace Zennevia.Modules.RendaLin.Projects.Controllers
                 if (viewModel != null && size.HasValue)
                 {
                     viewModel.NewOnReady(size.Value);
+                }
+            }, true);
+
+            // The media manager's Add puts the chosen files in the active document's library, as a
+            // drop outside the slides does.
+            _eventAggregator.GetEvent<ActionEvent<IList<IShellFile>>>().Subscribe(message =>
+            {
+                var project = ActiveViewModel == null ? null : ActiveViewModel.Project as Models.IProject;
+                if (message.Type == "Add" && project != null)
+                {
+                    TypeConverter converter = TypeDescriptor.GetConverter(typeof(IShellFile));
+                    foreach (IShellFile shellFile in message.Param)
+                    {
+                        project.Medias.Add((IMedia)converter.ConvertTo(shellFile, typeof(IMedia)));
+                    }
                 }
             }, true);
 
