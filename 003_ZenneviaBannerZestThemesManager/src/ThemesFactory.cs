@@ -77,7 +77,7 @@ namespace Zennevia.BannerZest.ThemesManager
                     {
                         try
                         {
-                            SignTheme(CreateTheme(themeDirectory.FullName) as Theme);
+                            CreateTheme(themeDirectory.FullName);
                         }
                         catch (FileNotFoundException) { }
                         catch (DirectoryNotFoundException) { }

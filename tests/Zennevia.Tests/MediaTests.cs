@@ -12,7 +12,7 @@ using Zennevia.MediaManager.DataAccessLayer;
 using Zennevia.MediaManager.DataAccessLayer.FileSystem;
 using Zennevia.MediaManager.IO;
 using Zennevia.MediaManager.IO.Shell;
-using Zennevia.MediaManager.IO.Shell.Managed;
+using Zennevia.MediaManager.IO.Shell.Vista;
 using SearchOption = Zennevia.Collections.SearchOption;
 using PassThrough = Zennevia.Collections.PassThrough;
 using FolderDAO = Zennevia.MediaManager.DataAccessLayer.FileSystem.FolderDAO;
@@ -22,7 +22,7 @@ using LightRoomDAOFactory = Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite.
 
 namespace Zennevia.Tests
 {
-    // Media sources 009 (Zennevia.MediaManager): gaps/09-media.md, "Tests that can run under Mono". The test
+    // Media sources 009 (Zennevia.MediaManager): folders, files, Lightroom catalogues, saved sources. The test
     // configuration (app.config) names the Mono.Data.Sqlite provider for "Lightroom" and a rethrowing "Logging
     // Policy".
     public class MediaTests : IDisposable
@@ -32,9 +32,6 @@ namespace Zennevia.Tests
         public MediaTests()
         {
             Directory.CreateDirectory(_dir);
-            // No Windows shell here. Mono's settings provider reads application settings only from the entry
-            // assembly's configuration, not from the test domain's, so the override is set here.
-            Zennevia.MediaManager.Properties.Settings.Default["ShellFactory"] = typeof(ManagedShellFactory).FullName;
         }
 
         public void Dispose()
@@ -55,7 +52,7 @@ namespace Zennevia.Tests
         #region Sources and file system
 
         [Fact]
-        public void Factories_and_folder_source()
+        public void FactoriesAndFolderSource()
         {
             Assert.IsType<FileSystemDAOFactory>(DAOFactories.CreateFactory("FileSystem"));
             Assert.Throws<ArgumentException>(() => DAOFactories.CreateFactory("Picasa"));
@@ -69,7 +66,7 @@ namespace Zennevia.Tests
         }
 
         [Fact]
-        public void Folder_tree_with_shortcuts()
+        public void FolderTreeWithShortcuts()
         {
             string root = Make("root");
             Make("root/a");
@@ -92,7 +89,7 @@ namespace Zennevia.Tests
         }
 
         [Fact]
-        public void Files_in_natural_order_and_filtered()
+        public void FilesInNaturalOrderAndFiltered()
         {
             string folder = Make("files");
             foreach (string name in new[] { "img10.jpg", "note.txt", "IMG3.JPG", "img2.jpg" })
@@ -142,6 +139,10 @@ namespace Zennevia.Tests
         {
             string file = Path.Combine(_dir, withRootFolderTable ? "v2.lrcat" : "v1.lrcat");
             string dir = Make("photos") + "/";
+            Make("photos/2009");
+            Make("photos/2009/06");
+            Make("photos/2009/06/a.jpg", new byte[0]);
+            Make("photos/2009/06/b.jpg", new byte[0]);
             DbProviderFactory factory = DbProviderFactories.GetFactory("Mono.Data.Sqlite");
             using (DbConnection connection = factory.CreateConnection())
             {
@@ -168,7 +169,7 @@ namespace Zennevia.Tests
         }
 
         [Fact]
-        public void Lightroom_catalogue()
+        public void LightroomCatalogue()
         {
             string connectionString = Catalogue(true);
             string dir = Path.Combine(_dir, "photos") + "/";
@@ -198,7 +199,7 @@ namespace Zennevia.Tests
         [Theory]
         [InlineData("v1")]
         [InlineData("missing")]
-        public void Lightroom_errors_surface(string catalogue)
+        public void LightroomErrorsSurface(string catalogue)
         {
             // The v1 dispatch queries AgLibraryRootFolder too; a catalogue in a missing folder cannot be opened.
             string connectionString = catalogue == "v1" ? Catalogue(false) : "Data Source=" + Path.Combine(_dir, "missing", "x.lrcat");
@@ -210,7 +211,7 @@ namespace Zennevia.Tests
         }
 
         [Fact]
-        public void Lightroom_factory_needs_a_connection_string()
+        public void LightroomFactoryNeedsAConnectionString()
         {
             // Refused before any database is made.
             var error = Assert.Throws<ArgumentException>(() => DAOFactories.CreateFactory("Lightroom", ""));
@@ -222,7 +223,7 @@ namespace Zennevia.Tests
         #region Settings and converters
 
         [Fact]
-        public void Saved_sources_round_trip()
+        public void SavedSourcesRoundTrip()
         {
             string pictures = Make("Pictures");
             var settings = new SourceSettings();
@@ -241,7 +242,7 @@ namespace Zennevia.Tests
         }
 
         [Fact]
-        public void Converters_keep_the_path()
+        public void ConvertersKeepThePath()
         {
             string path = Make("a.jpg", new byte[0]);
             var file = (IShellFile)new FileConverter().ConvertFrom(path);
@@ -256,22 +257,22 @@ namespace Zennevia.Tests
 
         #endregion
 
-        #region Managed shell factory
+        #region Shell factory
 
         [Theory]
         [InlineData("Picture.PNG", ".png", 640, 480, null)]
         [InlineData("photo.jpg", ".jpg", 300, 200, "2009-06-15T12:34:56")]
         [InlineData("note.txt", ".txt", 0, 0, null)]
-        public void Managed_shell_file(string name, string extension, int width, int height, string dateTaken)
+        public void ShellFileReadsItsNameSizeAndDateTaken(string name, string extension, int width, int height, string dateTaken)
         {
             byte[] content = extension == ".png" ? Png(width, height) : extension == ".jpg" ? Jpeg(width, height, "2009:06:15 12:34:56") : Encoding.ASCII.GetBytes("text");
             string path = Make(name, content);
 
-            Assert.IsType<ManagedShellFactory>(ShellFactory.Factory);
+            Assert.IsType<VistaShellFactory>(ShellFactory.Factory);
             IShellFile file = ShellFactory.Factory.CreateFile(path);
             Assert.Equal(name, file.Name);
             Assert.Equal(extension, file.Extension);
-            Assert.Equal(width + "x" + height, file.Properties.Image.Dimension);
+            Assert.Equal(width == 0 ? null : width + " x " + height, file.Properties.Image.Dimension);
             Assert.Equal(dateTaken == null ? (DateTime?)null : DateTime.Parse(dateTaken), file.Properties.Photo.DateTaken);
         }
 

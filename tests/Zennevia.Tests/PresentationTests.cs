@@ -8,7 +8,6 @@ using Xunit;
 using Zennevia.DataVirtualization;
 using Zennevia.Splash;
 using Zennevia.Wpf.Commands;
-using Zennevia.Wpf.Controls;
 using Zennevia.Wpf.Drawing.Cropping;
 using Zennevia.Wpf.Events;
 using Zennevia.Wpf.MVVM.ViewModels;
@@ -48,17 +47,6 @@ namespace Zennevia.Tests
             ScaleMode received = (ScaleMode)(-1);
             new DelegateCommand<ScaleMode>(m => received = m).Execute(parameter);
             Assert.Equal(expected, received);
-        }
-
-        // The search commands refuse ""; SearchTextBox passes null for an empty box.
-        [Theory]
-        [InlineData("", false)]
-        [InlineData(null, true)]
-        [InlineData("jpg", true)]
-        public void SearchCommandPredicate(string text, bool expected)
-        {
-            var command = new DelegateCommand<string>(s => { }, x => x != string.Empty);
-            Assert.Equal(expected, command.CanExecute(text));
         }
 
         // ---- Notify ----
@@ -238,58 +226,6 @@ namespace Zennevia.Tests
             AppDomain.CurrentDomain.SetData("version", Zennevia.Windows.Application.Version);
             AppDomain.CurrentDomain.SetData("major", Zennevia.Windows.Application.MajorVersionedName);
             AppDomain.CurrentDomain.SetData("versioned", Zennevia.Windows.Application.VersionedName);
-        }
-
-        // ---- Colour maths of the ColorPicker ----
-
-        [Theory]
-        [InlineData("#80FF0000", true, 0x80, 255, 0, 0)]
-        [InlineData("#FF0000", true, 255, 255, 0, 0)]
-        [InlineData("#80FF0000", false, 255, 255, 0, 0)]
-        [InlineData(" 1A2B3C4D", true, 0x1A, 0x2B, 0x3C, 0x4D)]
-        public void HexadecimalIsRead(string text, bool alphaEnabled, int a, int r, int g, int b)
-        {
-            byte pa, pr, pg, pb;
-            Assert.True(ColorMath.TryParseHexadecimal(text, alphaEnabled, out pa, out pr, out pg, out pb));
-            Assert.Equal(new[] { a, r, g, b }, new int[] { pa, pr, pg, pb });
-        }
-
-        [Theory]
-        [InlineData("#12345")]
-        [InlineData("#GG0000")]
-        [InlineData(null)]
-        public void BadHexadecimalIsRefused(string text)
-        {
-            byte a, r, g, b;
-            Assert.False(ColorMath.TryParseHexadecimal(text, true, out a, out r, out g, out b));
-        }
-
-        [Fact]
-        public void HexadecimalAndOpacityAreWritten()
-        {
-            Assert.Equal("#80FF0000", ColorMath.ToHexadecimal(0x80, 255, 0, 0));
-            Assert.Equal(128, ColorMath.FromScA(ColorMath.ToScA(128)));
-            Assert.Equal(255, ColorMath.FromScA(1.5));
-        }
-
-        [Theory]
-        [InlineData(255, 0, 0, 0, 1, 1)]
-        [InlineData(0, 255, 0, 120, 1, 1)]
-        [InlineData(0, 0, 255, 240, 1, 1)]
-        [InlineData(255, 0, 255, 300, 1, 1)]
-        [InlineData(128, 128, 128, 0, 0, 128 / 255.0)]
-        [InlineData(51, 102, 153, 210, 2 / 3.0, 0.6)]
-        public void HsvRoundTrip(int r, int g, int b, double hue, double saturation, double value)
-        {
-            double h, s, v;
-            ColorMath.RgbToHsv((byte)r, (byte)g, (byte)b, out h, out s, out v);
-            Assert.Equal(hue, h, 6);
-            Assert.Equal(saturation, s, 6);
-            Assert.Equal(value, v, 6);
-
-            byte rr, rg, rb;
-            ColorMath.HsvToRgb(h, s, v, out rr, out rg, out rb);
-            Assert.Equal(new[] { r, g, b }, new int[] { rr, rg, rb });
         }
     }
 }

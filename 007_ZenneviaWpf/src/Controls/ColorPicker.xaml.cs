@@ -5,7 +5,7 @@ using System.Windows.Media;
 namespace Zennevia.Wpf.Controls
 {
     /// <summary>
-    /// Picks a colour with hue, saturation, value and opacity sliders or its hexadecimal notation.
+    /// Picks a colour by its hexadecimal notation and an opacity slider.
     /// Every change of <see cref="SelectedColor"/> raises <see cref="SelectedColorChanged"/>.
     /// </summary>
     public partial class ColorPicker : UserControl
@@ -49,11 +49,6 @@ namespace Zennevia.Wpf.Controls
         /// handlers do not write it back.
         /// </summary>
         private bool _isUpdating;
-
-        /// <summary>
-        /// True while SelectedColor is set from the sliders, which then keep their positions.
-        /// </summary>
-        private bool _isSliding;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ColorPicker"/> class.
@@ -149,23 +144,8 @@ namespace Zennevia.Wpf.Controls
             }
         }
 
-        private void hsvSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
-        {
-            if (_isUpdating)
-            {
-                return;
-            }
-
-            byte r, g, b;
-            ColorMath.HsvToRgb(hueSlider.Value, saturationSlider.Value, valueSlider.Value, out r, out g, out b);
-            _isSliding = true;
-            SelectedColor = Color.FromArgb(SelectedColor.A, r, g, b);
-            _isSliding = false;
-        }
-
         /// <summary>
-        /// Shows the colour in the preview, the notation, the opacity and, unless the change came
-        /// from them, the sliders.
+        /// Shows the colour in the preview, the notation and the opacity.
         /// </summary>
         private void UpdateControls(Color color)
         {
@@ -175,18 +155,6 @@ namespace Zennevia.Wpf.Controls
             HexadecimalString = ColorMath.ToHexadecimal(color.A, color.R, color.G, color.B);
             ScA = ColorMath.ToScA(color.A);
 
-            double hue, saturation, value;
-            ColorMath.RgbToHsv(color.R, color.G, color.B, out hue, out saturation, out value);
-            if (!_isSliding)
-            {
-                hueSlider.Value = hue;
-                saturationSlider.Value = saturation;
-                valueSlider.Value = value;
-            }
-
-            byte r, g, b;
-            ColorMath.HsvToRgb(hueSlider.Value, 1, 1, out r, out g, out b);
-            saturationStop.Color = Color.FromRgb(r, g, b);
 
             _isUpdating = false;
         }
