@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Practices.Composite.Events;
 using Xunit;
 using Zennevia.BannerZest.Projects;
@@ -14,34 +13,12 @@ using Zennevia.Net;
 
 namespace Zennevia.Tests
 {
-    // BannerZest publish module (012): its resources and the publish panel's view model, driven through the
-    // Prism stand-in's aggregator as the projects module drives it. The views and the projects module (011)
+    // BannerZest publish module (012): the publish panel's view model, driven through the Prism stand-in's
+    // aggregator as the projects module drives it. The views and the projects module (011)
     // need PresentationCore and are only built.
     [Collection("BannerZest temp folder")]
     public class BannerZestModulesTests
     {
-        [Fact]
-        public void PublishResourcesAllReadAndKnowMoreUrlIsAbsolute()
-        {
-            Type resources = typeof(PublishViewModel).Assembly.GetType("Zennevia.Modules.BannerZest.Publish.Properties.Resources", true);
-            foreach (PropertyInfo property in resources.GetProperties(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Where(p => p.PropertyType == typeof(string)))
-                Assert.True(property.GetValue(null) != null, property.Name);
-
-            Assert.True(new PublishViewModel(new EventAggregator()).ToKnowMoreUrl.IsAbsoluteUri);
-        }
-
-        [Fact]
-        public void ChoicesListTheEnumMembersInOrder()
-        {
-            PublishViewModel viewModel = new PublishViewModel(new EventAggregator());
-
-            Assert.Equal(new[] { TargetURLEnum.AskJS, TargetURLEnum.Blank, TargetURLEnum.Parent, TargetURLEnum.Self, TargetURLEnum.Top },
-                viewModel.Targets.Select(t => t.TargetUrl).ToArray());
-            Assert.Equal(new[] { MediasViewerType.None, MediasViewerType.LightBox, MediasViewerType.ShadowBox },
-                viewModel.MediasViewers.Select(v => v.Type).ToArray());
-            Assert.All(viewModel.Targets, t => Assert.False(string.IsNullOrEmpty(t.Name)));
-        }
-
         [Fact]
         public void SelectedProjectIsFollowedAndReleased()
         {

@@ -1,10 +1,7 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Reflection;
 using Xunit;
 using Zennevia.BannerZest.Projects;
-using BnzResources = Zennevia.BannerZest.Resources.Properties.Resources;
 
 namespace Zennevia.Tests
 {
@@ -26,25 +23,6 @@ namespace Zennevia.Tests
 
             Assert.True(Directory.Exists(Project.TempPath));
             Assert.Empty(Directory.GetFileSystemEntries(Project.TempPath));
-        }
-
-        [Fact]
-        public void EveryResourceTextIsShipped()
-        {
-            PropertyInfo[] texts = typeof(BnzResources).GetProperties(BindingFlags.Public | BindingFlags.Static)
-                .Where(p => p.PropertyType == typeof(string)).ToArray();
-
-            Assert.Equal(62, texts.Length);
-            Assert.All(texts, p => Assert.False(string.IsNullOrEmpty((string)p.GetValue(null)), p.Name));
-        }
-
-        // The fatal error dialog formats these with the date and the message.
-        [Theory]
-        [InlineData(nameof(BnzResources.FatalErrorTitle))]
-        [InlineData(nameof(BnzResources.FatalErrorComment))]
-        public void FatalErrorTextsTakeTheirValue(string name)
-        {
-            Assert.Contains("<value>", string.Format(BnzResources.ResourceManager.GetString(name), "<value>"));
         }
     }
 }

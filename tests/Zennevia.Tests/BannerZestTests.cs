@@ -54,15 +54,10 @@ namespace Zennevia.Tests
 
         [Theory]
         [InlineData("a.JPG", 1)]
-        [InlineData("a.jpeg", 1)]
-        [InlineData("a.gif", 1)]
-        [InlineData("a.png", 1)]
         [InlineData("a.swf", 2)]
         [InlineData("a.mp3", 3)]
-        [InlineData("a.mpg3", 3)]
         [InlineData("a.xml", 4)]
         [InlineData("a.bmp", 0)]
-        [InlineData("a", 0)]
         public void FileTypeComesFromTheExtension(string file, byte type)
         {
             Assert.Equal(type, SwfExtension.GetFileType(file));

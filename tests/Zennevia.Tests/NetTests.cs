@@ -117,7 +117,7 @@ FTPServer(('127.0.0.1', int(sys.argv[1])), H).serve_forever()
         }
     }
 
-    // Zennevia.Net (005): gaps/06-net.md, "Tests that can run under Mono".
+    // Zennevia.Net (005): transfers against loopback FTP and SFTP servers, the HTTP helper, the server list.
     public class NetTests : IClassFixture<NetServers>
     {
         private readonly NetServers _servers;
@@ -187,12 +187,12 @@ FTPServer(('127.0.0.1', int(sys.argv[1])), H).serve_forever()
                 type = context.Request.ContentType;
                 using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                     body = reader.ReadToEnd();
-                byte[] reply = Encoding.UTF8.GetBytes("Succeed");
+                byte[] reply = Encoding.UTF8.GetBytes("Report received");
                 context.Response.OutputStream.Write(reply, 0, reply.Length);
                 context.Response.Close();
             }) { IsBackground = true }.Start();
 
-            HttpWebRequestHelper helper = new HttpWebRequestHelper(new Uri(new Uri("http://127.0.0.1:" + port + "/"), "aqd/aqdaccount/activation"), "POST",
+            HttpWebRequestHelper helper = new HttpWebRequestHelper(new Uri(new Uri("http://127.0.0.1:" + port + "/"), "support/script/doReport.php"), "POST",
                 new KeyValuePair<string, string>("code", "a&b=c"), new KeyValuePair<string, string>("email", null));
             helper.PostValues.Add("user", "Zoé Ünal");
             List<HttpResponseCompleteEventArgs> replies = new List<HttpResponseCompleteEventArgs>();
@@ -204,10 +204,10 @@ FTPServer(('127.0.0.1', int(sys.argv[1])), H).serve_forever()
             listener.Close();
 
             Dictionary<string, string> form = body.Split('&').Select(p => p.Split('=')).ToDictionary(p => Uri.UnescapeDataString(p[0]), p => Uri.UnescapeDataString(p[1].Replace('+', ' ')));
-            Assert.Equal(new[] { "POST", "/aqd/aqdaccount/activation", "application/x-www-form-urlencoded" }, new[] { method, path, type.Split(';')[0] });
+            Assert.Equal(new[] { "POST", "/support/script/doReport.php", "application/x-www-form-urlencoded" }, new[] { method, path, type.Split(';')[0] });
             Assert.Equal(new Dictionary<string, string> { { "code", "a&b=c" }, { "email", "" }, { "user", "Zoé Ünal" } }, form);
             HttpResponseCompleteEventArgs single = Assert.Single(replies);
-            Assert.Equal(new object[] { "Succeed", HttpStatusCode.OK, null }, new object[] { single.Response, single.StatusCode, single.Error });
+            Assert.Equal(new object[] { "Report received", HttpStatusCode.OK, null }, new object[] { single.Response, single.StatusCode, single.Error });
         }
 
         [Fact]
@@ -225,7 +225,7 @@ FTPServer(('127.0.0.1', int(sys.argv[1])), H).serve_forever()
             Assert.Equal((HttpStatusCode)0, reply.StatusCode);
         }
 
-        // gaps/06 §Tests 4 and 5: every transfer job through TransferProtocolFactory, as the publishing code calls them.
+        // Every transfer job through TransferProtocolFactory, as the publishing code calls them.
         [Theory]
         [InlineData("ftp://")]
         [InlineData("sftp://")]

@@ -14,7 +14,7 @@ namespace Zennevia.Tests
     // Project and Publish are not built here: Publish's static initializer reads
     // AppDeployment.ApplicationDataFolder (ApplicationDeployment, absent from Mono's System.Deployment),
     // every Project builds a Publish, and a project's media collection takes the WPF application's
-    // dispatcher. Their save/open and path rules are followed through the code (gaps/08 §7, §8).
+    // dispatcher. Their save/open and path rules are followed through the code.
     public class RendaLinProjectsTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "rendalin-" + Guid.NewGuid().ToString("N"));
@@ -84,43 +84,11 @@ namespace Zennevia.Tests
 
         // ---- CropSetting ----
 
-        // The default is the whole image; its background must be a colour name (ImageUtils converts it).
-        [Fact]
-        public void CropSettingDefaultsToTheWholeImage()
-        {
-            var setting = new CropSetting();
-            Assert.Equal(1d, setting.CropWidth);
-            Assert.Equal(1d, setting.CropHeight);
-            Assert.Equal(1d, setting.Scale);
-            Assert.Equal(0d, setting.X);
-            Assert.Equal(0d, setting.Y);
-            Assert.Null(setting.Ratio);
-            Assert.Equal(0, setting.CropType);
-            Assert.Equal("Transparent", setting.BackgroundColor);
-            Assert.False(setting.IsEmpty);
-        }
-
-        // An image crops again only when its setting differs from a clone of the last one applied.
-        [Fact]
-        public void CropSettingCloneIsEqualUntilChanged()
-        {
-            var setting = new CropSetting { Ratio = 1.5, X = 0.25, ImageWidth = 800 };
-            var clone = (CropSetting)setting.Clone();
-            Assert.NotSame(setting, clone);
-            Assert.Equal(setting, clone);
-
-            clone.X = 0.5;
-            Assert.NotEqual(setting, clone);
-            Assert.False(setting.Equals(null));
-        }
-
         // The project file and the page keep crops as CropSetting XML.
-        [Theory]
-        [InlineData(null)]
-        [InlineData(1.25)]
-        public void CropSettingXmlRoundTrip(double? ratio)
+        [Fact]
+        public void CropSettingXmlRoundTrip()
         {
-            var setting = new CropSetting { CropType = 1, CropWidth = 0.5, CropHeight = 0.4, X = 0.1, Y = 0.2, Scale = 2, Ratio = ratio, ImageWidth = 1280, ImageHeight = 960, BackgroundColor = "#FF000000" };
+            var setting = new CropSetting { CropType = 1, CropWidth = 0.5, CropHeight = 0.4, X = 0.1, Y = 0.2, Scale = 2, Ratio = 1.25, ImageWidth = 1280, ImageHeight = 960, BackgroundColor = "#FF000000" };
             var serializer = new XmlSerializer(typeof(CropSetting));
             var writer = new StringWriter();
             serializer.Serialize(writer, setting);

@@ -6,7 +6,7 @@ using Zennevia.Modules.Settings.ViewModels;
 
 namespace Zennevia.Tests
 {
-    // Settings 020, 018, 029: gaps/10-settings.md, "Tests that can run under Mono". The settings
+    // Settings 020, 018, 029: the themes sections round trip. The settings
     // controls, SettingsFactory, the settings view model, view and module, UnityConverter and the
     // toolbar view model name PresentationCore or ClickOnce types and do not load under Mono: they
     // are only built. PListParser and FormatBytes are covered in CoreTests.

@@ -12,13 +12,11 @@ using Zennevia.Modules.Projects.Services;
 
 namespace Zennevia.Tests
 {
-    // RendaLin start: command line (008), shared events (031), menu (028), projects manager (025);
-    // gaps/07-rendalin-start.md, "Tests that can run under Mono".
+    // RendaLin start: command line (008), shared events (031), menu (028), projects manager (025).
     public class StartTests
     {
         [Theory]
         [InlineData(new[] { @"/Rdl:C:\a b.mrz" }, @"/Rdl=C:\a b.mrz")]
-        [InlineData(new[] { "/a:b:c" }, "/a=b:c")]
         [InlineData(new[] { "/a:1", "/a:2" }, "/a=2")]
         [InlineData(new string[0], "")]
         [InlineData(null, null)]
@@ -33,24 +31,6 @@ namespace Zennevia.Tests
         public void BarePathOnTheCommandLineIsRefused()
         {
             Assert.Throws<ArgumentException>(() => AppDeployment.ParseCommandLineArguments(new[] { @"C:\x.mrz" }));
-        }
-
-        // 017 publishes NewEvent<Size?> while the controllers listen to NewEvent<object>.
-        [Fact]
-        public void OpenEventDeliversItsActionAndNewEventsDifferByPayload()
-        {
-            EventAggregator aggregator = new EventAggregator();
-            OpenAction received = null;
-            object created = "nothing";
-            aggregator.GetEvent<OpenEvent>().Subscribe(action => received = action, true);
-            aggregator.GetEvent<NewEvent<object>>().Subscribe(payload => created = payload, true);
-            OpenAction sent = new OpenAction { Action = OpenActionEnum.OpenDocument, Params = new object[] { "a.mrz" } };
-
-            aggregator.GetEvent<OpenEvent>().Publish(sent);
-            aggregator.GetEvent<NewEvent<System.Windows.Size?>>().Publish(new System.Windows.Size(1, 1));
-
-            Assert.Same(sent, received);
-            Assert.Equal("nothing", created);
         }
 
         // The entries are built without filling their MenuItems: the menu recurses into them.

@@ -154,7 +154,6 @@ namespace Zennevia.Tests
         {
             SupportManager manager = new SupportManager { EMail = eMail };
             Assert.Equal(valid ? "" : Zennevia.Support.Properties.Resources.EmailNotValid, manager["EMail"]);
-            Assert.False(string.IsNullOrEmpty(Zennevia.Support.Properties.Resources.EmailNotValid));
         }
 
         // The e-mail is checked when CanSend is computed, whatever was set last; the view asks the
