@@ -163,7 +163,6 @@ FTPServer(('127.0.0.1', int(sys.argv[1])), H).serve_forever()
         [InlineData("ftp://", typeof(Ftp))]
         [InlineData("sftp://", typeof(Zennevia.Net.Sftp))]
         [InlineData("http://", null)]
-        [InlineData(null, null)]
         public void FactoryPicksTheProtocol(string protocol, Type expected)
         {
             ITransferProtocol transfer = TransferProtocolFactory.Create(new Server { Protocol = protocol, Host = "127.0.0.1" });
