@@ -8,16 +8,12 @@ namespace Microsoft.Practices.Composite.Logging
     public enum Category
     {
         Debug,
-        Exception,
-        Info,
-        Warn
+        Exception
     }
 
     public enum Priority
     {
-        None,
         High,
-        Medium,
         Low
     }
 
@@ -32,12 +28,12 @@ namespace Microsoft.Practices.Composite.Logging
     /// <summary>
     /// Default logger of the bootstrapper.
     /// </summary>
-    internal class TextLogger : ILoggerFacade
+    internal class ConsoleLogger : ILoggerFacade
     {
         public void Log(string message, Category category, Priority priority)
         {
-            Console.Out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{1}: {2}. Priority: {3}. Timestamp:{0:u}.",
-                DateTime.Now, category.ToString().ToUpper(CultureInfo.InvariantCulture), message, priority));
+            Console.Out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss} {1} ({2}) {3}",
+                DateTime.Now, category, priority, message));
         }
     }
 }

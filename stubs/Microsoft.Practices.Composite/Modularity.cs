@@ -1,12 +1,10 @@
 // Stand-in for Prism 2 (Microsoft.Practices.Composite.Modularity): IModule, ModuleAttribute, IModuleCatalog,
-// ModuleCatalog (read from XAML), ModuleInfo, InitializationMode, IModuleManager, ModuleManager and the modularity
-// exceptions. Works itself: the catalog is checked for duplicate names, unknown dependencies and cycles; the module
-// manager creates each module through the Unity container and initializes it once, dependencies first.
+// ModuleCatalog (read from XAML), ModuleInfo, IModuleManager and ModuleManager. Works itself: the module manager
+// creates each module of the catalog through the Unity container and initializes it once, dependencies first.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Markup;
@@ -32,19 +30,6 @@ namespace Microsoft.Practices.Composite.Modularity
         public string ModuleName { get; set; }
     }
 
-    public enum InitializationMode
-    {
-        /// <summary>
-        /// Initialized as soon as the module manager runs.
-        /// </summary>
-        WhenAvailable,
-
-        /// <summary>
-        /// Initialized only when loaded by name.
-        /// </summary>
-        OnDemand
-    }
-
     /// <summary>
     /// Describes one module of the catalog.
     /// </summary>
@@ -62,8 +47,6 @@ namespace Microsoft.Practices.Composite.Modularity
         /// </summary>
         public string ModuleType { get; set; }
 
-        public InitializationMode InitializationMode { get; set; }
-
         /// <summary>
         /// Names of the modules to initialize before this one.
         /// </summary>
@@ -73,12 +56,6 @@ namespace Microsoft.Practices.Composite.Modularity
     public interface IModuleCatalog
     {
         IEnumerable<ModuleInfo> Modules { get; }
-
-        /// <summary>
-        /// Checks the catalog: throws a <see cref="ModularityException"/> on a duplicate name, an unknown
-        /// dependency or a cycle.
-        /// </summary>
-        void Initialize();
     }
 
     /// <summary>
@@ -100,23 +77,14 @@ namespace Microsoft.Practices.Composite.Modularity
         }
 
         /// <summary>
-        /// Reads a catalog from the XAML resource at <paramref name="builderResourceUri"/>.
+        /// Reads a catalog from the XAML resource at <paramref name="resourceUri"/>.
         /// </summary>
-        public static ModuleCatalog CreateFromXaml(Uri builderResourceUri)
+        public static ModuleCatalog CreateFromXaml(Uri resourceUri)
         {
-            StreamResourceInfo streamInfo = Application.GetResourceStream(builderResourceUri);
-            if (streamInfo != null && streamInfo.Stream != null)
-            {
-                return CreateFromXaml(streamInfo.Stream);
-            }
-            return null;
-        }
+            StreamResourceInfo streamInfo = Application.GetResourceStream(resourceUri);
+            if (streamInfo == null || streamInfo.Stream == null) return null;
 
-        public static ModuleCatalog CreateFromXaml(Stream xamlStream)
-        {
-            if (xamlStream == null) throw new ArgumentNullException("xamlStream");
-
-            using (XamlXmlReader reader = new XamlXmlReader(xamlStream, new CatalogSchemaContext()))
+            using (XamlXmlReader reader = new XamlXmlReader(streamInfo.Stream, new CatalogSchemaContext()))
             {
                 return XamlServices.Load(reader) as ModuleCatalog;
             }
@@ -150,50 +118,12 @@ namespace Microsoft.Practices.Composite.Modularity
                 return xamlType;
             }
         }
-
-        public void Initialize()
-        {
-            List<string> names = new List<string>();
-            foreach (ModuleInfo moduleInfo in _items)
-            {
-                if (names.Contains(moduleInfo.ModuleName))
-                    throw new ModularityException(moduleInfo.ModuleName, string.Format(CultureInfo.CurrentCulture, "A duplicated module with name {0} has been found in the catalog.", moduleInfo.ModuleName));
-                names.Add(moduleInfo.ModuleName);
-            }
-
-            foreach (ModuleInfo moduleInfo in _items)
-            {
-                foreach (string dependency in moduleInfo.DependsOn)
-                {
-                    if (!names.Contains(dependency))
-                        throw new ModularityException(moduleInfo.ModuleName, string.Format(CultureInfo.CurrentCulture, "Module {0} depends on module {1}, which is not in the catalog.", moduleInfo.ModuleName, dependency));
-                }
-            }
-
-            foreach (ModuleInfo moduleInfo in _items)
-            {
-                CheckForCycle(moduleInfo, new List<string>());
-            }
-        }
-
-        private void CheckForCycle(ModuleInfo moduleInfo, List<string> path)
-        {
-            if (path.Contains(moduleInfo.ModuleName))
-                throw new ModularityException(moduleInfo.ModuleName, string.Format(CultureInfo.CurrentCulture, "At least one cyclic dependency has been found in the module catalog, through module {0}.", moduleInfo.ModuleName));
-
-            path.Add(moduleInfo.ModuleName);
-            foreach (string dependency in moduleInfo.DependsOn)
-            {
-                CheckForCycle(_items.First(m => m.ModuleName == dependency), path);
-            }
-            path.Remove(moduleInfo.ModuleName);
-        }
     }
 
     public interface IModuleManager
     {
         /// <summary>
-        /// Initializes every module that is WhenAvailable and not yet started.
+        /// Initializes every module of the catalog that is not yet started, in catalog order.
         /// </summary>
         void Run();
 
@@ -219,14 +149,9 @@ namespace Microsoft.Practices.Composite.Modularity
 
         public void Run()
         {
-            _moduleCatalog.Initialize();
-
             foreach (ModuleInfo moduleInfo in _moduleCatalog.Modules.ToList())
             {
-                if (moduleInfo.InitializationMode == InitializationMode.WhenAvailable)
-                {
-                    LoadModuleWithDependencies(moduleInfo);
-                }
+                Start(moduleInfo);
             }
         }
 
@@ -234,12 +159,16 @@ namespace Microsoft.Practices.Composite.Modularity
         {
             ModuleInfo moduleInfo = _moduleCatalog.Modules.FirstOrDefault(m => m.ModuleName == moduleName);
             if (moduleInfo == null)
-                throw new ModuleNotFoundException(moduleName, string.Format(CultureInfo.CurrentCulture, "Module {0} was not found in the catalog.", moduleName));
+                throw new ArgumentException(string.Format(CultureInfo.CurrentCulture, "No module named {0} in the catalog.", moduleName), "moduleName");
 
-            LoadModuleWithDependencies(moduleInfo);
+            Start(moduleInfo);
         }
 
-        private void LoadModuleWithDependencies(ModuleInfo moduleInfo)
+        /// <summary>
+        /// Starts the dependencies, then creates the module through the container and initializes it; a failure
+        /// is logged and thrown on.
+        /// </summary>
+        private void Start(ModuleInfo moduleInfo)
         {
             // Marked first, so that a Run or LoadModule called from inside Initialize skips it.
             if (_startedModules.Contains(moduleInfo)) return;
@@ -252,52 +181,14 @@ namespace Microsoft.Practices.Composite.Modularity
 
             try
             {
-                Type moduleType = Type.GetType(moduleInfo.ModuleType, true);
-                IModule module = (IModule)_container.Resolve(moduleType);
+                IModule module = (IModule)_container.Resolve(Type.GetType(moduleInfo.ModuleType, true));
                 module.Initialize();
             }
             catch (Exception ex)
             {
-                Exception moduleException = ex as ModuleInitializeException
-                    ?? new ModuleInitializeException(moduleInfo.ModuleName, string.Format(CultureInfo.CurrentCulture, "An exception occurred while initializing module {0}: {1}", moduleInfo.ModuleName, ex.Message), ex);
-                _loggerFacade.Log(moduleException.ToString(), Category.Exception, Priority.High);
-                throw moduleException;
+                _loggerFacade.Log(string.Format(CultureInfo.CurrentCulture, "Module {0} failed to start: {1}", moduleInfo.ModuleName, ex), Category.Exception, Priority.High);
+                throw;
             }
-        }
-    }
-
-    /// <summary>
-    /// A fault in the module catalog or while loading a module.
-    /// </summary>
-    public class ModularityException : Exception
-    {
-        public ModularityException(string moduleName, string message)
-            : this(moduleName, message, null)
-        {
-        }
-
-        public ModularityException(string moduleName, string message, Exception innerException)
-            : base(message, innerException)
-        {
-            ModuleName = moduleName;
-        }
-
-        public string ModuleName { get; private set; }
-    }
-
-    public class ModuleInitializeException : ModularityException
-    {
-        public ModuleInitializeException(string moduleName, string message, Exception innerException)
-            : base(moduleName, message, innerException)
-        {
-        }
-    }
-
-    public class ModuleNotFoundException : ModularityException
-    {
-        public ModuleNotFoundException(string moduleName, string message)
-            : base(moduleName, message)
-        {
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Prism 2 (Microsoft.Practices.Composite.Regions): IRegionManager, IRegionCollection, IRegion,
-// IViewsCollection, Region and RegionManager (attached RegionName and RegionManager, UpdateRegions). Works itself:
-// a host named with RegionName waits until UpdateRegions finds its region manager (its own, else on its logical,
-// then visual parents) and an adapter for its type, then becomes a region of that manager.
+// IViewsCollection, Region and RegionManager (attached RegionName and RegionManager). Works itself: a host named
+// with RegionName waits until its region manager (its own, else on its logical, then visual parents) and an
+// adapter for its type are found, then becomes a region of that manager.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -27,8 +27,6 @@ namespace Microsoft.Practices.Composite.Regions
         /// there is none.
         /// </summary>
         IRegion this[string regionName] { get; }
-
-        void Add(IRegion region);
     }
 
     /// <summary>
@@ -57,8 +55,6 @@ namespace Microsoft.Practices.Composite.Regions
 
         void Activate(object view);
 
-        void Deactivate(object view);
-
         /// <summary>
         /// Returns the view added under <paramref name="viewName"/>, or null.
         /// </summary>
@@ -78,13 +74,13 @@ namespace Microsoft.Practices.Composite.Regions
 
         public Region()
         {
-            _viewsCollection = new ViewsCollection(_views);
-            _activeViewsCollection = new ViewsCollection(_activeViews);
+            _viewsCollection = new ReadOnlyViews(_views);
+            _activeViewsCollection = new ReadOnlyViews(_activeViews);
         }
 
         public string Name { get; set; }
 
-        public virtual IViewsCollection Views
+        public IViewsCollection Views
         {
             get { return _viewsCollection; }
         }
@@ -104,14 +100,14 @@ namespace Microsoft.Practices.Composite.Regions
         /// <summary>
         /// Adds the view; a view that is a DependencyObject without a region manager gets this region's.
         /// </summary>
-        public virtual IRegionManager Add(object view, string viewName)
+        public IRegionManager Add(object view, string viewName)
         {
             if (IndexOf(_views, view) >= 0)
-                throw new InvalidOperationException("View already exists in region.");
+                throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, "Region {0} has this view already.", Name));
             if (viewName != null)
             {
                 if (_namedViews.ContainsKey(viewName))
-                    throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, "View with name '{0}' already exists in the region.", viewName));
+                    throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, "Region {0} has a view called {1} already.", Name, viewName));
                 _namedViews.Add(viewName, view);
             }
 
@@ -125,29 +121,31 @@ namespace Microsoft.Practices.Composite.Regions
             return RegionManager;
         }
 
-        public virtual void Remove(object view)
+        public void Remove(object view)
         {
             int index = IndexOf(_views, view);
             if (index < 0)
-                throw new ArgumentException("The region does not contain the specified view.", "view");
+                throw new ArgumentException(string.Format(CultureInfo.CurrentCulture, "Region {0} has no such view to remove.", Name), "view");
 
             string viewName = _namedViews.FirstOrDefault(pair => pair.Value == view).Key;
             if (viewName != null) _namedViews.Remove(viewName);
 
-            int activeIndex = IndexOf(_activeViews, view);
-            if (activeIndex >= 0) _activeViews.RemoveAt(activeIndex);
+            Deactivate(view);
             _views.RemoveAt(index);
         }
 
         public virtual void Activate(object view)
         {
             if (IndexOf(_views, view) < 0)
-                throw new ArgumentException("The region does not contain the specified view.", "view");
+                throw new ArgumentException(string.Format(CultureInfo.CurrentCulture, "Region {0} has no such view to activate.", Name), "view");
 
             if (IndexOf(_activeViews, view) < 0) _activeViews.Add(view);
         }
 
-        public virtual void Deactivate(object view)
+        /// <summary>
+        /// Makes the view inactive, if it was active.
+        /// </summary>
+        protected void Deactivate(object view)
         {
             int index = IndexOf(_activeViews, view);
             if (index >= 0) _activeViews.RemoveAt(index);
@@ -155,8 +153,6 @@ namespace Microsoft.Practices.Composite.Regions
 
         public object GetView(string viewName)
         {
-            if (string.IsNullOrEmpty(viewName)) throw new ArgumentException("The view name cannot be null or empty.", "viewName");
-
             object view;
             _namedViews.TryGetValue(viewName, out view);
             return view;
@@ -174,9 +170,9 @@ namespace Microsoft.Practices.Composite.Regions
             return -1;
         }
 
-        private sealed class ViewsCollection : ReadOnlyObservableCollection<object>, IViewsCollection
+        private sealed class ReadOnlyViews : ReadOnlyObservableCollection<object>, IViewsCollection
         {
-            public ViewsCollection(ObservableCollection<object> list)
+            public ReadOnlyViews(ObservableCollection<object> list)
                 : base(list)
             {
             }
@@ -194,22 +190,17 @@ namespace Microsoft.Practices.Composite.Regions
         public static readonly DependencyProperty RegionManagerProperty = DependencyProperty.RegisterAttached(
             "RegionManager", typeof(IRegionManager), typeof(RegionManager), null);
 
-        private static readonly List<DependencyObject> _pendingHosts = new List<DependencyObject>();
+        private static readonly List<DependencyObject> _waitingHosts = new List<DependencyObject>();
 
         private readonly RegionAdapterMappings _regionAdapterMappings;
-        private readonly RegionCollection _regions;
-
-        public RegionManager()
-        {
-            _regions = new RegionCollection(this);
-        }
+        private readonly RegionsByName _regions;
 
         /// <summary>
-        /// Used by the container: hosts found under this manager are adapted with these mappings.
+        /// Hosts found under this manager are adapted with these mappings.
         /// </summary>
         public RegionManager(RegionAdapterMappings regionAdapterMappings)
-            : this()
         {
+            _regions = new RegionsByName(this);
             _regionAdapterMappings = regionAdapterMappings;
         }
 
@@ -242,24 +233,24 @@ namespace Microsoft.Practices.Composite.Regions
         /// Turns each waiting host whose region manager and adapter are found into a region; the others keep
         /// waiting.
         /// </summary>
-        public static void UpdateRegions()
+        internal static void UpdateRegions()
         {
-            foreach (DependencyObject host in _pendingHosts.ToList())
+            foreach (DependencyObject host in _waitingHosts.ToList())
             {
                 RegionManager regionManager = FindRegionManager(host) as RegionManager;
                 IRegionAdapter adapter = regionManager == null || regionManager._regionAdapterMappings == null
                     ? null : regionManager._regionAdapterMappings.GetMapping(host.GetType());
                 if (adapter != null)
                 {
-                    _pendingHosts.RemoveAll(pending => pending == host);
-                    regionManager.Regions.Add(adapter.Initialize(host, GetRegionName(host)));
+                    _waitingHosts.RemoveAll(waiting => waiting == host);
+                    regionManager._regions.Add(adapter.Initialize(host, GetRegionName(host)));
                 }
             }
         }
 
         private static void OnRegionNameChanged(DependencyObject host, DependencyPropertyChangedEventArgs e)
         {
-            if (!_pendingHosts.Any(pending => pending == host)) _pendingHosts.Add(host);
+            if (!_waitingHosts.Any(waiting => waiting == host)) _waitingHosts.Add(host);
         }
 
         private static IRegionManager FindRegionManager(DependencyObject host)
@@ -273,12 +264,12 @@ namespace Microsoft.Practices.Composite.Regions
             return null;
         }
 
-        private sealed class RegionCollection : IRegionCollection
+        private sealed class RegionsByName : IRegionCollection
         {
             private readonly Dictionary<string, IRegion> _regions = new Dictionary<string, IRegion>();
             private readonly IRegionManager _regionManager;
 
-            public RegionCollection(IRegionManager regionManager)
+            public RegionsByName(IRegionManager regionManager)
             {
                 _regionManager = regionManager;
             }
@@ -291,17 +282,15 @@ namespace Microsoft.Practices.Composite.Regions
 
                     IRegion region;
                     if (!_regions.TryGetValue(regionName, out region))
-                        throw new KeyNotFoundException(string.Format(CultureInfo.CurrentCulture, "The region manager does not contain the {0} region.", regionName));
+                        throw new KeyNotFoundException(string.Format(CultureInfo.CurrentCulture, "No region called {0} has been placed under this region manager.", regionName));
                     return region;
                 }
             }
 
             public void Add(IRegion region)
             {
-                if (region.Name == null)
-                    throw new InvalidOperationException("The region name cannot be null.");
                 if (_regions.ContainsKey(region.Name))
-                    throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, "Region with the given name is already registered: {0}", region.Name));
+                    throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, "Two hosts claim the region name {0}.", region.Name));
 
                 _regions.Add(region.Name, region);
                 region.RegionManager = _regionManager;

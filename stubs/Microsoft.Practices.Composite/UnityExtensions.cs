@@ -1,10 +1,9 @@
-// Stand-in for Prism 2 (Microsoft.Practices.Composite.UnityExtensions): UnityBootstrapper and
-// UnityContainerHelper.TryResolve. Works itself, on the Unity 5.11.10 package.
+// Stand-in for Prism 2 (Microsoft.Practices.Composite.UnityExtensions): UnityBootstrapper and the TryResolve
+// extension. Works itself, on the Unity 5.11.10 package.
 using System;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Logging;
@@ -21,7 +20,7 @@ namespace Microsoft.Practices.Composite.UnityExtensions
     /// </summary>
     public abstract class UnityBootstrapper
     {
-        private readonly ILoggerFacade _loggerFacade = new TextLogger();
+        private readonly ILoggerFacade _loggerFacade = new ConsoleLogger();
 
         public IUnityContainer Container { get; private set; }
 
@@ -33,18 +32,13 @@ namespace Microsoft.Practices.Composite.UnityExtensions
         public void Run()
         {
             ILoggerFacade logger = LoggerFacade;
-            if (logger == null) throw new InvalidOperationException("The ILoggerFacade is required and cannot be null.");
+            if (logger == null) throw new InvalidOperationException("LoggerFacade gave no logger to start with.");
 
-            logger.Log("Creating Unity container", Category.Debug, Priority.Low);
             Container = new UnityContainer();
-
-            logger.Log("Configuring container", Category.Debug, Priority.Low);
             ConfigureContainer();
-
-            logger.Log("Configuring region adapters", Category.Debug, Priority.Low);
             ConfigureRegionAdapterMappings();
+            logger.Log("Container ready, region adapters mapped; making the shell.", Category.Debug, Priority.Low);
 
-            logger.Log("Creating shell", Category.Debug, Priority.Low);
             DependencyObject shell = CreateShell();
             if (shell != null)
             {
@@ -52,39 +46,34 @@ namespace Microsoft.Practices.Composite.UnityExtensions
                 RegionManager.UpdateRegions();
             }
 
-            logger.Log("Initializing modules", Category.Debug, Priority.Low);
+            logger.Log("Shell made; starting the modules.", Category.Debug, Priority.Low);
             Container.Resolve<IModuleManager>().Run();
-
-            logger.Log("Bootstrapper sequence completed", Category.Debug, Priority.Low);
+            logger.Log("All modules started.", Category.Debug, Priority.Low);
         }
 
         /// <summary>
-        /// Registers the logger, the module catalog and, unless already registered, the Prism services as
-        /// singletons.
+        /// Registers the logger and the module catalog, and the module manager, the region adapter mappings,
+        /// the region manager and the event aggregator as singletons.
         /// </summary>
         protected virtual void ConfigureContainer()
         {
             Container.RegisterInstance<ILoggerFacade>(LoggerFacade);
             Container.RegisterInstance<IModuleCatalog>(GetModuleCatalog());
-
-            RegisterTypeIfMissing(typeof(IModuleManager), typeof(ModuleManager));
-            RegisterTypeIfMissing(typeof(RegionAdapterMappings), typeof(RegionAdapterMappings));
-            RegisterTypeIfMissing(typeof(IRegionManager), typeof(RegionManager));
-            RegisterTypeIfMissing(typeof(IEventAggregator), typeof(EventAggregator));
-            RegisterTypeIfMissing(typeof(IRegionBehaviorFactory), typeof(RegionBehaviorFactory));
+            Container.RegisterType<IModuleManager, ModuleManager>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<RegionAdapterMappings>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IRegionManager, RegionManager>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
         }
 
         /// <summary>
-        /// Maps Selector, ItemsControl and ContentControl hosts to their adapters.
+        /// Maps ContentControl hosts (the shells' other regions) to their adapter.
         /// </summary>
         protected virtual RegionAdapterMappings ConfigureRegionAdapterMappings()
         {
             RegionAdapterMappings regionAdapterMappings = Container.TryResolve<RegionAdapterMappings>();
             if (regionAdapterMappings != null)
             {
-                regionAdapterMappings.RegisterMapping(typeof(Selector), Container.Resolve<SelectorRegionAdapter>());
-                regionAdapterMappings.RegisterMapping(typeof(ItemsControl), Container.Resolve<ItemsControlRegionAdapter>());
-                regionAdapterMappings.RegisterMapping(typeof(ContentControl), Container.Resolve<ContentControlRegionAdapter>());
+                regionAdapterMappings.RegisterMapping(typeof(ContentControl), new ContentControlRegionAdapter());
             }
             return regionAdapterMappings;
         }
@@ -98,25 +87,9 @@ namespace Microsoft.Practices.Composite.UnityExtensions
         }
 
         protected abstract DependencyObject CreateShell();
-
-        /// <summary>
-        /// Registers <paramref name="toType"/> as the singleton for <paramref name="fromType"/>, unless the
-        /// program registered one already.
-        /// </summary>
-        protected void RegisterTypeIfMissing(Type fromType, Type toType)
-        {
-            if (Container.IsRegistered(fromType))
-            {
-                LoggerFacade.Log(string.Format("Type {0} was already registered by the application. Skipping...", fromType.Name), Category.Debug, Priority.Low);
-            }
-            else
-            {
-                Container.RegisterType(fromType, toType, new ContainerControlledLifetimeManager());
-            }
-        }
     }
 
-    public static class UnityContainerHelper
+    public static class ContainerResolveExtensions
     {
         /// <summary>
         /// Resolves <typeparamref name="T"/>, or returns its default value when the container cannot build it.
@@ -129,7 +102,7 @@ namespace Microsoft.Practices.Composite.UnityExtensions
             }
             catch (Exception ex)
             {
-                Trace.WriteLine(string.Format("TryResolve<{0}> failed: {1}", typeof(T).Name, ex));
+                Trace.WriteLine(string.Format("No {0} from the container ({1}); default used.", typeof(T).Name, ex.Message));
                 return default(T);
             }
         }

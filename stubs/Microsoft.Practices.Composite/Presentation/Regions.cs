@@ -1,13 +1,12 @@
 // Stand-in for Prism 2 (Microsoft.Practices.Composite.Presentation.Regions): IRegionAdapter, RegionAdapterBase<T>,
-// RegionAdapterMappings, IRegionBehaviorFactory (no behaviors), SingleActiveRegion, AllActiveRegion and the
-// ContentControl, ItemsControl and Selector region adapters. Works itself.
+// RegionAdapterMappings, IRegionBehaviorFactory (named by the adapters' constructors only), SingleActiveRegion,
+// AllActiveRegion and the ContentControl region adapter. Works itself.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 
 using Microsoft.Practices.Composite.Regions;
 
@@ -22,13 +21,10 @@ namespace Microsoft.Practices.Composite.Presentation.Regions
     }
 
     /// <summary>
-    /// Creates region behaviors; this stand-in has none to create.
+    /// Passed to the adapters' constructors; this stand-in gives regions no behaviors, so nothing is registered
+    /// for it and the adapters get null.
     /// </summary>
     public interface IRegionBehaviorFactory
-    {
-    }
-
-    public class RegionBehaviorFactory : IRegionBehaviorFactory
     {
     }
 
@@ -38,19 +34,12 @@ namespace Microsoft.Practices.Composite.Presentation.Regions
         {
         }
 
-        public IRegion Initialize(T regionTarget, string regionName)
-        {
-            if (regionTarget == null) throw new ArgumentNullException("regionTarget");
-
-            IRegion region = CreateRegion();
-            region.Name = regionName;
-            Adapt(region, regionTarget);
-            return region;
-        }
-
         IRegion IRegionAdapter.Initialize(object regionTarget, string regionName)
         {
-            return Initialize((T)regionTarget, regionName);
+            IRegion region = CreateRegion();
+            region.Name = regionName;
+            Adapt(region, (T)regionTarget);
+            return region;
         }
 
         /// <summary>
@@ -70,10 +59,8 @@ namespace Microsoft.Practices.Composite.Presentation.Regions
 
         public void RegisterMapping(Type controlType, IRegionAdapter adapter)
         {
-            if (controlType == null) throw new ArgumentNullException("controlType");
-            if (adapter == null) throw new ArgumentNullException("adapter");
             if (_mappings.ContainsKey(controlType))
-                throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, "Mapping with the given type is already registered: {0}", controlType.Name));
+                throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, "{0} hosts have an adapter already.", controlType.Name));
 
             _mappings.Add(controlType, adapter);
         }
@@ -81,7 +68,7 @@ namespace Microsoft.Practices.Composite.Presentation.Regions
         /// <summary>
         /// Returns the adapter of the most derived mapped type of <paramref name="controlType"/>, or null.
         /// </summary>
-        public IRegionAdapter GetMapping(Type controlType)
+        internal IRegionAdapter GetMapping(Type controlType)
         {
             for (Type type = controlType; type != null; type = type.BaseType)
             {
@@ -102,7 +89,7 @@ namespace Microsoft.Practices.Composite.Presentation.Regions
             object currentActiveView = ActiveViews.FirstOrDefault();
             if (currentActiveView != null && currentActiveView != view)
             {
-                base.Deactivate(currentActiveView);
+                Deactivate(currentActiveView);
             }
             base.Activate(view);
         }
@@ -117,27 +104,22 @@ namespace Microsoft.Practices.Composite.Presentation.Regions
         {
             get { return Views; }
         }
-
-        public override void Deactivate(object view)
-        {
-            throw new InvalidOperationException("Deactivation is not possible in this type of region.");
-        }
     }
 
     /// <summary>
     /// Shows the active view as the Content; the first view added while none is active is activated.
     /// </summary>
-    public class ContentControlRegionAdapter : RegionAdapterBase<ContentControl>
+    internal class ContentControlRegionAdapter : RegionAdapterBase<ContentControl>
     {
-        public ContentControlRegionAdapter(IRegionBehaviorFactory regionBehaviorFactory)
-            : base(regionBehaviorFactory)
+        public ContentControlRegionAdapter()
+            : base(null)
         {
         }
 
         protected override void Adapt(IRegion region, ContentControl regionTarget)
         {
             if (regionTarget.Content != null)
-                throw new InvalidOperationException("ContentControl's Content property is not empty. This control is being associated with a region, but the control already has content.");
+                throw new InvalidOperationException(string.Format(CultureInfo.CurrentCulture, "The host of region {0} shows something already; a region host starts empty.", region.Name));
 
             region.ActiveViews.CollectionChanged += delegate
             {
@@ -149,62 +131,6 @@ namespace Microsoft.Practices.Composite.Presentation.Regions
                 if (e.Action == NotifyCollectionChangedAction.Add && !region.ActiveViews.Any())
                 {
                     region.Activate(e.NewItems[0]);
-                }
-            };
-        }
-
-        protected override IRegion CreateRegion()
-        {
-            return new SingleActiveRegion();
-        }
-    }
-
-    /// <summary>
-    /// Shows every view of the region as an item.
-    /// </summary>
-    public class ItemsControlRegionAdapter : RegionAdapterBase<ItemsControl>
-    {
-        public ItemsControlRegionAdapter(IRegionBehaviorFactory regionBehaviorFactory)
-            : base(regionBehaviorFactory)
-        {
-        }
-
-        protected override void Adapt(IRegion region, ItemsControl regionTarget)
-        {
-            regionTarget.ItemsSource = region.Views;
-        }
-
-        protected override IRegion CreateRegion()
-        {
-            return new AllActiveRegion();
-        }
-    }
-
-    /// <summary>
-    /// Shows every view of the region as an item; the selected item is the active view.
-    /// </summary>
-    public class SelectorRegionAdapter : RegionAdapterBase<Selector>
-    {
-        public SelectorRegionAdapter(IRegionBehaviorFactory regionBehaviorFactory)
-            : base(regionBehaviorFactory)
-        {
-        }
-
-        protected override void Adapt(IRegion region, Selector regionTarget)
-        {
-            regionTarget.ItemsSource = region.Views;
-
-            region.ActiveViews.CollectionChanged += delegate
-            {
-                regionTarget.SelectedItem = region.ActiveViews.FirstOrDefault();
-            };
-
-            regionTarget.SelectionChanged += delegate
-            {
-                object selectedItem = regionTarget.SelectedItem;
-                if (selectedItem != null && region.Views.Contains(selectedItem))
-                {
-                    region.Activate(selectedItem);
                 }
             };
         }
