@@ -22,8 +22,7 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
 
         protected Database(string connectionString, DbProviderFactory dbProviderFactory)
         {
-            if (string.IsNullOrEmpty(connectionString)) throw new ArgumentException("The value can not be null or an empty string.", "connectionString");
-            if (dbProviderFactory == null) throw new ArgumentNullException("dbProviderFactory");
+            if (string.IsNullOrEmpty(connectionString)) throw new ArgumentException("A database needs a connection string.", "connectionString");
 
             _connectionString = connectionString;
             _dbProviderFactory = dbProviderFactory;
@@ -41,8 +40,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
 
         public DbCommand GetSqlStringCommand(string query)
         {
-            if (string.IsNullOrEmpty(query)) throw new ArgumentException("The value can not be null or an empty string.", "query");
-
             DbCommand command = _dbProviderFactory.CreateCommand();
             command.CommandType = CommandType.Text;
             command.CommandText = query;
@@ -101,9 +98,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             ConnectionStringsSection section = _configurationSource.GetSection("connectionStrings") as ConnectionStringsSection;
             ConnectionStringSettings settings = section == null || string.IsNullOrEmpty(name) ? null : section.ConnectionStrings[name];
             if (settings == null)
-                throw new ConfigurationErrorsException(string.Format(CultureInfo.CurrentCulture, "The requested database {0} is not defined in configuration.", name));
+                throw new ConfigurationErrorsException(string.Format(CultureInfo.CurrentCulture, "connectionStrings has no entry called {0}.", name));
             if (string.IsNullOrEmpty(settings.ProviderName))
-                throw new ConfigurationErrorsException(string.Format(CultureInfo.CurrentCulture, "The connection string for the database '{0}' does not name a provider.", name));
+                throw new ConfigurationErrorsException(string.Format(CultureInfo.CurrentCulture, "The connectionStrings entry {0} has no providerName.", name));
             return settings;
         }
     }

@@ -18,11 +18,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.ExceptionHandling
         /// </summary>
         public static bool HandleException(Exception exceptionToHandle, string policyName)
         {
-            if (exceptionToHandle == null) throw new ArgumentNullException("exceptionToHandle");
-
             string postHandlingAction = ConfigurationManager.AppSettings["exceptionPolicy:" + policyName];
             if (postHandlingAction == null && policyName != "Logging Policy")
-                throw new ConfigurationErrorsException(string.Format(CultureInfo.CurrentCulture, "The policy with name '{0}' cannot be found. Exception handling aborted.", policyName));
+                throw new ConfigurationErrorsException(string.Format(CultureInfo.CurrentCulture, "No exceptionPolicy:{0} setting in appSettings, so this exception was not handled.", policyName));
 
             LogEntry log = new LogEntry { Message = exceptionToHandle.ToString(), Severity = TraceEventType.Error };
             log.Categories.Add(policyName);
