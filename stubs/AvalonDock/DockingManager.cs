@@ -1,5 +1,5 @@
 // Stand-in for AvalonDock 1.x (AvalonDock.DockingManager): the ContentControl above the panes; Documents (the
-// DocumentContents of every DocumentPane inside) and ActiveDocument. Works itself.
+// DocumentContents of every DocumentPane inside); it tracks the active content and document. Works itself.
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -18,7 +18,7 @@ namespace AvalonDock
             }
         }
 
-        public ManagedContent ActiveDocument { get; internal set; }
+        internal ManagedContent ActiveDocument { get; set; }
 
         internal ManagedContent ActiveContent { get; set; }
 

@@ -19,7 +19,7 @@ namespace AvalonDock
             set { SetValue(TitleProperty, value); }
         }
 
-        public bool IsActiveContent { get; private set; }
+        internal bool IsActiveContent { get; private set; }
 
         public bool IsActiveDocument { get; private set; }
 

@@ -8,9 +8,7 @@ namespace FluidKit.Controls
     public enum Direction
     {
         LeftToRight,
-        RightToLeft,
-        TopToBottom,
-        BottomToTop
+        RightToLeft
     }
 
     public class SlideTransition

@@ -29,9 +29,9 @@ namespace FluidKit.Controls
         public SlideTransition Transition { get; set; }
 
         /// <summary>
-        /// Slides prevElement out and nextElement in, the distance being the presenter's width (or
-        /// height for a vertical direction). A call made while a transition runs is ignored. At the
-        /// end nextElement is on top and every other item is hidden.
+        /// Slides prevElement out and nextElement in sideways, the distance being the presenter's width. A call
+        /// made while a transition runs is ignored. At the end nextElement is on top and every other item is
+        /// hidden.
         /// </summary>
         public void ApplyTransition(UIElement prevElement, UIElement nextElement)
         {
@@ -45,14 +45,7 @@ namespace FluidKit.Controls
             }
             _isTransitioning = true;
 
-            Direction direction = Transition.Direction;
-            bool vertical = direction == Direction.TopToBottom || direction == Direction.BottomToTop;
-            double distance = vertical ? ActualHeight : ActualWidth;
-            if (direction == Direction.RightToLeft || direction == Direction.BottomToTop)
-            {
-                distance = -distance;
-            }
-            DependencyProperty offset = vertical ? TranslateTransform.YProperty : TranslateTransform.XProperty;
+            double distance = Transition.Direction == Direction.RightToLeft ? -ActualWidth : ActualWidth;
 
             TranslateTransform prevShift = new TranslateTransform();
             TranslateTransform nextShift = new TranslateTransform();
@@ -64,8 +57,8 @@ namespace FluidKit.Controls
             DoubleAnimation slideOut = new DoubleAnimation(0, distance, Transition.Duration);
             DoubleAnimation slideIn = new DoubleAnimation(-distance, 0, Transition.Duration);
             slideIn.Completed += delegate { OnTransitionCompleted(nextElement); };
-            prevShift.BeginAnimation(offset, slideOut);
-            nextShift.BeginAnimation(offset, slideIn);
+            prevShift.BeginAnimation(TranslateTransform.XProperty, slideOut);
+            nextShift.BeginAnimation(TranslateTransform.XProperty, slideIn);
         }
 
         private void OnTransitionCompleted(UIElement nextElement)

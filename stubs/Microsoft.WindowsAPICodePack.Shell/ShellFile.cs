@@ -20,7 +20,7 @@ namespace Microsoft.WindowsAPICodePack.Shell
         {
             string fullPath = System.IO.Path.GetFullPath(path);
             if (!File.Exists(fullPath))
-                throw new FileNotFoundException("File not found.", fullPath);
+                throw new FileNotFoundException("There is no file at this path.", fullPath);
             return new ShellFile(fullPath);
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for System.Windows.Interactivity (AttachableCollection<T>, BehaviorCollection, TriggerCollection,
+// Stand-in for System.Windows.Interactivity (AttachableCollection<T>, BehaviorCollection,
 // TriggerActionCollection): collections whose items are attached to the collection's element, when it has
 // one, as they are added, and detached as they leave. Works itself.
 using System.Collections.Generic;
@@ -73,10 +73,6 @@ namespace System.Windows.Interactivity
     }
 
     public sealed class BehaviorCollection : AttachableCollection<Behavior>
-    {
-    }
-
-    public sealed class TriggerCollection : AttachableCollection<TriggerBase>
     {
     }
 

@@ -1,16 +1,13 @@
-// Stand-in for System.Windows.Interactivity (Interaction): the attached Behaviors and Triggers collections,
-// made on first get and attached to their element. Works itself.
+// Stand-in for System.Windows.Interactivity (Interaction): the attached Behaviors collection, made on first get
+// and attached to its element. Works itself.
 namespace System.Windows.Interactivity
 {
     public static class Interaction
     {
-        // Registered under other names than Behaviors/Triggers, so XAML goes through the getters,
-        // which make the collection on first use.
+        // Registered under another name than Behaviors, so XAML goes through the getter, which makes
+        // the collection on first use.
         private static readonly DependencyProperty BehaviorsProperty = DependencyProperty.RegisterAttached("ShadowBehaviors",
             typeof(BehaviorCollection), typeof(Interaction), new FrameworkPropertyMetadata(OnCollectionChanged));
-
-        private static readonly DependencyProperty TriggersProperty = DependencyProperty.RegisterAttached("ShadowTriggers",
-            typeof(TriggerCollection), typeof(Interaction), new FrameworkPropertyMetadata(OnCollectionChanged));
 
         public static BehaviorCollection GetBehaviors(DependencyObject obj)
         {
@@ -21,17 +18,6 @@ namespace System.Windows.Interactivity
                 obj.SetValue(BehaviorsProperty, behaviors);
             }
             return behaviors;
-        }
-
-        public static TriggerCollection GetTriggers(DependencyObject obj)
-        {
-            TriggerCollection triggers = (TriggerCollection)obj.GetValue(TriggersProperty);
-            if (triggers == null)
-            {
-                triggers = new TriggerCollection();
-                obj.SetValue(TriggersProperty, triggers);
-            }
-            return triggers;
         }
 
         private static void OnCollectionChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)

@@ -93,18 +93,18 @@ namespace Tamir.SharpSsh
             object gate = new object();
             int done = 0;
             bool ended = false;
-            SendStartMessage(src, dst, 0, total, kind + " started.");
+            RaiseTransferStart(src, dst, 0, total, kind + " started.");
             bool cancelled = run(bytes =>
             {
                 lock (gate)
                 {
                     if (!ended && (int)bytes > done)
-                        SendProgressMessage(src, dst, done = (int)bytes, total, kind + " in progress.");
+                        RaiseTransferProgress(src, dst, done = (int)bytes, total, kind + " in progress.");
                 }
             });
             lock (gate)
                 ended = true;
-            SendEndMessage(src, dst, cancelled ? done : total, total, kind + " finished.");
+            RaiseTransferEnd(src, dst, cancelled ? done : total, total, kind + " finished.");
         }
 
         /// <summary>

@@ -22,19 +22,19 @@ namespace Tamir.SharpSsh
         public abstract void Cancel();
         public abstract void Close();
 
-        protected void SendStartMessage(string src, string dst, int transferredBytes, int totalBytes, string message)
+        protected void RaiseTransferStart(string src, string dst, int transferredBytes, int totalBytes, string message)
         {
             if (OnTransferStart != null)
                 OnTransferStart(src, dst, transferredBytes, totalBytes, message);
         }
 
-        protected void SendEndMessage(string src, string dst, int transferredBytes, int totalBytes, string message)
+        protected void RaiseTransferEnd(string src, string dst, int transferredBytes, int totalBytes, string message)
         {
             if (OnTransferEnd != null)
                 OnTransferEnd(src, dst, transferredBytes, totalBytes, message);
         }
 
-        protected void SendProgressMessage(string src, string dst, int transferredBytes, int totalBytes, string message)
+        protected void RaiseTransferProgress(string src, string dst, int transferredBytes, int totalBytes, string message)
         {
             if (OnTransferProgress != null)
                 OnTransferProgress(src, dst, transferredBytes, totalBytes, message);
