@@ -111,6 +111,15 @@ namespace Zennevia.Modules.BannerZest.Projects.Views
         }
 
         /// <summary>
+        /// A crop button hands its action (its Tag) to the crop control through the view model;
+        /// Empty first, since the control acts only when the action changes.
+        /// </summary>
+        private void OnCropActionClick(object sender, RoutedEventArgs e) {
+            this.viewModel.CropAction = CropAction.Empty;
+            this.viewModel.CropAction = (CropAction)((Button)sender).Tag;
+        }
+
+        /// <summary>
         /// Loads the view model's Source; nothing while the view is not loaded, has no source or
         /// its browser was disposed.
         /// </summary>
