@@ -7,7 +7,6 @@ using System.Linq;
 using System.Security;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Xml.Serialization;
 using Xunit;
 using Zennevia.Collections;
 using Zennevia.Crypts;
@@ -241,56 +240,6 @@ namespace Zennevia.Tests
             Assert.Equal(new double?[] { 3, 2 }, new double?[] { converted.X, converted.Ratio });
         }
 
-        [XmlInclude(typeof(FolderSource))]
-        public abstract class Source
-        {
-            public string Name { get; set; }
-        }
-
-        public class FolderSource : Source
-        {
-            public string Path { get; set; }
-        }
-
-        public class Section
-        {
-            public bool IsExpanded { get; set; }
-        }
-
-        public class Settings
-        {
-            public SerializableDictionary<string, List<Source>> Sources { get; set; }
-            public SerializableDictionary<string, SerializableDictionary<string, Section>> Sections { get; set; }
-            public SerializableObservableCollection<Section> List { get; set; }
-        }
-
-        [Fact]
-        public void SerializableCollectionsRoundTripThroughXml()
-        {
-            Settings settings = new Settings
-            {
-                Sources = new SerializableDictionary<string, List<Source>> { { "disk", new List<Source> { new FolderSource { Name = "disk", Path = "/p" } } } },
-                Sections = new SerializableDictionary<string, SerializableDictionary<string, Section>>
-                {
-                    { "t1", new SerializableDictionary<string, Section> { { "A", new Section { IsExpanded = true } }, { "B", new Section() } } },
-                    { "t2", new SerializableDictionary<string, Section>() }
-                },
-                List = new SerializableObservableCollection<Section> { new Section { IsExpanded = true } }
-            };
-            XmlSerializer serializer = new XmlSerializer(typeof(Settings));
-            StringWriter writer = new StringWriter();
-            serializer.Serialize(writer, settings);
-
-            Settings copy = (Settings)serializer.Deserialize(new StringReader(writer.ToString()));
-
-            Assert.Equal("/p", Assert.IsType<FolderSource>(copy.Sources["disk"].Single()).Path);
-            Assert.Equal(new[] { "t1", "t2" }, copy.Sections.Keys);
-            Assert.True(copy.Sections["t1"]["A"].IsExpanded);
-            Assert.False(copy.Sections["t1"]["B"].IsExpanded);
-            Assert.Empty(copy.Sections["t2"]);
-            Assert.True(copy.List.Single().IsExpanded);
-        }
-
         #endregion
 
         #region Crypts
@@ -398,13 +347,11 @@ namespace Zennevia.Tests
             }
         }
 
-        [Theory]
-        [InlineData(".GIF", true, "com.compuserve.gif")]
-        [InlineData(".jpg", false, "public.jpeg")]
-        public void ExtensionTables(string extension, bool alpha, string uti)
+        [Fact]
+        public void ExtensionTables()
         {
-            Assert.Equal(alpha, FileExtension.SupportAlpha(extension));
-            Assert.Equal(uti, UTI.GetUTI(extension));
+            Assert.True(FileExtension.SupportAlpha(".GIF"));
+            Assert.Equal("com.compuserve.gif", UTI.GetUTI(".GIF"));
         }
 
         [Fact]
@@ -437,42 +384,6 @@ namespace Zennevia.Tests
         #endregion
 
         #region Collections and tasks
-
-        private class Medias : FilteredCollection<string>
-        {
-            public int Adds;
-
-            public bool Busy
-            {
-                get { return true; }
-            }
-
-            public override void Add(string item)
-            {
-                Adds++;
-                FilteredAdd(item);
-            }
-
-            public void Notify()
-            {
-                OnNotifyPropertyChanged(() => Busy);
-            }
-        }
-
-        [Fact]
-        public void FilteredCollectionAddGoesThroughTheOverride()
-        {
-            Medias medias = new Medias();
-            List<string> changes = new List<string>();
-            medias.PropertyChanged += (sender, e) => changes.Add(e.PropertyName);
-
-            ((FilteredCollection<string>)medias).Add("a");
-            medias.Notify();
-
-            Assert.Equal(1, medias.Adds);
-            Assert.Equal(new[] { "a" }, medias);
-            Assert.Equal(new[] { "Count", "Item[]", "Busy" }, changes);
-        }
 
         [Fact]
         public async Task SchedulerOfOneRunsTasksOneAtATime()

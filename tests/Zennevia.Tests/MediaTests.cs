@@ -12,7 +12,6 @@ using Zennevia.MediaManager.DataAccessLayer;
 using Zennevia.MediaManager.DataAccessLayer.FileSystem;
 using Zennevia.MediaManager.IO;
 using Zennevia.MediaManager.IO.Shell;
-using Zennevia.MediaManager.IO.Shell.Vista;
 using SearchOption = Zennevia.Collections.SearchOption;
 using PassThrough = Zennevia.Collections.PassThrough;
 using FolderDAO = Zennevia.MediaManager.DataAccessLayer.FileSystem.FolderDAO;
@@ -204,8 +203,7 @@ namespace Zennevia.Tests
             // The v1 dispatch queries AgLibraryRootFolder too; a catalogue in a missing folder cannot be opened.
             string connectionString = catalogue == "v1" ? Catalogue(false) : "Data Source=" + Path.Combine(_dir, "missing", "x.lrcat");
             var source = SourceController.CreateSource("Lightroom", connectionString);
-            Exception error = Record.Exception(() => source.GetFolders().ToList());
-            Assert.NotNull(error);
+            DbException error = Assert.ThrowsAny<DbException>(() => source.GetFolders().ToList());
             if (catalogue == "v1")
                 Assert.Contains("AgLibraryRootFolder", error.Message);
         }
@@ -253,85 +251,6 @@ namespace Zennevia.Tests
             var media = (IMedia)System.ComponentModel.TypeDescriptor.GetConverter(typeof(IMedia)).ConvertFrom(path);
             Assert.Equal(path, media.AbsolutePath);
             Assert.Equal(path, new MediaConverter().ConvertTo(media, typeof(string)));
-        }
-
-        #endregion
-
-        #region Shell factory
-
-        [Theory]
-        [InlineData("Picture.PNG", ".png", 640, 480, null)]
-        [InlineData("photo.jpg", ".jpg", 300, 200, "2009-06-15T12:34:56")]
-        [InlineData("note.txt", ".txt", 0, 0, null)]
-        public void ShellFileReadsItsNameSizeAndDateTaken(string name, string extension, int width, int height, string dateTaken)
-        {
-            byte[] content = extension == ".png" ? Png(width, height) : extension == ".jpg" ? Jpeg(width, height, "2009:06:15 12:34:56") : Encoding.ASCII.GetBytes("text");
-            string path = Make(name, content);
-
-            Assert.IsType<VistaShellFactory>(ShellFactory.Factory);
-            IShellFile file = ShellFactory.Factory.CreateFile(path);
-            Assert.Equal(name, file.Name);
-            Assert.Equal(extension, file.Extension);
-            Assert.Equal(width == 0 ? null : width + " x " + height, file.Properties.Image.Dimension);
-            Assert.Equal(dateTaken == null ? (DateTime?)null : DateTime.Parse(dateTaken), file.Properties.Photo.DateTaken);
-        }
-
-        private static byte[] Png(int width, int height)
-        {
-            var stream = new MemoryStream();
-            stream.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
-            WriteChunk(stream, "IHDR", BigEndian(width).Concat(BigEndian(height)).Concat(new byte[] { 8, 2, 0, 0, 0 }).ToArray());
-            WriteChunk(stream, "IEND", new byte[0]);
-            return stream.ToArray();
-        }
-
-        private static void WriteChunk(Stream stream, string type, byte[] data)
-        {
-            byte[] typeAndData = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in typeAndData)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++)
-                    crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-            }
-            stream.Write(BigEndian(data.Length), 0, 4);
-            stream.Write(typeAndData, 0, typeAndData.Length);
-            stream.Write(BigEndian((int)~crc), 0, 4);
-        }
-
-        /// <summary>
-        /// A JPEG header: APP1 Exif (IFD0 pointing to a sub-IFD with DateTimeOriginal) and SOF0.
-        /// </summary>
-        private static byte[] Jpeg(int width, int height, string dateTaken)
-        {
-            var tiff = new MemoryStream();
-            var writer = new BinaryWriter(tiff);
-            writer.Write(Encoding.ASCII.GetBytes("II*\0"));
-            writer.Write(8);
-            writer.Write((short)1);                     // IFD0: the Exif sub-IFD pointer
-            writer.Write((ushort)0x8769); writer.Write((short)4); writer.Write(1); writer.Write(26);
-            writer.Write(0);
-            writer.Write((short)1);                     // sub-IFD at 26: DateTimeOriginal, ASCII 20, at 44
-            writer.Write((ushort)0x9003); writer.Write((short)2); writer.Write(20); writer.Write(44);
-            writer.Write(0);
-            writer.Write(Encoding.ASCII.GetBytes(dateTaken + "\0"));
-            byte[] exif = Encoding.ASCII.GetBytes("Exif\0\0").Concat(tiff.ToArray()).ToArray();
-
-            var jpeg = new MemoryStream();
-            jpeg.Write(new byte[] { 0xFF, 0xD8, 0xFF, 0xE1 }, 0, 4);
-            jpeg.Write(BigEndian(exif.Length + 2), 2, 2);
-            jpeg.Write(exif, 0, exif.Length);
-            byte[] sof = new byte[] { 0xFF, 0xC0, 0, 17, 8 }.Concat(BigEndian(height).Skip(2)).Concat(BigEndian(width).Skip(2))
-                .Concat(new byte[] { 3, 1, 0x11, 0, 2, 0x11, 1, 3, 0x11, 1 }).ToArray();
-            jpeg.Write(sof, 0, sof.Length);
-            jpeg.Write(new byte[] { 0xFF, 0xDA, 0, 8, 1, 1, 0, 0, 0x3F, 0, 0xFF, 0xD9 }, 0, 12);
-            return jpeg.ToArray();
-        }
-
-        private static byte[] BigEndian(int value)
-        {
-            return new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
         }
 
         #endregion

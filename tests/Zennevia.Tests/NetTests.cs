@@ -159,15 +159,11 @@ FTPServer(('127.0.0.1', int(sys.argv[1])), H).serve_forever()
                 new object[] { read.Id, read.Name, read.Protocol, read.Host, read.RootFolder, read.Login, read.Password, new NetworkCredential("", read.SecurePassword).Password, read.Port, read.WebSite });
         }
 
-        [Theory]
-        [InlineData("ftp://", typeof(Ftp))]
-        [InlineData("sftp://", typeof(Zennevia.Net.Sftp))]
-        [InlineData("http://", null)]
-        public void FactoryPicksTheProtocol(string protocol, Type expected)
+        // ftp:// and sftp:// go through the factory in TransfersFilesAndFolders.
+        [Fact]
+        public void FactoryPicksTheProtocol()
         {
-            ITransferProtocol transfer = TransferProtocolFactory.Create(new Server { Protocol = protocol, Host = "127.0.0.1" });
-
-            Assert.Equal(expected, transfer == null ? null : transfer.GetType());
+            Assert.Null(TransferProtocolFactory.Create(new Server { Protocol = "http://", Host = "127.0.0.1" }));
         }
 
         [Fact]

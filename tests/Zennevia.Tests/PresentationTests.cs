@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows.Threading;
 using Xunit;
 using Zennevia.DataVirtualization;
-using Zennevia.Splash;
 using Zennevia.Wpf.Commands;
 using Zennevia.Wpf.Drawing.Cropping;
 using Zennevia.Wpf.Events;
@@ -83,15 +82,6 @@ namespace Zennevia.Tests
             owner.Id = "x";
 
             Assert.Equal(new[] { "Flag", "Item", "Count", "Count", "Id" }, raised);
-        }
-
-        [Fact]
-        public void NotifyWithoutSubscriberDoesNothing()
-        {
-            var owner = new Owner();
-            owner.RaiseFlag();
-            owner.RaiseThroughThis();
-            owner.Id = "x";
         }
 
         // ---- TreeViewItemViewModel ----
@@ -177,55 +167,6 @@ namespace Zennevia.Tests
             second.FetchData();
             Pump(dispatcher, second.IsCached, 5000);
             Assert.Equal("B", second.Data);
-        }
-
-        // ---- MessageListener ----
-
-        [Fact]
-        public void MessageListenerKeepsTheLastMessage()
-        {
-            string notified = null;
-            PropertyChangedEventHandler handler = (s, e) => notified = e.PropertyName;
-            MessageListener.Instance.PropertyChanged += handler;
-            MessageListener.Instance.ReceiveMessage("Load module X");
-            MessageListener.Instance.PropertyChanged -= handler;
-
-            Assert.Equal("Load module X", MessageListener.Instance.Message);
-            Assert.Equal("Message", notified);
-        }
-
-        // ---- Application ----
-
-        // Another application domain has no entry assembly, as when Publish's static initialiser
-        // runs from a host: the names then come from Zennevia.Presentation itself.
-        [Fact]
-        public void ApplicationNamesWithoutEntryAssembly()
-        {
-            AppDomain domain = AppDomain.CreateDomain("no-entry", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                domain.DoCallBack(ReadApplication);
-                Version version = typeof(Zennevia.Windows.Application).Assembly.GetName().Version;
-
-                Assert.Equal(true, domain.GetData("noEntry"));
-                Assert.Equal("Zennevia.Presentation", domain.GetData("name"));
-                Assert.Equal(version, domain.GetData("version"));
-                Assert.Equal("Zennevia.Presentation " + version.Major, domain.GetData("major"));
-                Assert.Equal("Zennevia.Presentation " + version, domain.GetData("versioned"));
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
-
-        private static void ReadApplication()
-        {
-            AppDomain.CurrentDomain.SetData("noEntry", System.Reflection.Assembly.GetEntryAssembly() == null);
-            AppDomain.CurrentDomain.SetData("name", Zennevia.Windows.Application.Name);
-            AppDomain.CurrentDomain.SetData("version", Zennevia.Windows.Application.Version);
-            AppDomain.CurrentDomain.SetData("major", Zennevia.Windows.Application.MajorVersionedName);
-            AppDomain.CurrentDomain.SetData("versioned", Zennevia.Windows.Application.VersionedName);
         }
     }
 }

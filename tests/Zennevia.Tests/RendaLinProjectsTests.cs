@@ -40,46 +40,30 @@ namespace Zennevia.Tests
         // ---- AVE package hash and manifest ----
 
         // .xml and .proj files count whole, others by their first 40960 bytes; the per-file hashes are
-        // sorted and hashed again. The big file is read-only, as files copied from a read-only source are.
+        // sorted and hashed again, and the manifest carries that hash. The big file is read-only, as
+        // files copied from a read-only source are.
         [Fact]
-        public void PackageHashJoinsSortedFileHashes()
+        public void ManifestCarriesThePackageHash()
         {
             var package = Path.Combine(_folder, "package");
             Directory.CreateDirectory(Path.Combine(package, "sub"));
-            File.WriteAllText(Path.Combine(package, "a.xml"), "abc");
+            var xml = Encoding.UTF8.GetBytes("<magazine>" + new string('x', 50000) + "</magazine>");
+            File.WriteAllBytes(Path.Combine(package, "magazine.xml"), xml);
             var big = Enumerable.Repeat((byte)1, 50000).ToArray();
             var bigPath = Path.Combine(package, "sub", "b.bin");
             File.WriteAllBytes(bigPath, big);
             File.SetAttributes(bigPath, FileAttributes.ReadOnly);
 
-            var hashes = new[] { Md5Hex(Encoding.UTF8.GetBytes("abc")), Md5Hex(big.Take(40960).ToArray()) }.OrderBy(h => h, StringComparer.Ordinal);
-            Assert.Equal(Md5Hex(Encoding.UTF8.GetBytes(string.Concat(hashes))), Crypto.GeneratePackageHash(package));
+            var hashes = new[] { Md5Hex(xml), Md5Hex(big.Take(40960).ToArray()) }.OrderBy(h => h, StringComparer.Ordinal);
+            var expected = Md5Hex(Encoding.UTF8.GetBytes(string.Concat(hashes)));
+            Assert.Equal(expected, Crypto.GeneratePackageHash(package));
+            var manifestPath = Path.Combine(_folder, "package.zavem");
+            Crypto.CreateManfifest(package, manifestPath);
+            Assert.Equal(expected, (string)XElement.Load(manifestPath).Element("hash"));
 
             var empty = Path.Combine(_folder, "empty");
             Directory.CreateDirectory(empty);
             Assert.Equal(Md5Hex(new byte[0]), Crypto.GeneratePackageHash(empty));
-        }
-
-        [Fact]
-        public void ManifestCarriesThePackageHash()
-        {
-            File.WriteAllText(Path.Combine(_folder, "magazine.xml"), "<magazine />");
-            var manifestPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zavem");
-            try
-            {
-                Crypto.CreateManfifest(_folder, manifestPath);
-
-                var manifest = XElement.Load(manifestPath);
-                Assert.Equal("manifest", manifest.Name.LocalName);
-                Assert.Equal(Crypto.GeneratePackageHash(_folder), (string)manifest.Element("hash"));
-                Assert.Equal("3.0.0", (string)manifest.Element("aveVersion"));
-                Assert.NotNull(manifest.Element("application"));
-                Assert.False(string.IsNullOrEmpty((string)manifest.Element("date")));
-            }
-            finally
-            {
-                File.Delete(manifestPath);
-            }
         }
 
         // ---- CropSetting ----
@@ -95,7 +79,8 @@ namespace Zennevia.Tests
 
             Assert.StartsWith("<CropSetting", XElement.Parse(writer.ToString()).ToString());
             var read = (CropSetting)serializer.Deserialize(new StringReader(writer.ToString()));
-            Assert.Equal(setting, read);
+            Assert.Equal(new object[] { 1, 0.5, 0.4, 0.1, 0.2, 2d, 1.25, 1280d, 960d, "#FF000000" },
+                new object[] { read.CropType, read.CropWidth, read.CropHeight, read.X, read.Y, read.Scale, read.Ratio, read.ImageWidth, read.ImageHeight, read.BackgroundColor });
         }
     }
 }

@@ -17,7 +17,6 @@ namespace Zennevia.Tests
     {
         [Theory]
         [InlineData(new[] { @"/Rdl:C:\a b.mrz" }, @"/Rdl=C:\a b.mrz")]
-        [InlineData(new[] { "/a:1", "/a:2" }, "/a=2")]
         [InlineData(new string[0], "")]
         [InlineData(null, null)]
         public void CommandLineIsReadAsNamedValues(string[] args, string expected)

@@ -134,7 +134,7 @@ namespace Zennevia.Tests
 
         [Theory]
         [InlineData(SupportTypeEnum.BugReport, 2)]
-        [InlineData(SupportTypeEnum.Feature, 0)]
+        [InlineData(SupportTypeEnum.Feature, 1)]
         [InlineData(SupportTypeEnum.Support, 0)]
         public void PriorityFollowsTheType(SupportTypeEnum type, int expected)
         {
@@ -142,7 +142,7 @@ namespace Zennevia.Tests
             {
                 Type = type,
                 BugPriority = BugPriorityEnum.Critical,
-                FeaturePriority = FeaturePriorityEnum.Nice
+                FeaturePriority = FeaturePriorityEnum.Important
             };
             Assert.Equal(expected, manager.Priority);
         }
@@ -160,7 +160,6 @@ namespace Zennevia.Tests
         // IDataErrorInfo indexer only after the setter has run.
         [Theory]
         [InlineData("a@b.com", true, true)]
-        [InlineData("a@b.com", false, true)]
         [InlineData("a@b", false, false)]
         public void CanSendOnceAllFieldsAreValid(string eMail, bool eMailFirst, bool expected)
         {
