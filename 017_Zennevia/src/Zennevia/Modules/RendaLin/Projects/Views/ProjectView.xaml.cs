@@ -52,5 +52,14 @@ namespace Zennevia.Modules.RendaLin.Projects.Views
         {
             ((ViewModels.ProjectViewModel)DataContext).ZoomOut();
         }
+
+        /// <summary>
+        /// Closes the drop layer when a drag leaves it without dropping, and when the mouse moves
+        /// over it with no drag going on, as after a drag that ended elsewhere.
+        /// </summary>
+        private void DropLayer_Leave(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.ProjectViewModel)DataContext).IsPopupOn = false;
+        }
     }
 }
