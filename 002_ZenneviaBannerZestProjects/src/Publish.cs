@@ -38,7 +38,8 @@ namespace Zennevia.BannerZest.Projects
         public static string TempPath = Path.Combine(Project.TempPath, Properties.Settings.Default.PublishFolder);
 
         /// <summary>
-        /// The media are encoded here to measure the banner.
+        /// The sizing run writes the banner here, as it is published, to measure it and to
+        /// preview it.
         /// </summary>
         public static string SizingTempPath = Path.Combine(Project.TempPath, Properties.Settings.Default.PublishSizingFolder);
 
@@ -838,8 +839,6 @@ namespace Zennevia.BannerZest.Projects
         public void PublishBanner()
         {
             Properties.Settings settings = Properties.Settings.Default;
-            IProject project = PublishedProject;
-            ITheme theme = project.SelectedTheme;
 
             OnUIThread(() =>
             {
@@ -849,118 +848,14 @@ namespace Zennevia.BannerZest.Projects
                 ProgressMessage = null;
             });
 
-            // 1. The temporary folder is rebuilt on every run, so nothing from an earlier
-            // publication is copied or uploaded.
-            if (Directory.Exists(TempPath))
-            {
-                Directory.Delete(TempPath, true);
-            }
-            Directory.CreateDirectory(TempPath);
+            List<string> images;
+            string soundPath;
+            Publication publication = WriteBanner(TempPath, GetBaseUrl(), () => _publishingCancelled, out images, out soundPath);
+            if (publication == null) return;
 
-            lock (_cropLock)
-            {
-                project.CropAllMedias();
-            }
-            if (_publishingCancelled) return;
-
-            // 2. Media, their originals for the viewer, and the sound.
-            List<IBnzImage> medias = project.Medias.OfType<IBnzImage>().ToList();
-            string imageFolder = Path.Combine(TempPath, settings.PublishImagePath);
-            Directory.CreateDirectory(imageFolder);
-
-            List<string> images = new List<string>();
-            foreach (IBnzImage media in medias)
-            {
-                images.Add(WriteMedia(media, imageFolder));
-            }
-
-            List<string> largeImages = new List<string>();
-            if (MediasViewer != MediasViewerType.None)
-            {
-                string largeFolder = Path.Combine(TempPath, settings.PublishLargeImagePath);
-                Directory.CreateDirectory(largeFolder);
-
-                foreach (IBnzImage media in medias)
-                {
-                    string largeImage = Path.Combine(largeFolder, media.Id + Path.GetExtension(media.AbsolutePath).ToLower());
-                    File.Copy(media.AbsolutePath, largeImage, true);
-                    largeImages.Add(largeImage);
-                }
-            }
-
-            string soundPath = null;
-            if (project.Audio != null && !String.IsNullOrEmpty(project.Audio.AbsolutePath))
-            {
-                soundPath = settings.AudioFile;
-                File.Copy(project.Audio.AbsolutePath, Path.Combine(TempPath, soundPath), true);
-            }
-            if (_publishingCancelled) return;
-
-            // 5. Player and viewer files.
-            foreach (string folder in settings.FoldersToPublish)
-            {
-                string source = GetApplicationDataPath(folder);
-                new DirectoryInfo(source).CopyTo(Path.Combine(TempPath, Path.GetFileName(source)), true);
-            }
-            foreach (string file in settings.FilesToPublish)
-            {
-                string source = GetApplicationDataPath(file);
-                File.Copy(source, Path.Combine(TempPath, Path.GetFileName(source)), true);
-            }
-
-            // 4. The files that give the banner its media and settings and put it in a page.
-            string baseUrl = GetBaseUrl();
-            string documentId = project.DocumentId;
-            string viewerFolder = GetViewerFolder();
-
-            string xmlFile = Path.Combine(TempPath, settings.BzXmlFile);
-            PublishFormats.WriteXml(xmlFile, this, medias, images.Select(i => settings.PublishImagePath + "/" + Path.GetFileName(i)).ToList(), soundPath);
-            File.WriteAllText(Path.Combine(TempPath, settings.BzJsFile), PublishFormats.GetLinks(this, medias, largeImages.Select(i => Path.GetFileName(i)).ToList()));
-            File.WriteAllText(Path.Combine(TempPath, settings.BzLoaderJsFile), PublishFormats.GetLoader(baseUrl, documentId, theme));
-
-            // The page loads the player's scripts, the viewer's scripts and styles, then the
-            // banner's own scripts.
-            List<string> pageFiles = settings.FilesToPublish.Cast<string>().Select(f => Path.GetFileName(GetApplicationDataPath(f))).ToList();
-            if (viewerFolder != null)
-            {
-                pageFiles.AddRange(Directory.GetFiles(Path.Combine(TempPath, viewerFolder)).OrderBy(f => f).Select(f => viewerFolder + "/" + Path.GetFileName(f)));
-            }
-            pageFiles.Add(settings.BzJsFile);
-            pageFiles.Add(settings.BzLoaderJsFile);
-            string htmlCode = PublishFormats.GetHtmlCode(baseUrl, documentId, pageFiles);
-            string htmlCodeWithoutJavascript = PublishFormats.GetHtmlCodeWithoutJavascript(baseUrl, theme);
-            File.WriteAllText(Path.Combine(TempPath, settings.BzHtmlFile), PublishFormats.GetPage(theme, htmlCode));
-
-            // 3. The banner itself: the theme, or the player with the theme, the media and the
-            // settings inside.
-            string bannerFile = Path.Combine(TempPath, settings.BannerSwfFile);
-            if (SwfStandAlone)
-            {
-                Swf swf;
-                using (FileStream stream = new FileStream(GetApplicationDataPath(settings.EmbedFlash), FileMode.Open, FileAccess.Read))
-                {
-                    swf = new SwfReader(stream).ReadSwf();
-                }
-
-                swf.ReplaceEmbedTags(theme.SwfAbsolutePath, xmlFile, images);
-
-                using (FileStream stream = new FileStream(bannerFile, FileMode.Create))
-                {
-                    new SwfWriter(stream).Write(swf);
-                }
-            }
-            else
-            {
-                File.Copy(theme.SwfAbsolutePath, bannerFile, true);
-            }
-
-            Publication publication = new Publication()
-            {
-                Date = DateTime.Now,
-                HtmlCode = htmlCode,
-                HtmlCodeWithoutJavascript = htmlCodeWithoutJavascript,
-                Id = documentId
-            };
+            string htmlCode = publication.HtmlCode;
+            string htmlCodeWithoutJavascript = publication.HtmlCodeWithoutJavascript;
+            publication.Date = DateTime.Now;
             using (FileStream stream = new FileStream(Path.Combine(TempPath, settings.PublicationXmlFile), FileMode.Create))
             {
                 new XmlSerializer(typeof(Publication)).Serialize(stream, publication);
@@ -992,6 +887,133 @@ namespace Zennevia.BannerZest.Projects
                 HtmlCodeWithoutJavascript = htmlCodeWithoutJavascript;
                 LastPublication = bannerUrl == null ? null : bannerUrl.ToString();
             });
+        }
+
+        /// <summary>
+        /// Writes the banner of the project into the folder, which is rebuilt first: the media,
+        /// bz.xml, bz.js, the loader, bz.html, the banner movie and the player and viewer files.
+        /// Publishing writes it into TempPath, sizing into SizingTempPath. The page and the loader
+        /// name the files under baseUrl (relative to the page when empty). Gives the publication
+        /// (its code, without date), the media files written and the sound, relative to the
+        /// banner; null when cancelled before the end.
+        /// </summary>
+        private Publication WriteBanner(string folder, string baseUrl, Func<bool> cancelled, out List<string> images, out string soundPath)
+        {
+            Properties.Settings settings = Properties.Settings.Default;
+            IProject project = PublishedProject;
+            ITheme theme = project.SelectedTheme;
+            images = new List<string>();
+            soundPath = null;
+
+            // 1. The folder is rebuilt on every run, so nothing from an earlier run is copied,
+            // uploaded or shown.
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+            Directory.CreateDirectory(folder);
+
+            lock (_cropLock)
+            {
+                project.CropAllMedias();
+            }
+            if (cancelled()) return null;
+
+            // 2. Media, their originals for the viewer, and the sound.
+            List<IBnzImage> medias = project.Medias.OfType<IBnzImage>().ToList();
+            string imageFolder = Path.Combine(folder, settings.PublishImagePath);
+            Directory.CreateDirectory(imageFolder);
+
+            foreach (IBnzImage media in medias)
+            {
+                if (cancelled()) return null;
+                images.Add(WriteMedia(media, imageFolder));
+            }
+
+            List<string> largeImages = new List<string>();
+            if (MediasViewer != MediasViewerType.None)
+            {
+                string largeFolder = Path.Combine(folder, settings.PublishLargeImagePath);
+                Directory.CreateDirectory(largeFolder);
+
+                foreach (IBnzImage media in medias)
+                {
+                    string largeImage = Path.Combine(largeFolder, media.Id + Path.GetExtension(media.AbsolutePath).ToLower());
+                    File.Copy(media.AbsolutePath, largeImage, true);
+                    largeImages.Add(largeImage);
+                }
+            }
+
+            if (project.Audio != null && !String.IsNullOrEmpty(project.Audio.AbsolutePath))
+            {
+                soundPath = settings.AudioFile;
+                File.Copy(project.Audio.AbsolutePath, Path.Combine(folder, soundPath), true);
+            }
+            if (cancelled()) return null;
+
+            // 5. Player and viewer files.
+            foreach (string playerFolder in settings.FoldersToPublish)
+            {
+                string source = GetApplicationDataPath(playerFolder);
+                new DirectoryInfo(source).CopyTo(Path.Combine(folder, Path.GetFileName(source)), true);
+            }
+            foreach (string file in settings.FilesToPublish)
+            {
+                string source = GetApplicationDataPath(file);
+                File.Copy(source, Path.Combine(folder, Path.GetFileName(source)), true);
+            }
+
+            // 4. The files that give the banner its media and settings and put it in a page.
+            string documentId = project.DocumentId;
+            string viewerFolder = GetViewerFolder();
+
+            string xmlFile = Path.Combine(folder, settings.BzXmlFile);
+            PublishFormats.WriteXml(xmlFile, this, medias, images.Select(i => settings.PublishImagePath + "/" + Path.GetFileName(i)).ToList(), soundPath);
+            File.WriteAllText(Path.Combine(folder, settings.BzJsFile), PublishFormats.GetLinks(this, medias, largeImages.Select(i => Path.GetFileName(i)).ToList()));
+            File.WriteAllText(Path.Combine(folder, settings.BzLoaderJsFile), PublishFormats.GetLoader(baseUrl, documentId, theme));
+
+            // The page loads the player's scripts, the viewer's scripts and styles, then the
+            // banner's own scripts.
+            List<string> pageFiles = settings.FilesToPublish.Cast<string>().Select(f => Path.GetFileName(GetApplicationDataPath(f))).ToList();
+            if (viewerFolder != null)
+            {
+                pageFiles.AddRange(Directory.GetFiles(Path.Combine(folder, viewerFolder)).OrderBy(f => f).Select(f => viewerFolder + "/" + Path.GetFileName(f)));
+            }
+            pageFiles.Add(settings.BzJsFile);
+            pageFiles.Add(settings.BzLoaderJsFile);
+            string htmlCode = PublishFormats.GetHtmlCode(baseUrl, documentId, pageFiles);
+            string htmlCodeWithoutJavascript = PublishFormats.GetHtmlCodeWithoutJavascript(baseUrl, theme);
+            File.WriteAllText(Path.Combine(folder, settings.BzHtmlFile), PublishFormats.GetPage(theme, htmlCode));
+
+            // 3. The banner itself: the theme, or the player with the theme, the media and the
+            // settings inside.
+            string bannerFile = Path.Combine(folder, settings.BannerSwfFile);
+            if (SwfStandAlone)
+            {
+                Swf swf;
+                using (FileStream stream = new FileStream(GetApplicationDataPath(settings.EmbedFlash), FileMode.Open, FileAccess.Read))
+                {
+                    swf = new SwfReader(stream).ReadSwf();
+                }
+
+                swf.ReplaceEmbedTags(theme.SwfAbsolutePath, xmlFile, images);
+
+                using (FileStream stream = new FileStream(bannerFile, FileMode.Create))
+                {
+                    new SwfWriter(stream).Write(swf);
+                }
+            }
+            else
+            {
+                File.Copy(theme.SwfAbsolutePath, bannerFile, true);
+            }
+
+            return new Publication()
+            {
+                HtmlCode = htmlCode,
+                HtmlCodeWithoutJavascript = htmlCodeWithoutJavascript,
+                Id = documentId
+            };
         }
 
         /// <summary>
@@ -1161,8 +1183,9 @@ namespace Zennevia.BannerZest.Projects
         #region Sizing
 
         /// <summary>
-        /// Measures the banner on a worker thread: the media are cropped and encoded as they would
-        /// be published. A call while a sizing runs stops it and starts a new one after it.
+        /// Measures the banner on a worker thread: it is written into SizingTempPath as it would be
+        /// published, and its media are measured. A call while a sizing runs stops it and starts a
+        /// new one after it.
         /// </summary>
         public void SizingBannerAsynch()
         {
@@ -1202,24 +1225,15 @@ namespace Zennevia.BannerZest.Projects
                     return;
                 }
 
-                if (Directory.Exists(SizingTempPath))
-                {
-                    Directory.Delete(SizingTempPath, true);
-                }
-                Directory.CreateDirectory(SizingTempPath);
-
-                lock (_cropLock)
-                {
-                    project.CropAllMedias();
-                }
+                // Its page names the files relative to itself, so the preview shows it from there.
+                List<string> images;
+                string soundPath;
+                if (WriteBanner(SizingTempPath, String.Empty, () => _sizingCancelled, out images, out soundPath) == null) return;
 
                 long size = 0;
                 List<string> extensions = new List<string>();
-                foreach (IBnzImage media in project.Medias.OfType<IBnzImage>().ToList())
+                foreach (string file in images)
                 {
-                    if (_sizingCancelled) return;
-
-                    string file = WriteMedia(media, SizingTempPath);
                     size += new FileInfo(file).Length;
                     extensions.Add(Path.GetExtension(file));
                 }
