@@ -26,7 +26,7 @@ namespace Zennevia.Modules.BannerZest.Projects.ViewModels
 {
     /// <summary>
     /// One open project document: adds its images, crops them for the selected theme, follows the
-    /// theme and its settings, saves the project, and previews the media of the last sizing run.
+    /// theme and its settings, saves the project, and previews the banner of the last sizing run.
     /// The page reaches it as window.external.
     /// </summary>
     [ComVisible(true)]
@@ -47,11 +47,11 @@ namespace Zennevia.Modules.BannerZest.Projects.ViewModels
         }
 
         /// <summary>
-        /// The preview shows the folder the sizing run writes the banner's media into.
+        /// The preview shows the page of the banner the sizing run writes.
         /// </summary>
         public BnzProjectViewModel(IEventAggregator eventAggregator) {
             this.eventAggregator = eventAggregator;
-            this.source = new Uri(Zennevia.BannerZest.Projects.Publish.SizingTempPath).AbsoluteUri;
+            this.source = new Uri(Path.Combine(Zennevia.BannerZest.Projects.Publish.SizingTempPath, Zennevia.BannerZest.Projects.Properties.Settings.Default.BzHtmlFile)).AbsoluteUri;
         }
 
         public event EventHandler Closing;
@@ -373,7 +373,7 @@ namespace Zennevia.Modules.BannerZest.Projects.ViewModels
         }
 
         /// <summary>
-        /// A sizing run ends by setting the banner size; the preview then shows its media.
+        /// A sizing run ends by setting the banner size; the preview then shows its page again.
         /// </summary>
         private void OnPublishPropertyChanged(object sender, PropertyChangedEventArgs e) {
             if (e.PropertyName == "BannerSize") {
