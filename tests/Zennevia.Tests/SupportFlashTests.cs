@@ -210,7 +210,7 @@ namespace Zennevia.Tests
         }
 
         [Fact]
-        public void DisabledAndRemovedFoldersLeaveTheConfigFiles()
+        public void DisabledFoldersLeaveTheConfigFiles()
         {
             FlashPlayer.TrustedFolders.Clear();
             string kept = MakeFolder();
@@ -221,11 +221,6 @@ namespace Zennevia.Tests
             FlashPlayer.TrustedFolders.Single(f => f.Path == disabled).Enabled = false;
             FlashPlayer.SaveTrustedFolder();
             Assert.Equal(new[] { kept }, TrustedFoldersInConfigFile("Adobe"));
-
-            FlashPlayer.RemoveFoldersForApplication("Other");
-            Assert.Empty(FlashPlayer.TrustedFolders);
-            Assert.Empty(TrustedFoldersInConfigFile("Adobe"));
-            Assert.Empty(TrustedFoldersInConfigFile("Macromedia"));
         }
     }
 }

@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections;
-using System.IO;
 using System.Windows;
 using System.Windows.Media.Imaging;
 
@@ -77,15 +76,16 @@ namespace Zennevia.BannerZest.Views
                     ShowRegisterWindow();
                     break;
                 case ESettingsPanel.SERVERS:
+                    ServersChooser chooser = new ServersChooser() { SelectedServer = action.Params[1] as IServer };
                     new Window()
                     {
-                        Content = new ServersChooser() { SelectedServer = action.Params[1] as IServer },
+                        Content = chooser,
                         Owner = this,
                         SizeToContent = SizeToContent.WidthAndHeight,
                         WindowStartupLocation = WindowStartupLocation.CenterOwner
                     }.ShowDialog();
                     // The servers are saved once the window is closed.
-                    Zennevia.Wpf.Net.Properties.Settings.Default.Save();
+                    chooser.Save();
                     break;
             }
         }
@@ -126,22 +126,15 @@ namespace Zennevia.BannerZest.Views
         }
 
         /// <summary>
-        /// Opens the document the command line names: a lone existing project file (opened from
-        /// the shell), else the value of the /Bnz:path argument. Nothing is sent without a path.
+        /// Opens the document the command line names: the value of the /Bnz:path argument (a bare
+        /// path throws). Nothing is sent without a path.
         /// </summary>
         internal void ProcessCommand(string[] args)
         {
             if (args != null && args.Length > 0)
             {
-                string fileToOpen;
-                if (args.Length == 1 && File.Exists(args[0]) && string.Equals(Path.GetExtension(args[0]), ".bnz", StringComparison.OrdinalIgnoreCase))
-                    fileToOpen = args[0];
-                else
-                {
-                    // A bare path among other arguments throws here.
-                    Hashtable commandLine = AppDeployment.ParseCommandLineArguments(args);
-                    fileToOpen = commandLine[Properties.Settings.Default.BnzParameter] as string;
-                }
+                Hashtable commandLine = AppDeployment.ParseCommandLineArguments(args);
+                string fileToOpen = commandLine[Properties.Settings.Default.BnzParameter] as string;
 
                 if (!string.IsNullOrEmpty(fileToOpen))
                     _eventAggregator.GetEvent<OpenEvent>().Publish(new OpenAction() { Action = OpenActionEnum.OpenDocument, Params = new object[] { fileToOpen } });

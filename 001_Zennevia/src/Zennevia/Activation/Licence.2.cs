@@ -36,6 +36,8 @@ namespace Zennevia.Activation
                     name = "ActivationLimit";
                 else if (status == ActivationEnum.Expired)
                     name = "ActivationKeyExpired";
+                else if (status == ActivationEnum.ConfirmEmail)
+                    name = "NeedEmailConfirmation";
 
                 TaskDialog td = new TaskDialog();
                 td.Content = Zennevia.Activation.Properties.Resources.ResourceManager.GetString(name + "Comment", Zennevia.Activation.Properties.Resources.Culture);
