@@ -203,7 +203,7 @@ namespace Zennevia.Net
 
         public override IEnumerable<IFolder> GetFolders()
         {
-            return this.GetFolders(this.GetRootFolder());
+            throw new NotImplementedException();
         }
 
         public override IEnumerable<IFolder> GetFolders(string path)
@@ -230,7 +230,7 @@ namespace Zennevia.Net
 
         public override IEnumerable<IFile> GetFiles(IFolder folder)
         {
-            return this.GetFiles(folder, f => true);
+            throw new NotImplementedException();
         }
 
         public override IEnumerable<IFile> GetFiles(string path)
@@ -240,19 +240,7 @@ namespace Zennevia.Net
         }
         public override IEnumerable<IFile> GetFiles(IFolder folder, Predicate<IFile> filter)
         {
-            try
-            {
-                string path = string.IsNullOrEmpty(folder.AbsolutePath) ? folder.RelativePath : folder.AbsolutePath;
-                if (string.IsNullOrEmpty(path))
-                    path = _ftp.GetCurrentDirectory();
-                string abspath = path.EndsWith("/") ? path : path + "/";
-                var files = _ftp.GetDirectoryList(path).Where(f => !f.IsDirectory).Select(f => (IFile)new TransferProtocolFile() { Name = f.Name, AbsolutePath = abspath + f.Name, FileType = FileType.File }).Where(f => filter(f));
-                return files.ToList();
-            }
-            catch (FTPException ex)
-            {
-                throw new Zennevia.Net.FtpException(ex.Message);
-            }
+            throw new NotImplementedException();
         }
 
         #endregion

@@ -1,5 +1,4 @@
 using System;
-using System.Net;
 
 namespace Zennevia.Net
 {
@@ -12,11 +11,6 @@ namespace Zennevia.Net
         /// Gets the body of the reply
         /// </summary>
         public string Response { get; internal set; }
-
-        /// <summary>
-        /// Gets the status code of the reply, 0 when no reply came
-        /// </summary>
-        public HttpStatusCode StatusCode { get; internal set; }
 
         /// <summary>
         /// Gets the error of the request, null on success

@@ -89,28 +89,16 @@ namespace Zennevia.Net
                 using (Stream stream = request.GetRequestStream())
                     stream.Write(body, 0, body.Length);
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
-                    ReadResponse(response, args);
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                    args.Response = reader.ReadToEnd();
             }
             catch (Exception ex)
             {
-                WebException webException = ex as WebException;
-                if (webException != null && webException.Response is HttpWebResponse)
-                {
-                    using (HttpWebResponse response = (HttpWebResponse)webException.Response)
-                        args.StatusCode = response.StatusCode;
-                }
                 args.Error = ex;
             }
 
             if (ResponseComplete != null)
                 ResponseComplete(args);
-        }
-
-        private static void ReadResponse(HttpWebResponse response, HttpResponseCompleteEventArgs args)
-        {
-            args.StatusCode = response.StatusCode;
-            using (StreamReader reader = new StreamReader(response.GetResponseStream()))
-                args.Response = reader.ReadToEnd();
         }
 
         #endregion

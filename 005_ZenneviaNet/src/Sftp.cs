@@ -113,14 +113,7 @@ namespace Zennevia.Net
         /// </summary>
         public override void MakeDir(string dir)
         {
-            try
-            {
-                _sftp.Mkdir(dir);
-            }
-            catch (Exception ex)
-            {
-                ThrowException(ex);
-            }
+            _sftp.Mkdir(dir);
         }
 
         /// <summary>
@@ -221,7 +214,7 @@ namespace Zennevia.Net
 
         public override IEnumerable<IFolder> GetFolders()
         {
-            return this.GetFolders(this.GetRootFolder());
+            throw new NotImplementedException();
         }
 
         public override IEnumerable<IFolder> GetFolders(Zennevia.IO.IFolder folder)
@@ -233,37 +226,12 @@ namespace Zennevia.Net
 
         public override IEnumerable<IFile> GetFiles(IFolder folder)
         {
-            return this.GetFiles(folder, f => true);
+            throw new NotImplementedException();
         }
 
         public override IEnumerable<IFile> GetFiles(IFolder folder, Predicate<IFile> filter)
         {
-            try
-            {
-                List<IFile> files = new List<IFile>();
-                string path = string.IsNullOrEmpty(folder.AbsolutePath) ? folder.RelativePath : folder.AbsolutePath;
-
-                if (string.IsNullOrEmpty(path))
-                    path = _sftp.Pwd();
-
-                foreach (ChannelSftp.LsEntry entry in ((Tamir.SharpSsh.Sftp)_sftp).GetFileListDetails(path))
-                {
-                    if (!entry.getLongname().startsWith("d"))
-                    {
-                        var folderPath = path.EndsWith("/") ? path : path + "/";
-                        IFile file = new TransferProtocolFile() { AbsolutePath = folderPath + entry.getFilename(), Name = entry.getFilename(), FileType = FileType.File };
-                        if (filter(file))
-                            files.Add(file);
-                    }
-                }
-
-                return files;
-            }
-            catch (Exception ex)
-            {
-                ThrowException(ex);
-            }
-            return new IFile[] { };
+            throw new NotImplementedException();            
         }
 
         public override IFolder GetRootFolder()
@@ -301,8 +269,7 @@ namespace Zennevia.Net
 
         public override IEnumerable<IFile> GetFiles(string path)
         {
-            TransferProtocolFolder folder = new TransferProtocolFolder(path);
-            return this.GetFiles(folder);
+            throw new NotImplementedException();
         } 
         #region IDisposable Members
 

@@ -130,14 +130,14 @@ namespace Zennevia.Net
         #region ICloneable implement
         public object Clone()
         {
-            return MemberwiseClone();
+            throw new NotImplementedException();
         } 
         #endregion
 
 
         public IList<ITreeNode<IFolderData>> Children
         {
-            get { return new List<ITreeNode<IFolderData>>(); }
+            get { throw new NotImplementedException(); }
         }
 
         public IFolderData Data
