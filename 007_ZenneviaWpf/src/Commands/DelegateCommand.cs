@@ -118,18 +118,6 @@ namespace Zennevia.Wpf.Commands
             _executeMethod(ConvertParameter(parameter));
         }
 
-        /// <summary>
-        /// Raises CanExecuteChanged.
-        /// </summary>
-        public void RaiseCanExecuteChanged()
-        {
-            EventHandler handler = CanExecuteChanged;
-            if (handler != null)
-            {
-                handler(this, EventArgs.Empty);
-            }
-        }
-
         private static T ConvertParameter(object parameter)
         {
             if (parameter == null)

@@ -8,11 +8,8 @@ namespace Zennevia.Wpf.Themes
     /// </summary>
     public static class ThemeManager
     {
-        private static ResourceDictionary _currentTheme;
-
         /// <summary>
-        /// Merges Themes/{themeName}.xaml into the application resources, in place of the theme
-        /// applied before.
+        /// Merges Themes/{themeName}.xaml into the application resources.
         /// </summary>
         /// <param name="application">The application.</param>
         /// <param name="themeName">Name of the theme.</param>
@@ -20,13 +17,7 @@ namespace Zennevia.Wpf.Themes
         {
             ResourceDictionary theme = new ResourceDictionary();
             theme.Source = new Uri(string.Format("/Zennevia.Presentation;component/Themes/{0}.xaml", themeName), UriKind.Relative);
-
-            if (_currentTheme != null)
-            {
-                application.Resources.MergedDictionaries.Remove(_currentTheme);
-            }
             application.Resources.MergedDictionaries.Add(theme);
-            _currentTheme = theme;
         }
     }
 }
