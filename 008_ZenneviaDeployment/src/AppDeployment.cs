@@ -82,7 +82,7 @@ namespace Zennevia.Deployment
 
         /// <summary>
         /// NotDeployedViaClickOnce and the three exception statuses mirror the catch blocks in
-        /// Worker_DoWork; UpdateFailed stands for an exception it did not catch; Restart is not set.
+        /// Worker_DoWork; Restart and UpdateFailed are not set there.
         /// </summary>
         internal enum UpdateStatuses
         {
@@ -106,15 +106,6 @@ namespace Zennevia.Deployment
         public static event EventHandler BeforeRestart = (x, y) => { };
         public static void CheckUpdates()
         {
-            CheckUpdates(true);
-        }
-
-        /// <summary>
-        /// The mode is kept for the run it starts: a silent check leaves later checks showing
-        /// their dialogs.
-        /// </summary>
-        private static void CheckUpdates(bool uiInteraction)
-        {
             // The worker and the UpdateCompleted handler are wired once per process; repeated
             // calls reuse them so the handler is never attached twice.
             if (_worker == null)
@@ -130,10 +121,7 @@ namespace Zennevia.Deployment
             // A check already in progress is not restarted; the call is ignored rather than
             // queued.
             if (!_worker.IsBusy)
-            {
-                _uiInteraction = uiInteraction;
                 _worker.RunWorkerAsync();
-            }
         }
 
         /// <summary>
@@ -164,16 +152,18 @@ namespace Zennevia.Deployment
         }
         public static void CheckUpdatesNoUIInteraction()
         {
-            CheckUpdates(false);
+            // The flag is static and never set back to true, so after one silent check every later
+            // CheckUpdates call also suppresses the dialogs.
+            _uiInteraction = false;
+            CheckUpdates();
         }
         static void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Worker_DoWork always sets a result on normal completion; an exception it did not
-            // catch is reported as a failed update.
-            var resultat = e.Error == null ? e.Result as UpdateResult : new UpdateResult { Status = UpdateStatuses.UpdateFailed, Exception = e.Error };
+            // Cast is unchecked for null because Worker_DoWork always sets a result on normal
+            // completion; if DoWork threw, e.Result rethrows that exception here instead.
+            var resultat = e.Result as UpdateResult;
             string message = resultat.Exception == null ? null : resultat.Exception.Message;
-            // A required update is started even by a silent check.
-            if (_uiInteraction || resultat.Status == UpdateStatuses.UpdateRequired)
+            if (_uiInteraction)
             {
                 // Example: "No update available", a line break, then application name and version
                 // on the next line.
