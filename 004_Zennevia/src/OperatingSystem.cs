@@ -8,37 +8,15 @@ namespace Zennevia
     public static class OperatingSystem
     {
         /// <summary>
-        /// Short name of the Windows version: "XP", "Vista", "7", "8", "8.1", "10"; for another
-        /// system, its full version text.
+        /// "XP" on Windows XP; for another system, its full version text.
         /// </summary>
         public static string Name
         {
             get
             {
                 System.OperatingSystem os = Environment.OSVersion;
-                Version version = os.Version;
-
-                if (os.Platform == PlatformID.Win32NT)
-                {
-                    if (version.Major == 5 && version.Minor >= 1)
-                        return "XP";
-                    if (version.Major == 6)
-                    {
-                        switch (version.Minor)
-                        {
-                            case 0:
-                                return "Vista";
-                            case 1:
-                                return "7";
-                            case 2:
-                                return "8";
-                            case 3:
-                                return "8.1";
-                        }
-                    }
-                    if (version.Major == 10)
-                        return "10";
-                }
+                if (os.Platform == PlatformID.Win32NT && os.Version.Major == 5 && os.Version.Minor >= 1)
+                    return "XP";
                 return os.VersionString;
             }
         }
