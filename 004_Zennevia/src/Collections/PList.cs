@@ -1,7 +1,5 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 
 namespace Zennevia.Collections
@@ -19,9 +17,7 @@ namespace Zennevia.Collections
         }
 
         /// <summary>
-        /// Deep value comparison: dictionaries by keys and values in order, arrays item by item,
-        /// numbers by value whatever their type (5 equals 5.0). A null value counts as a missing
-        /// key or item, since nulls are never written to a file.
+        /// Deep value comparison: dictionaries by keys and values in order, arrays item by item.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -55,27 +51,21 @@ namespace Zennevia.Collections
                 return listA != null && listB != null && ItemsEqual(listA, listB);
             }
 
-            if (IsNumber(a) && IsNumber(b))
-            {
-                return Convert.ToDouble(a, CultureInfo.InvariantCulture) == Convert.ToDouble(b, CultureInfo.InvariantCulture);
-            }
-
             return a.Equals(b);
         }
 
         private static bool EntriesEqual(IDictionary a, IDictionary b)
         {
-            List<DictionaryEntry> entriesA = SetEntries(a);
-            List<DictionaryEntry> entriesB = SetEntries(b);
-
-            if (entriesA.Count != entriesB.Count)
+            if (a.Count != b.Count)
             {
                 return false;
             }
 
-            for (int i = 0; i < entriesA.Count; i++)
+            IDictionaryEnumerator entriesA = a.GetEnumerator();
+            IDictionaryEnumerator entriesB = b.GetEnumerator();
+            while (entriesA.MoveNext() && entriesB.MoveNext())
             {
-                if (!entriesA[i].Key.Equals(entriesB[i].Key) || !ValuesEqual(entriesA[i].Value, entriesB[i].Value))
+                if (!entriesA.Key.Equals(entriesB.Key) || !ValuesEqual(entriesA.Value, entriesB.Value))
                 {
                     return false;
                 }
@@ -83,34 +73,12 @@ namespace Zennevia.Collections
             return true;
         }
 
-        /// <summary>
-        /// The entries that hold a value, in order.
-        /// </summary>
-        private static List<DictionaryEntry> SetEntries(IDictionary dictionary)
-        {
-            List<DictionaryEntry> entries = new List<DictionaryEntry>();
-            foreach (DictionaryEntry entry in dictionary)
-            {
-                if (entry.Value != null)
-                {
-                    entries.Add(entry);
-                }
-            }
-            return entries;
-        }
-
         private static bool ItemsEqual(IEnumerable a, IEnumerable b)
         {
-            List<object> itemsA = a.Cast<object>().Where(item => item != null).ToList();
-            List<object> itemsB = b.Cast<object>().Where(item => item != null).ToList();
+            List<object> itemsA = a.Cast<object>().ToList();
+            List<object> itemsB = b.Cast<object>().ToList();
 
             return itemsA.Count == itemsB.Count && itemsA.Zip(itemsB, ValuesEqual).All(equal => equal);
-        }
-
-        private static bool IsNumber(object value)
-        {
-            TypeCode code = Convert.GetTypeCode(value);
-            return code >= TypeCode.SByte && code <= TypeCode.Decimal;
         }
     }
 }

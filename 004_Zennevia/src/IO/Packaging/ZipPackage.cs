@@ -41,76 +41,43 @@ namespace Zennevia.IO.Packaging
         }
 
         /// <summary>
-        /// Writes the added files to a temporary file next to the target, then puts it in place of
-        /// the target; when writing fails, the target is left as it was and the temporary file is
-        /// removed.
+        /// Writes the added files into a new archive in place of the one at the path.
         /// </summary>
         public void Save()
         {
-            string fullPath = Path.GetFullPath(_path);
-            string tempPath = Path.Combine(Path.GetDirectoryName(fullPath), Path.GetRandomFileName());
-
-            try
+            if (File.Exists(_path))
             {
-                using (ZipArchive archive = ZipFile.Open(tempPath, ZipArchiveMode.Create))
-                {
-                    foreach (KeyValuePair<string, string> entry in _entries)
-                    {
-                        archive.CreateEntryFromFile(entry.Value, entry.Key);
-                    }
-                }
-
-                if (File.Exists(fullPath))
-                {
-                    File.Delete(fullPath);
-                }
-                File.Move(tempPath, fullPath);
+                File.Delete(_path);
             }
-            finally
+            using (ZipArchive archive = ZipFile.Open(_path, ZipArchiveMode.Create))
             {
-                if (File.Exists(tempPath))
+                foreach (KeyValuePair<string, string> entry in _entries)
                 {
-                    File.Delete(tempPath);
+                    archive.CreateEntryFromFile(entry.Value, entry.Key);
                 }
             }
         }
 
         /// <summary>
         /// Extracts every entry under directory (created if needed), replacing files already there.
-        /// An entry whose path leads outside directory ("../x", an absolute path) stops the
-        /// extraction with InvalidDataException before anything is written.
         /// </summary>
         public void Extract(string directory)
         {
-            string root = Path.GetFullPath(directory);
-            string rootPrefix = root.EndsWith(Path.DirectorySeparatorChar.ToString()) ? root : root + Path.DirectorySeparatorChar;
-
+            Directory.CreateDirectory(directory);
             using (ZipArchive archive = ZipFile.OpenRead(_path))
             {
-                List<KeyValuePair<ZipArchiveEntry, string>> targets = new List<KeyValuePair<ZipArchiveEntry, string>>();
-
                 foreach (ZipArchiveEntry entry in archive.Entries)
                 {
-                    string target = Path.GetFullPath(Path.Combine(root, entry.FullName));
-                    if (!target.StartsWith(rootPrefix, StringComparison.Ordinal))
-                    {
-                        throw new InvalidDataException(String.Format("The entry {0} leads outside {1}.", entry.FullName, root));
-                    }
-                    targets.Add(new KeyValuePair<ZipArchiveEntry, string>(entry, target));
-                }
-
-                Directory.CreateDirectory(root);
-                foreach (KeyValuePair<ZipArchiveEntry, string> target in targets)
-                {
-                    if (target.Key.Name.Length == 0)
+                    string target = Path.Combine(directory, entry.FullName);
+                    if (entry.Name.Length == 0)
                     {
                         // A folder entry.
-                        Directory.CreateDirectory(target.Value);
+                        Directory.CreateDirectory(target);
                     }
                     else
                     {
-                        Directory.CreateDirectory(Path.GetDirectoryName(target.Value));
-                        target.Key.ExtractToFile(target.Value, true);
+                        Directory.CreateDirectory(Path.GetDirectoryName(target));
+                        entry.ExtractToFile(target, true);
                     }
                 }
             }
