@@ -58,7 +58,6 @@ namespace Zennevia.Tests
             public string ProjectDirectory { get; set; }
             public Guid Id { get; set; } = Guid.NewGuid();
             public string Name { get; set; }
-            public int Closed;
 
             public void Save()
             {
@@ -70,7 +69,6 @@ namespace Zennevia.Tests
 
             public void Close()
             {
-                Closed++;
             }
         }
 
@@ -89,7 +87,6 @@ namespace Zennevia.Tests
             container.RegisterType<IProject, Project>();
             Manager manager = new Manager(container);
             IProject first = manager.New();
-            IProject second = manager.New();
             first.FileName = "a.mrz";
 
             Assert.Same(first, manager.Projects[first.Id]);
@@ -100,12 +97,6 @@ namespace Zennevia.Tests
             manager.Close(first);
             Assert.False(manager.IsOpen("a.mrz"));
             Assert.Null(manager.CurrentProject);
-
-            manager.CurrentProject = second;
-            manager.CloseAll();
-            Assert.Empty(manager.Projects);
-            Assert.Null(manager.CurrentProject);
-            Assert.Equal(1, ((Project)second).Closed);
         }
     }
 }

@@ -15,7 +15,6 @@ using Zennevia.Modules.Projects.Services;
 using Zennevia.Modules.Projects.Models;
 using Zennevia.Composite.Infrastructure;
 using System.IO;
-using Microsoft.Practices.EnterpriseLibrary.Logging;
 
 namespace Zennevia.Modules.Projects.Controllers
 {
@@ -183,8 +182,8 @@ namespace Zennevia.Modules.Projects.Controllers
         protected virtual void CreateViewModel(IProject project, string projectName)
         {
 
-            // Any failure while resolving or adding the view is logged and swallowed; steps already
-            // done, such as adding to the list, are not undone.
+            // Any failure while resolving or adding the view is swallowed; steps already done,
+            // such as adding to the list, are not undone.
             try
             {
 
@@ -208,9 +207,8 @@ namespace Zennevia.Modules.Projects.Controllers
 
                 mainRegion.Add(view);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                Logger.Write(string.Format("ProjectsController.CreateViewModel error : {0}{1}{2}", ex.Message, Environment.NewLine, ex.StackTrace));
             }
         }
 

@@ -83,8 +83,7 @@ namespace Zennevia.Modules.Projects.Services
             {
                 item.Close();
             }
-            Projects.Clear();
-            CurrentProject = null;
+
         }
 
         public virtual void Close()

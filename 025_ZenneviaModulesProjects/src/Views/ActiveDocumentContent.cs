@@ -71,11 +71,5 @@ namespace Zennevia.Modules.Projects.Views
                 }
             }
         }
-
-        private void OnPropertyChanged(object sender, PropertyChangedEventArgs e) {
-            if (e.PropertyName == "IsActiveDocument" && this.IsActive != base.IsActiveDocument) {
-                this.IsActive = base.IsActiveDocument;
-            }
-        }
     }
 }

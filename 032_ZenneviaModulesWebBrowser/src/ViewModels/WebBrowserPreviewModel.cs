@@ -9,11 +9,8 @@ namespace Zennevia.Modules.WebBrowser.ViewModels
     /// </summary>
     public class WebBrowserPreviewModel : WebBrowserViewModel
     {
-        private readonly IEventAggregator _eventAggregator;
-
         public WebBrowserPreviewModel(IEventAggregator eventAggregator)
         {
-            _eventAggregator = eventAggregator;
         }
 
         /// <summary>

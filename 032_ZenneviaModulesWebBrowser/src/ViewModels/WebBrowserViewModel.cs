@@ -13,7 +13,6 @@ namespace Zennevia.Modules.WebBrowser.ViewModels
     public class WebBrowserViewModel : IWebBrowserViewModel, INotifyPropertyChanged
     {
         private string _source;
-        private object _objectForScripting;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -30,15 +29,7 @@ namespace Zennevia.Modules.WebBrowser.ViewModels
         /// <summary>
         /// The object the page reaches as window.external.
         /// </summary>
-        public object ObjectForScripting
-        {
-            get { return _objectForScripting; }
-            set
-            {
-                _objectForScripting = value;
-                PropertyChanged.Notify(() => ObjectForScripting);
-            }
-        }
+        public object ObjectForScripting { get; set; }
 
         /// <summary>
         /// The view showing this page; set by the view when it takes this view model.

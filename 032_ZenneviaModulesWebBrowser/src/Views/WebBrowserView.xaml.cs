@@ -71,10 +71,6 @@ namespace Zennevia.Modules.WebBrowser.Views
             {
                 Navigate();
             }
-            else if (e.PropertyName == "ObjectForScripting")
-            {
-                browser.ObjectForScripting = _viewModel.ObjectForScripting;
-            }
         }
     }
 }

@@ -42,10 +42,8 @@ namespace Zennevia.Modules.RendaLin.Projects
             _container.RegisterSingleton<ITemplatesViewModel, TemplatesViewModel>();
 
             _container.RegisterType<Zennevia.Modules.Projects.ViewModels.IProjectViewModel, ViewModels.ProjectViewModel>();
-            _container.RegisterType<ViewModels.IProjectViewModel, ViewModels.ProjectViewModel>();
             _container.RegisterType<IProjectView, Views.ProjectView>();
             _container.RegisterType<Zennevia.Modules.Projects.Models.IProject, Models.Project>();
-            _container.RegisterType<Models.IProject, Models.Project>();
             _container.RegisterType<INewProjectViewModel, NewProjectViewModel>();
             _container.RegisterType<ICreateWindowViewModel, CreateWindowViewModel>();
         }

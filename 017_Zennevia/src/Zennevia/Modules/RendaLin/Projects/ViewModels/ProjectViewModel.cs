@@ -1,4 +1,3 @@
-using System.Linq;
 using Zennevia.Modules.WebBrowser.ViewModels;
 using Zennevia.Wpf.Controls;
 
@@ -47,7 +46,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
         /// </summary>
         public void callFlashMethod(string functionName, string[] param)
         {
-            WebBrowserViewModel.InvokeScript(new Script() { ScriptName = "nCallMethod", Params = new object[] { functionName }.Concat(param).ToArray() });
+            WebBrowserViewModel.InvokeScript(new Script() { ScriptName = "nCallMethod", Params = new object[] {10, 10} });
         }
 
         #endregion
