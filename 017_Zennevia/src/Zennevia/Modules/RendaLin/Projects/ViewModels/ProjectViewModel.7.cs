@@ -29,8 +29,9 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
             var medias = (Project as IProject).Medias;
             IRendaLinImage image = medias.GetMedia(id) as IRendaLinImage;
 
-            // Starts false, so the callback below moves the dialog window over the main window once.
-            bool computed = false;
+            // Starts true, so the callback below moves the dialog window only if something sets
+            // this to false first.
+            bool computed = true;
             int x = (int)Application.Current.MainWindow.Left;
             int y = (int)Application.Current.MainWindow.Top;
             int w = (int)Application.Current.MainWindow.Width;

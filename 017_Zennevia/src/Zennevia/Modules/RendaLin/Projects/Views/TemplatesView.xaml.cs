@@ -32,6 +32,17 @@ namespace Zennevia.Modules.RendaLin.Projects.Views
 
             ImageSource source = ImageHelper.TakeScreenShot(pt, new Size(pos.Width, pos.Height));
 
+            JpegBitmapEncoder encoder = new JpegBitmapEncoder();
+
+            // The file is written to the current working directory and is overwritten on each
+            // capture.
+            using (var fs = new System.IO.FileStream("test.jpg", System.IO.FileMode.Create))
+            {
+                // If the capture is not a BitmapSource, the cast yields null.
+                encoder.Frames.Add(BitmapFrame.Create(source as System.Windows.Media.Imaging.BitmapSource));
+                encoder.Save(fs);
+            }
+
             this.SnapShot = source;
         }
 
