@@ -38,12 +38,6 @@ namespace Zennevia.BannerZest.Projects
                 _absolutePath = value;
                 // FileName follows the path. A null or empty path sets it to an empty string.
                 FileName = !string.IsNullOrEmpty(_absolutePath) ? Path.GetFileName(_absolutePath) : string.Empty;
-                // The shell file of the old path is released; the next access to File creates
-                // one for this path.
-                var disp = _file as IDisposable;
-                if (disp != null)
-                    disp.Dispose();
-                _file = null;
             }
         }
         
