@@ -174,10 +174,9 @@ namespace Zennevia.BannerZest.Projects
         /// <param name="themes">Themes.</param>
         public Project(Dictionary<string, ITheme> themes)
         {
-            // The given dictionary itself becomes Themes. This constructor selects no theme.
+            // The given dictionary itself becomes Themes. This constructor selects no theme and
+            // does not subscribe to Medias changes.
             this._themesDictionnary = themes;
-            _id = Guid.NewGuid();
-            Medias.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(Medias_CollectionChanged);
         }
 
         /// <summary>
@@ -481,50 +480,12 @@ namespace Zennevia.BannerZest.Projects
         }
 
         /// <summary>
-        /// Creates a deep copy of the project with a new Id: themes with their settings, media,
-        /// audio and publish settings.
+        /// Creates a shallow copy of the project.
         /// </summary>
         /// <returns>The copy.</returns>
         public object Clone()
         {
-            Project project = new Project(new Dictionary<string, ITheme>());
-            project._documentId = _documentId;
-            project._fileName = _fileName;
-            project.IsInitialized = IsInitialized;
-
-            foreach (ITheme theme in Themes.Values)
-            {
-                // A cloned theme reads its settings file again, so the edited values are copied.
-                ITheme themeCopy = (ITheme)theme.Clone();
-                themeCopy.Settings.Init(theme.Settings.ToDictionary());
-                project.Themes.Add(themeCopy.Id, themeCopy);
-            }
-            if (SelectedTheme != null)
-            {
-                project._selectedTheme = project.Themes[SelectedTheme.Id];
-            }
-
-            lock (Medias)
-            {
-                foreach (IMedia media in Medias)
-                {
-                    project.Medias.Add((IMedia)((ICloneable)media).Clone());
-                }
-            }
-
-            if (!String.IsNullOrEmpty(Audio.AbsolutePath))
-            {
-                project._audio = new BnzAudio(Audio.AbsolutePath)
-                {
-                    FileName = Audio.FileName
-                };
-            }
-
-            project._publish = (IPublish)Publish.Clone();
-            project._publish.PublishedProject = project;
-            project._originalPlist = _originalPlist;
-
-            return project;
+            return this.MemberwiseClone();
         }
 
         /// <summary>

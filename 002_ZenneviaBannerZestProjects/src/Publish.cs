@@ -1303,29 +1303,11 @@ namespace Zennevia.BannerZest.Projects
         }
 
         /// <summary>
-        /// Copies the settings. The copy has its own per-server paths and warnings, no
-        /// subscribers and no publication under way.
+        /// Creates a shallow copy of the settings.
         /// </summary>
         public object Clone()
         {
-            Publish publish = (Publish)this.MemberwiseClone();
-
-            publish._propertyChanged = null;
-            publish.PublishingCompleted = null;
-            publish.StartPublishing = null;
-            publish._serversNetworkPath = new Dictionary<string, string>(_serversNetworkPath);
-            publish._warnings = new ObservableCollection<IWarning>(_warnings);
-            publish._publishWorker = null;
-            publish._sizingWorker = null;
-            publish._transfer = null;
-            publish._publishingIsInProgress = false;
-
-            if (publish._server != null)
-            {
-                publish._server.PropertyChanged += new PropertyChangedEventHandler(publish.Server_PropertyChanged);
-            }
-
-            return publish;
+            return this.MemberwiseClone();
         }
 
         #endregion
