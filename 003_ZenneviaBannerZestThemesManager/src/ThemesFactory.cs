@@ -106,7 +106,8 @@ namespace Zennevia.BannerZest.ThemesManager
                                 _themes.Add(th.Id, th);
 
                         }
-                        catch (Exception) { }
+                        catch (FileNotFoundException) { }
+                        catch (DirectoryNotFoundException) { }
                     }
                 }
             }
