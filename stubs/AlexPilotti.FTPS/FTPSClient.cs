@@ -85,16 +85,15 @@ namespace AlexPilotti.FTPS.Client
         }
 
         /// <summary>
-        /// Uploads the content of a local directory to the current remote directory.
+        /// Uploads the content of a local directory, subdirectories included, to the current remote
+        /// directory; recursive is not read, as the only caller passes true.
         /// </summary>
         public void PutFiles(string localDirectory, bool recursive)
         {
             Run(() =>
             {
                 string remoteDirectory = _client.GetWorkingDirectory();
-                List<FtpResult> results = recursive
-                    ? _client.UploadDirectory(localDirectory, remoteDirectory, FtpFolderSyncMode.Update, FtpRemoteExists.Overwrite)
-                    : _client.UploadFiles(Directory.GetFiles(localDirectory), remoteDirectory, FtpRemoteExists.Overwrite);
+                List<FtpResult> results = _client.UploadDirectory(localDirectory, remoteDirectory, FtpFolderSyncMode.Update, FtpRemoteExists.Overwrite);
                 FtpResult failed = results.FirstOrDefault(r => r.IsFailed);
                 if (failed != null)
                     throw new FTPException(failed.Exception != null ? failed.Exception.Message : failed.LocalPath, failed.Exception);

@@ -23,7 +23,6 @@ namespace AvalonDock
                 DockPanel header = new DockPanel();
                 header.Children.Add(close);
                 header.Children.Add(title);
-                BindingOperations.ClearBinding(tab, HeaderedContentControl.HeaderProperty);
                 tab.Header = header;
             }
         }

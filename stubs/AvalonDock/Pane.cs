@@ -1,9 +1,8 @@
-// Stand-in for AvalonDock 1.x (AvalonDock.Pane): a TabControl of ManagedContents (tab header = Title) whose
-// selected content is the active one; GetManager finds the DockingManager above. Works itself.
+// Stand-in for AvalonDock 1.x (AvalonDock.Pane): a TabControl of ManagedContents whose selected
+// content is the active one; GetManager finds the DockingManager above. Works itself.
 using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Data;
 using System.Windows.Media;
 
 namespace AvalonDock
@@ -27,16 +26,6 @@ namespace AvalonDock
                 node = LogicalTreeHelper.GetParent(node) ?? (node is Visual ? VisualTreeHelper.GetParent(node) : null);
             }
             return null;
-        }
-
-        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
-        {
-            base.PrepareContainerForItemOverride(element, item);
-            TabItem tab = element as TabItem;
-            if (tab != null && item is ManagedContent)
-            {
-                tab.SetBinding(HeaderedContentControl.HeaderProperty, new Binding("Title") { Source = item });
-            }
         }
 
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)

@@ -1,6 +1,6 @@
-// Stand-in for System.Windows.Interactivity (AttachableCollection<T>, BehaviorCollection,
-// TriggerActionCollection): collections whose items are attached to the collection's element, when it has
-// one, as they are added, and detached as they leave. Works itself.
+// Stand-in for System.Windows.Interactivity (AttachableCollection<T>, BehaviorCollection): collections whose
+// items are attached to the collection's element, when it has one, as they are added, and detached as they
+// leave. Works itself.
 using System.Collections.Generic;
 using System.Collections.Specialized;
 
@@ -73,10 +73,6 @@ namespace System.Windows.Interactivity
     }
 
     public sealed class BehaviorCollection : AttachableCollection<Behavior>
-    {
-    }
-
-    public sealed class TriggerActionCollection : AttachableCollection<TriggerAction>
     {
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for System.Windows.Interactivity (IAttachedObject): what behaviors, triggers, actions and their
-// collections share: being attached to one element and detached. Plain.
+// Stand-in for System.Windows.Interactivity (IAttachedObject): what behaviors and their collection share:
+// being attached to one element and detached. Plain.
 namespace System.Windows.Interactivity
 {
     public interface IAttachedObject

@@ -1,18 +1,11 @@
-// Stand-in for System.Windows.Interactivity (TriggerAction): an Animatable that a trigger invokes with a
-// parameter; AssociatedObject, Invoke. Works itself.
+// Stand-in for System.Windows.Interactivity (TriggerAction, TriggerActionCollection): an Animatable that a
+// trigger invokes with a parameter, and the trigger's collection of them; Invoke. Works itself.
 using System.Windows.Media.Animation;
 
 namespace System.Windows.Interactivity
 {
-    public abstract class TriggerAction : Animatable, IAttachedObject
+    public abstract class TriggerAction : Animatable
     {
-        private DependencyObject _associatedObject;
-
-        protected DependencyObject AssociatedObject
-        {
-            get { return _associatedObject; }
-        }
-
         protected abstract void Invoke(object parameter);
 
         internal void CallInvoke(object parameter)
@@ -20,19 +13,13 @@ namespace System.Windows.Interactivity
             Invoke(parameter);
         }
 
-        public void Attach(DependencyObject dependencyObject)
-        {
-            _associatedObject = dependencyObject;
-        }
-
-        public void Detach()
-        {
-            _associatedObject = null;
-        }
-
         protected override Freezable CreateInstanceCore()
         {
             return (Freezable)Activator.CreateInstance(GetType());
         }
+    }
+
+    public sealed class TriggerActionCollection : FreezableCollection<TriggerAction>
+    {
     }
 }

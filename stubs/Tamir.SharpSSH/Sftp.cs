@@ -38,8 +38,6 @@ namespace Tamir.SharpSsh
 
         public override void Connect()
         {
-            if (_client != null)
-                _client.Dispose();
             _client = new SftpClient(_host, _port, _user, _password);
             _client.HostKeyReceived += (sender, e) => e.CanTrust = true;
             _client.Connect();
