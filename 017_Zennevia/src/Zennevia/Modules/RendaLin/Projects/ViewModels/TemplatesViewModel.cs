@@ -78,7 +78,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                 {
                     // DTDs are ignored and no resolver is set, so parsing fetches no external
                     // entity or file.
-                    using (var stream = File.Open(templateFile, FileMode.Open))
+                    using (var stream = File.OpenRead(templateFile))
                     using (var reader = XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null }))
                     {
                         var template = templateSerializer.Deserialize(reader) as Template;
