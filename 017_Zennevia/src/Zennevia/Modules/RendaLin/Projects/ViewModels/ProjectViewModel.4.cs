@@ -49,8 +49,10 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                 {
                     // The entry found by the old id is swapped in place for a new image built from
                     // the dropped media's original file, so it keeps its position in the project's
-                    // media collection.
-                    assets[assets.IndexOf(assets.GetMedia(result.OldId))] = new RendaLinImage(media.OriginalPath);
+                    // media collection. An old id not in the collection replaces nothing.
+                    int index = assets.IndexOf(assets.GetMedia(result.OldId));
+                    if (index > -1)
+                        assets[index] = new RendaLinImage(media.OriginalPath);
                 }
             }
             #endregion
