@@ -530,7 +530,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
             }
             catch
             {
-                System.Windows.Input.Mouse.SetCursor(System.Windows.Input.Cursors.Arrow);
+                System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
                 this.IsPublishing = false;
                 // The cursor and flag are reset before rethrowing, so the UI is not left in a busy
                 // state.
