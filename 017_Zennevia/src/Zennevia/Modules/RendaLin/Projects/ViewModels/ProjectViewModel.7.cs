@@ -129,16 +129,22 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                             bmpEncoder.Save(fileStream);
                         }
 
-                        // The project is read-only only while it is written to project.mrz. If
-                        // that save throws, the project stays read-only. Its own file name and
-                        // document id, which the save changes, are given back afterwards.
+                        // The project is read-only only while it is written to project.mrz, even
+                        // if that save throws. Its own file name and document id, which the save
+                        // changes, are given back afterwards.
                         project.IsReadOnly = true;
                         string fileName = project.FileName;
                         string documentId = project.Publish.DocumentId;
-                        SaveWithoutThread(Path.Combine(templateDir, "project.mrz"));
-                        project.FileName = fileName;
-                        project.Publish.DocumentId = documentId;
-                        project.IsReadOnly = false;
+                        try
+                        {
+                            SaveWithoutThread(Path.Combine(templateDir, "project.mrz"));
+                        }
+                        finally
+                        {
+                            project.FileName = fileName;
+                            project.Publish.DocumentId = documentId;
+                            project.IsReadOnly = false;
+                        }
 
                         var serializer = new XmlSerializer(typeof(Template));
                         using (var fileStream = new FileStream(Path.Combine(templateDir, "template.xml"), FileMode.Create))
