@@ -106,14 +106,18 @@ namespace Zennevia.Wpf.Net.ViewModels
             // Child nodes are built inside the dispatcher callback, so they capture that same
             // dispatcher.
             _dispatch = Dispatcher.CurrentDispatcher;
-            // The worker is static and shared by every node, and each node subscribes here. On
-            // every completion, each node clears its own IsBusy and removes its own DoWork handler
-            // if it is attached, so a later run executes only the node that started it.
-            _backWorker.RunWorkerCompleted += (sender, e) =>
-                {
-                    IsBusy = false;
-                    _backWorker.DoWork -= new DoWorkEventHandler(_backWorker_DoWork);
-                };
+        }
+
+        /// <summary>
+        /// The worker is static and shared by every node, and only the node that started the run
+        /// is subscribed. On completion it clears its own IsBusy and removes its own handlers, so a
+        /// later run executes only the node that started it.
+        /// </summary>
+        private void _backWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            IsBusy = false;
+            _backWorker.DoWork -= new DoWorkEventHandler(_backWorker_DoWork);
+            _backWorker.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(_backWorker_RunWorkerCompleted);
         }
 
         /// <summary>
@@ -149,10 +153,10 @@ namespace Zennevia.Wpf.Net.ViewModels
 
                     // A folder with no absolute path, relative path or parent counts as the root
                     // placeholder. Its subfolders are listed first, then Folder is replaced by
-                    // what the protocol reports as the root.
+                    // what the source reports as the root.
                     if (String.IsNullOrEmpty(Folder.AbsolutePath) && String.IsNullOrEmpty(Folder.RelativePath) && Folder.Parent == null)
                     {
-                        Folder = prot.GetRootFolder();
+                        Folder = Source.GetRootFolder();
                     }
 
                     List<IFolder> lsFolders = folders.ToList();
@@ -191,9 +195,10 @@ namespace Zennevia.Wpf.Net.ViewModels
             if (!_backWorker.IsBusy)
             {
                 this.IsBusy = true;
-                // The handler is attached just before the run and detached in the completion
+                // The handlers are attached just before the run and detached in the completion
                 // handler, so the shared worker runs only this node's DoWork.
                 _backWorker.DoWork += new DoWorkEventHandler(_backWorker_DoWork);
+                _backWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(_backWorker_RunWorkerCompleted);
                 _backWorker.RunWorkerAsync();
             }
         }
