@@ -23,7 +23,7 @@ namespace Zennevia.Wpf.Net.ViewModels
         ICommand _navigateCommand;
         ICommand _topFolderCommand;
         ICommand _newFolderCommand;
-        string _selectedPath;
+        string _selectedPath = String.Empty;
         
         public RootFolderViewModel()
         {
@@ -150,9 +150,10 @@ namespace Zennevia.Wpf.Net.ViewModels
                 try
                 {
                     // The folder is created before SelectedPath moves, so if MakeDir throws, the
-                    // selection stays as it was. For example, "/www" with "img" gives "/www/img".
-                    _transfer.MakeDir(SelectedPath + "/" + oDlg.FolderName);
-                    SelectedPath = SelectedPath + "/" + oDlg.FolderName;
+                    // selection stays as it was. For example, "/www" with "img" gives "/www/img",
+                    // and "/" gives "/img".
+                    _transfer.MakeDir(SelectedPath.TrimEnd('/') + "/" + oDlg.FolderName);
+                    SelectedPath = SelectedPath.TrimEnd('/') + "/" + oDlg.FolderName;
                     TransferProtocolFolder oTPF = new TransferProtocolFolder(SelectedPath);
                     oTPF.Name = System.IO.Path.GetFileName(SelectedPath);
                     FolderViewModel oFVM = new FolderViewModel(this._transfer, oTPF, null);
