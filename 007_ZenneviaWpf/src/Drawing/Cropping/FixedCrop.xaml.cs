@@ -259,8 +259,8 @@ namespace Zennevia.Wpf.Drawing.Cropping
             this.UpdateLayout();
 
             //Get the image parameter
-            double imageHeight = ((BitmapImage)image.Source).PixelHeight;
-            double imageWidth = ((BitmapImage)image.Source).PixelWidth;
+            double imageHeight = ((BitmapSource)image.Source).PixelHeight;
+            double imageWidth = ((BitmapSource)image.Source).PixelWidth;
             parent.UpdateLayout();
             Rect clipBounds = new Rect(clippingRect.TranslatePoint(new Point(0, 0), parent),
                                         clippingRect.TranslatePoint(new Point(clippingRect.ActualWidth, clippingRect.ActualHeight), parent));

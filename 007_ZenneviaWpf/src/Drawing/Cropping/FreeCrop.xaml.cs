@@ -225,7 +225,7 @@ namespace Zennevia.Wpf.Drawing.Cropping
         public override ImageSource Crop(int? size)
         {
 
-            double width = ((BitmapImage)image.Source).PixelWidth;
+            double width = ((BitmapSource)image.Source).PixelWidth;
 
             UpdateLayout();
 
