@@ -77,9 +77,9 @@ namespace Zennevia.Wpf.Drawing.Cropping
         /// </summary>
         public override BitmapSource BpsCrop()
         {
-            // The adorned element is arranged at a fixed 500 x 500 before rendering, so the crop
-            // coordinates are read against that layout.
-            AdornedElement.Arrange(new Rect(0, 0, 500, 500));
+            // The adorned element is arranged at the origin at its own size before rendering, so
+            // the crop coordinates are read against its own layout.
+            AdornedElement.Arrange(new Rect(AdornedElement.RenderSize));
             RenderTargetBitmap rtb;
 
             Rect cropRect = ActualClipRectangle;
@@ -87,7 +87,7 @@ namespace Zennevia.Wpf.Drawing.Cropping
             // outside its source bitmap.
             cropRect.Intersect(new Rect(0, 0, AdornedElement.RenderSize.Width, AdornedElement.RenderSize.Height));
             DrawingVisual dw = new DrawingVisual();
-            if (cropRect != Rect.Empty)
+            if (cropRect != Rect.Empty && cropRect.Width >= 2 && cropRect.Height >= 2)
             {
                 cropRect = new Rect(
                     Math.Floor(cropRect.X),
@@ -126,8 +126,9 @@ namespace Zennevia.Wpf.Drawing.Cropping
                 dc.Close();
             }
 
-            // The output always has the full selection size. If the selection misses the element
-            // entirely, an empty transparent bitmap is returned.
+            // The output always has the full selection size. If the selection misses the element,
+            // or overlaps it by less than the two pixels the inset needs, an empty transparent
+            // bitmap is returned.
             rtb = new RenderTargetBitmap((int)ActualClipRectangle.Width,
                 (int)(ActualClipRectangle.Height),
                 96,
@@ -166,9 +167,9 @@ namespace Zennevia.Wpf.Drawing.Cropping
         public override void Dispose()
         {
             base.Dispose();
-            // The mouse-up handler stays attached to the parent after disposal.
             _parent.PreviewMouseDown -= OnCropMouseDown;
             _parent.PreviewMouseMove -= OnCropMouseMove;
+            _parent.PreviewMouseUp -= OnCropMouseUp;
         }
         #endregion
     }
