@@ -688,9 +688,11 @@ namespace Zennevia.Wpf.Drawing.Cropping
         /// </summary>
         static CropAdorner()
         {
-            System.Drawing.Graphics dc2 = System.Drawing.Graphics.FromHwnd((IntPtr)0);
-            s_dpiX = dc2.DpiX;
-            s_dpiY = dc2.DpiY;
+            using (System.Drawing.Graphics dc2 = System.Drawing.Graphics.FromHwnd((IntPtr)0))
+            {
+                s_dpiX = dc2.DpiX;
+                s_dpiY = dc2.DpiY;
+            }
 
             System.Windows.Input.Cursor grab = new System.Windows.Input.Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Presentation;component/Wpf/Images/grab.cur", UriKind.Absolute)).Stream);
             grabCursor = grab;
