@@ -120,9 +120,9 @@ namespace Zennevia.MediaManager
         /// </returns>
         public override int GetHashCode()
         {
-            // Throws when no folder is loaded, for example before Initialize or after a failed
-            // lookup.
-            return _folder.AbsolutePath.GetHashCode();
+            // Hashes the name that Equals always compares, so a source with no folder loaded (before
+            // Initialize or after a failed lookup) hashes as the loaded source it equals.
+            return base.GetHashCode();
         }
 
         /// <summary>
@@ -133,8 +133,8 @@ namespace Zennevia.MediaManager
         /// </returns>
         public override string ToString()
         {
-            // Throws the same way as GetHashCode when no folder has been loaded.
-            return String.Format("Folder source with root path {0}", this._folder.AbsolutePath);
+            // Without a loaded folder the path that was set is shown.
+            return String.Format("Folder source with root path {0}", this._folder != null ? this._folder.AbsolutePath : this.FolderPath);
         }
 
         #endregion

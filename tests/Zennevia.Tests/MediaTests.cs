@@ -62,6 +62,8 @@ namespace Zennevia.Tests
             Assert.Equal("Pictures", source.FolderName);
             Assert.Equal(pictures, source.GetRootFolder().AbsolutePath);
             Assert.Throws<ArgumentException>(() => SourceController.CreateSource("FileSystem", Path.Combine(_dir, "missing")));
+            // A source with no folder yet hashes like the loaded one it equals.
+            Assert.Contains(source, new HashSet<SourceBase> { new FolderSource() });
         }
 
         [Fact]
