@@ -255,6 +255,18 @@ namespace Zennevia.Tests
             Assert.Equal(path, new MediaConverter().ConvertTo(media, typeof(string)));
         }
 
+        [Fact]
+        public void MediaFollowsItsPathAndDisposesOnce()
+        {
+            var media = new Media(Make("a.jpg", new byte[0]));
+            Assert.NotNull(media.File);
+            string other = Make("b.jpg", new byte[0]);
+            media.AbsolutePath = other;
+            Assert.Equal(other, media.AbsolutePath);
+            media.Dispose();
+            Assert.True(media.IsDisposed);
+        }
+
         #endregion
     }
 }

@@ -51,6 +51,7 @@ namespace Zennevia.MediaManager.IO
             set
             {
                 _path = value;
+                _file = null;
             }
         }
 
@@ -58,8 +59,8 @@ namespace Zennevia.MediaManager.IO
         {
             get
             {
-                // Created once from _path on first read and then reused. A later change to _path
-                // does not replace an already created file.
+                // Created from _path on first read and then reused until AbsolutePath is set
+                // again.
                 if (_file == null && _path != null)
                     _file = ShellFactory.Factory.CreateFile(_path);
 
@@ -147,6 +148,7 @@ namespace Zennevia.MediaManager.IO
 
                 if (_file as IDisposable != null)
                     (_file as IDisposable).Dispose();
+                this._isDisposed = true;
             }
         }
 
