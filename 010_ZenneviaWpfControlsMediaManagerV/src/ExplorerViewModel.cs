@@ -81,18 +81,15 @@ namespace Zennevia.Wpf.Controls.MediaManager.ViewModels
 
         /// <summary>
         /// RunWorkerCompleted runs after IsBusy turns false, so the pending fill can start the
-        /// worker again here. It is replayed only when the run was cancelled, then cleared so it
-        /// runs once.
+        /// worker again here. It is replayed whether or not the run saw the cancel (a small folder
+        /// can finish first), then cleared so it runs once.
         /// </summary>
         private void BackgroundWorkerFillCollectionCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Cancelled)
+            if (_lastFillCollectionRequest != null)
             {
-                if (_lastFillCollectionRequest != null)
-                {
-                    _lastFillCollectionRequest();
-                    _lastFillCollectionRequest = null;
-                }
+                _lastFillCollectionRequest();
+                _lastFillCollectionRequest = null;
             }
         }
 

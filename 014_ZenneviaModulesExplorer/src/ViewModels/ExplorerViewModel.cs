@@ -395,9 +395,9 @@ namespace Zennevia.Modules.Explorer.ViewModels
 
         private void BackgroundWorkerFillCollectionCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Replays the pending request only after a cancelled run. The field is cleared
-            // afterwards so it runs once.
-            if (e.Cancelled && _lastFillCollectionRequest != null)
+            // Replays the pending request whether or not the run saw the cancel (an empty folder
+            // finishes first). The field is cleared afterwards so it runs once.
+            if (_lastFillCollectionRequest != null)
             {
                 _lastFillCollectionRequest();
                 _lastFillCollectionRequest = null;
