@@ -56,7 +56,7 @@ namespace Zennevia.Settings.DataModels
     {
         private object _alphaValue;
 
-        private string _hexAlphaValue;
+        private string _hexAlphaValue = "FF";
 
         public override object Value
         {
@@ -64,7 +64,7 @@ namespace Zennevia.Settings.DataModels
             {
                 // Rebuilds the colour from the separate alpha: with _hexAlphaValue "80" and a
                 // stored "#FF336699" this returns "#80336699". Before any alpha is set the alpha
-                // pair is empty.
+                // pair is "FF", the one a "0x" colour is stored with.
                 return string.Format("#{0}{1}", _hexAlphaValue, base.Value.ToString().Substring(3));
             }
             set
@@ -82,14 +82,14 @@ namespace Zennevia.Settings.DataModels
                     double alphaValue = (double)int.Parse(strValue.Substring(1, 2), System.Globalization.NumberStyles.HexNumber) / 255;
 
                     //L'alpha est un double, l'egalité stricte pose problème (ex : en passant de PS a Ktoolbox)
-                    if ((double)AlphaValue - 0.005 > alphaValue || (double)AlphaValue + 0.005 < alphaValue)
+                    if (AlphaValue == null || (double)AlphaValue - 0.005 > alphaValue || (double)AlphaValue + 0.005 < alphaValue)
                     {
-                        // Reached only when the difference exceeds 0.005, so this test always
-                        // passes.
-                        if(alphaValue != (double)AlphaValue)
+                        // Reached only when no alpha is set yet or the difference exceeds 0.005,
+                        // so this test always passes.
+                        if(AlphaValue == null || alphaValue != (double)AlphaValue)
                         {
-                            // Throws if AlphaValue is still null or not a boxed double, because of
-                            // the casts in the test above.
+                            // Throws if AlphaValue is not a boxed double, because of the casts in
+                            // the test above.
                             AlphaValue = alphaValue;
                         } 
                     }
@@ -133,8 +133,9 @@ namespace Zennevia.Settings.DataModels
                 }
 
                 // Recomputed and raised even when the new value was dropped; 0.502 × 255 truncates
-                // to 128, giving "80".
-                _hexAlphaValue = string.Format("{0:X2}", (int)((double)AlphaValue * 255));
+                // to 128, giving "80". A null alpha keeps the pair as it was.
+                if (AlphaValue != null)
+                    _hexAlphaValue = string.Format("{0:X2}", (int)((double)AlphaValue * 255));
                 OnPropertyChanged("AlphaValue");
             }
         }
