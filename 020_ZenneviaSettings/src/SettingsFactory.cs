@@ -143,14 +143,17 @@ namespace Zennevia.Settings
           {
             // If the primary name is already present, the control is only appended to that name's
             // list and its other names are not indexed. If the name is new, every non-empty name
-            // from GetNames gets its own list.
+            // from GetNames gets its own list, or joins the list of an earlier control with it.
             if (!settings.Controls.ContainsKey(control.Name))
             {
               foreach (var name in control.GetNames())
               {
                 if (!string.IsNullOrEmpty(name))
                 {
-                  settings.Controls.Add(name, new List<IControl>() { control });
+                  if (settings.Controls.ContainsKey(name))
+                    settings.Controls[name].Add(control);
+                  else
+                    settings.Controls.Add(name, new List<IControl>() { control });
                 }
               }
             }
