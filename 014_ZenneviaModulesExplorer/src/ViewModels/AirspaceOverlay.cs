@@ -74,9 +74,10 @@ namespace Zennevia.Modules.Explorer.ViewModels
             base.OnRender(drawingContext);
 
             // Shows the window on the first render, when this element is in the tree; after that
-            // the window stays Visible.
+            // the window stays Visible. It is owned by the host window, so it closes with it.
             if (transparentInputWindow.Visibility != System.Windows.Visibility.Visible)
             {
+                transparentInputWindow.Owner = Window.GetWindow(this);
                 transparentInputWindow.Show();
             }
         }
