@@ -69,8 +69,9 @@ namespace Zennevia.MediaManager.IO.Shell.Vista
 
         public string Extension
         {
-            // The extension is derived from the name, not the shell, and is lowercased.
-            get { return Path.GetExtension(_name).ToLower(); }
+            // The extension is derived from the name, read from the shell only when none was
+            // given, and is lowercased.
+            get { return Path.GetExtension(Name).ToLower(); }
         }
 
         public FileType FileType
