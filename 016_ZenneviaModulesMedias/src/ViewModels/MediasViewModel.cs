@@ -372,6 +372,9 @@ namespace Zennevia.Modules.Medias.ViewModels
 
         protected void MediasLoaded(ObservableCollection<IMedia> mediasList)
         {
+            // The previous collection no longer drives this view model.
+            if (Medias != null)
+                Medias.CollectionChanged -= Medias_CollectionChanged;
             Medias = mediasList;
 
             if (Medias != null)
