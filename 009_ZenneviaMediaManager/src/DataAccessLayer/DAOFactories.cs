@@ -37,12 +37,13 @@ namespace Zennevia.MediaManager.DataAccessLayer
                     try
                     {
                         Assembly assembly = Assembly.Load(info.AssemblyName);
-                        // A class that is not a DAOFactory yields null, which is still registered
-                        // under its name.
+                        // A class that is not found or not a DAOFactory yields null and is not
+                        // registered, so CreateFactory reports its name as unknown.
                         DAOFactory factory = assembly.CreateInstance(info.ClassName) as DAOFactory;
                         // A duplicate name throws here and goes to the logging policy, so the
                         // first registration stays.
-                        _factories.Add(info.Name, factory);
+                        if (factory != null)
+                            _factories.Add(info.Name, factory);
                     }
                     catch (Exception exc)
                     {
