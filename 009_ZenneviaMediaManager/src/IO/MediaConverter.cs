@@ -20,8 +20,8 @@ namespace Zennevia.MediaManager.IO
         /// <returns></returns>
         public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
         {
-            // String and IMedia are both accepted targets, but ConvertTo always returns the path
-            // string whatever type was asked for.
+            // String and IMedia are both accepted targets: ConvertTo gives the path string, or the
+            // media itself.
             return (destinationType.Equals(typeof(string)) || destinationType.Equals(typeof(IMedia)));
         }
 
@@ -35,8 +35,10 @@ namespace Zennevia.MediaManager.IO
         /// <returns></returns>
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
-            // A value that is not IMedia becomes null here and throws on the next line.
+            // A value that is not IMedia becomes null here, and asking it for the path throws.
             IMedia media = value as IMedia;
+            if (destinationType == typeof(IMedia))
+                return media;
             return media.File.AbsolutePath;
         }
 
