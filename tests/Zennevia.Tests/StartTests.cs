@@ -87,6 +87,7 @@ namespace Zennevia.Tests
             container.RegisterType<IProject, Project>();
             Manager manager = new Manager(container);
             IProject first = manager.New();
+            IProject second = manager.New();
             first.FileName = "a.mrz";
 
             Assert.Same(first, manager.Projects[first.Id]);
@@ -96,6 +97,12 @@ namespace Zennevia.Tests
             manager.CurrentProject = first;
             manager.Close(first);
             Assert.False(manager.IsOpen("a.mrz"));
+            Assert.Null(manager.CurrentProject);
+
+            second.FileName = "b.mrz";
+            manager.CurrentProject = second;
+            manager.CloseAll();
+            Assert.False(manager.IsOpen("b.mrz"));
             Assert.Null(manager.CurrentProject);
         }
     }

@@ -83,7 +83,8 @@ namespace Zennevia.Modules.Projects.Services
             {
                 item.Close();
             }
-
+            Projects.Clear();
+            CurrentProject = null;
         }
 
         public virtual void Close()
