@@ -128,7 +128,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
 
                     BitmapEncoder encoder = CreateBitmapEncoder(media.File.Extension);
 
-                    using (FileStream fileStream = new FileStream(output, FileMode.OpenOrCreate))
+                    using (FileStream fileStream = new FileStream(output, FileMode.Create))
                     {
                         encoder.Frames.Add(origFrame);
                         encoder.Save(fileStream);
