@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.Threading;
 using System.Windows.Threading;
@@ -63,16 +64,21 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
             {
                 IsBusy = true;
                 // Completion runs in finally, so RunWorkerCompleted is raised and IsBusy cleared
-                // even when the work throws; the exception is not passed to the handler.
+                // even when the work throws; the exception is passed to the handler as Error.
                 th = new Thread(() =>
                 {
+                    Exception error = null;
                     try
                     {
                         OnDoWork(param);
                     }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
                     finally
                     {
-                        OnRunWorkerCompleted();
+                        OnRunWorkerCompleted(error);
                     }
                 });
                 // Must be set before Start; STA is needed for work that uses WPF objects.
@@ -95,7 +101,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
             }
         }
 
-        protected void OnRunWorkerCompleted()
+        protected void OnRunWorkerCompleted(Exception error)
         {
             // Runs on the worker thread and stops only that thread's dispatcher, which exists if
             // the work created or used one.
@@ -109,7 +115,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
                 RunWorkerCompletedEventHandler handler = RunWorkerCompleted;
                 if (handler != null)
                 {
-                    handler(this, new RunWorkerCompletedEventArgs(null, null, false));
+                    handler(this, new RunWorkerCompletedEventArgs(null, error, false));
                 }
             }), new object[0]);
         }
