@@ -6,6 +6,7 @@ using Zennevia.Collections;
 using Zennevia.Events;
 using Zennevia.MediaManager.IO;
 using System.Linq.Expressions;
+using System.Runtime.ExceptionServices;
 using System.Threading.Tasks;
 using System.IO;
 using System.Windows;
@@ -88,7 +89,8 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
         /// <summary>
         /// Each finished task adds one to Progress and starts the next queued task, so tasks never
         /// overlap; when the queue is empty the collection stops being busy and TaskCompleted is
-        /// raised with null arguments.
+        /// raised with null arguments. A task that failed counts as finished too, and its error is
+        /// then rethrown on the dispatcher, where the application reports it.
         /// </summary>
         public MediaCollection()
         {
@@ -109,6 +111,10 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
                 {
                     IsBusy = false;                    
                     TaskCompleted(this, null);
+                }
+                if (e.Error != null)
+                {
+                    ExceptionDispatchInfo.Capture(e.Error).Throw();
                 }
             });
         }
