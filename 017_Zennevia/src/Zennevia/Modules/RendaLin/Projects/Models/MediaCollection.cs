@@ -430,16 +430,13 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
         }
 
         /// <summary>
-        /// The removal runs later on the dispatcher through a separate task, so this method usually
-        /// returns false before base.Remove has run.
+        /// The removal runs on the dispatcher, and this method waits for it, so it returns what
+        /// base.Remove returned.
         /// </summary>
         public override bool Remove(T item)
         {
             bool res = false;
-            System.Threading.Tasks.Task.Factory.StartNew(() =>
-                {
-                    Application.Current.Dispatcher.Invoke(new Action(() => res = base.Remove(item)));                    
-                });
+            Application.Current.Dispatcher.Invoke(new Action(() => res = base.Remove(item)));
             return res;
         }
         
