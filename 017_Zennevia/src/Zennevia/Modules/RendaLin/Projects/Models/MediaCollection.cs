@@ -325,8 +325,9 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
         }
 
         /// <summary>
-        /// One queued task crops every image whose crop setting has changed. It walks the live
-        /// collection from the worker thread and counts as a single step of progress.
+        /// One queued task crops every image whose crop setting has changed. It walks a copy of
+        /// the collection taken on the UI thread, which alone changes it, and counts as a single
+        /// step of progress.
         /// </summary>
         public void CropMedias()
         {
@@ -334,7 +335,9 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
             {
                 Action = (item) =>
                 {
-                    foreach (var media in this)
+                    List<T> medias = null;
+                    Application.Current.Dispatcher.Invoke(new Action(() => medias = this.ToList()));
+                    foreach (var media in medias)
                     {
                         IRendaLinImage rendalinImage = (IRendaLinImage)media;
                         if (rendalinImage.CropSetting != null && rendalinImage.CropSettingHasChanged)
