@@ -225,13 +225,16 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
             
             // Fix ProgressBar
             System.Threading.Thread.Sleep(500);
-            // The busy state and counters are reset in one step at the end, whatever the worker
-            // queue holds at that moment.
+            // The busy state and counters are reset in one step at the end, unless the worker is
+            // still running queued tasks; their completions then finish the batch.
             Application.Current.Dispatcher.BeginInvoke(new Action(() => 
             { 
-                IsBusy = false;
-                ItemsInProgress = 0;
-                Progress = 0;
+                if (!_worker.IsBusy)
+                {
+                    IsBusy = false;
+                    ItemsInProgress = 0;
+                    Progress = 0;
+                }
             }));
         }
 
