@@ -470,8 +470,8 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
         #region Save
         /// <summary>
         /// Writes the archive to fileName. An existing file is first moved to fileName + "~". If
-        /// saving throws and nothing exists at fileName, that backup is moved back; in every case
-        /// any leftover backup is deleted afterwards.
+        /// saving then throws, that backup is moved back over whatever was written at fileName; in
+        /// every case any leftover backup is deleted afterwards.
         /// </summary>
         public void Save(string fileName)
         {
@@ -484,6 +484,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
             if (!String.IsNullOrEmpty(fileName))
             {
                 string tempFileName = fileName + "~";
+                bool backedUp = false;
 
                 try
                 {
@@ -497,6 +498,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
                         if (!fileInfo.IsReadOnly)
                         {
                             File.Move(fileName, tempFileName);
+                            backedUp = true;
                         }
                         else
                         {
@@ -553,10 +555,11 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
 
                 catch (Exception e)
                 {
-                    // The backup is restored only when the target is absent. A file already
-                    // created at fileName is left in place.
-                    if (File.Exists(tempFileName) && !File.Exists(fileName))
+                    // The backup made above replaces any file this save already created at
+                    // fileName.
+                    if (backedUp)
                     {
+                        File.Delete(fileName);
                         File.Move(tempFileName, fileName);                        
                     }
 
