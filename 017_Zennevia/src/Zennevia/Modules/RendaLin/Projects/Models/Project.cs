@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 using File = System.IO.File;
@@ -102,10 +103,24 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
        
         #region Images
 
+        // Medias holds IMedia, so no MediaCollection<RendaLinImage> can be it: reading gives a new
+        // collection of the same images, and assigning replaces the images in Medias. Neither
+        // goes through Add, so the images are not resized again.
         public MediaCollection<RendaLinImage> Images
         {
-            get { return _medias.Cast<RendaLinImage>() as MediaCollection<RendaLinImage>; }
-            set { _medias = (MediaCollection<IMedia>)(object)value.Cast<IMedia>(); }
+            get
+            {
+                var images = new MediaCollection<RendaLinImage>();
+                foreach (RendaLinImage image in Medias)
+                    ((Collection<RendaLinImage>)images).Add(image);
+                return images;
+            }
+            set
+            {
+                Medias.Clear();
+                foreach (IMedia image in value)
+                    ((Collection<IMedia>)Medias).Add(image);
+            }
         }
 
         #endregion
