@@ -128,7 +128,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
 
         public void Resize(IMedia media, int size)
         {
-            var mediaResizedPath = ImageUtils.Resize(media, 1280, TempPath);
+            var mediaResizedPath = ImageUtils.Resize(media, size, TempPath);
 
             // The index is taken before dispatching. The replacement then happens on the UI
             // thread, which owns the collection bindings.
