@@ -462,7 +462,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
             // The run keeps its own reference to the source. Cancel() cancels that source before
             // replacing it, so this run still sees the request while the next run starts
             // uncancelled.
-            CancellationTokenSource token = this._cancelTokenSource;
+            CancellationTokenSource token = this.CancelTokenSource;
             try
             {
                 // The temporary folder is rebuilt on every run, so nothing from an earlier
