@@ -626,6 +626,8 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
                                 catch (Exception) { }
                             }
                             if (token.Token.IsCancellationRequested) return;
+                            // A failed upload ends the run unless it came from Cancel() closing
+                            // the transfer.
                             foreach (var f in networkFiles)
                             {
                                 try
@@ -633,7 +635,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
                                     if (token.Token.IsCancellationRequested) break;
                                     transfer.Put(f.LocalPath, f.NetworkPath);
                                 }
-                                catch (Exception) { };
+                                catch (Exception) { if (!token.Token.IsCancellationRequested) throw; };
                             }
                         }
                     }
