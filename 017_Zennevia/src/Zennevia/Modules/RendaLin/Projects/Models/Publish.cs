@@ -650,6 +650,10 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
              }
             catch 
             {
+                // A failure reaches the caller; one caused by Cancel() closing the transfer ends
+                // the run quietly.
+                if (!token.Token.IsCancellationRequested)
+                    throw;
             }
             finally
             {

@@ -518,12 +518,14 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                     }, mzProject.Publish.CancelTokenSource.Token);
 
                     // IsPublishing is cleared on the dispatcher after the task ends, whether it
-                    // completed, faulted or was cancelled.
+                    // completed, faulted or was cancelled; a fault is shown to the user.
                     publishTask.ContinueWith(_ =>
                     {
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
                             this.IsPublishing = false;
+                            if (_.IsFaulted)
+                                TaskDialog.Show(Application.Current.MainWindow, Zennevia.Modules.RendaLin.Projects.Properties.Resources.Error, Zennevia.Modules.RendaLin.Projects.Properties.Resources.CanNotShowBanner, null, _.Exception.InnerException.Message, null, TaskDialogButton.OK, TaskDialogResult.OK, TaskDialogIcon.Error);
                         }));
                     });
                 });
