@@ -266,8 +266,13 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
 
                 // The continuation is scheduled on the current synchronization context, so this
                 // method must be called from the UI thread. It runs whether the task faulted or
-                // not.
-                t.ContinueWith(_ => System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow, TaskScheduler.FromCurrentSynchronizationContext());
+                // not, and shows a fault to the user.
+                t.ContinueWith(_ =>
+                {
+                    System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
+                    if (_.IsFaulted)
+                        TaskDialog.Show(Application.Current.MainWindow, Zennevia.Modules.RendaLin.Projects.Properties.Resources.Error, Zennevia.Modules.RendaLin.Projects.Properties.Resources.CanNotShowBanner, null, _.Exception.InnerException.Message, null, TaskDialogButton.OK, TaskDialogResult.OK, TaskDialogIcon.Error);
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             catch
             {
@@ -440,6 +445,11 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                 Task.Factory.StartNew(() =>
                 {
                     ((Models.Project)Project).Publish.PublishBanner(null, sz, jsDoc, mediaList, PublishType.Html5);
+                }).ContinueWith(t =>
+                {
+                    // A failed preview, such as one with no browser to open it, is shown to the user.
+                    if (t.IsFaulted)
+                        Application.Current.Dispatcher.Invoke(new Action(() => TaskDialog.Show(Application.Current.MainWindow, Zennevia.Modules.RendaLin.Projects.Properties.Resources.Error, Zennevia.Modules.RendaLin.Projects.Properties.Resources.CanNotShowBanner, null, t.Exception.InnerException.Message, null, TaskDialogButton.OK, TaskDialogResult.OK, TaskDialogIcon.Error)));
                 });
             }
             finally
