@@ -125,6 +125,12 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
             return base.Equals(obj);
         }
 
+        public override int GetHashCode()
+        {
+            // Built from the same path and name that Equals compares.
+            return (AbsolutePath + "|" + Name).GetHashCode();
+        }
+
         public object Clone()
         {
             // Shallow copy: the clone shares the cached images and the PropertyChanged
