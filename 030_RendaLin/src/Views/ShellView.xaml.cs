@@ -224,11 +224,12 @@ namespace RendaLin.Views
         // a .NET bug we work around here)
         protected override void OnClosing(CancelEventArgs e)
         {
-            // Placement is saved only when no earlier handler has cancelled the close.
+            base.OnClosing(e);
+
+            // The Closing handlers run in base.OnClosing, so placement is saved only when none of
+            // them has cancelled the close.
             if (!e.Cancel)
                 WindowsHelper.SaveWindowPlacement(this);
-
-            base.OnClosing(e);
         }
 
         private void shell_Closing(object sender, CancelEventArgs e)
