@@ -857,9 +857,10 @@ namespace Zennevia.BannerZest.Projects
             if (!String.IsNullOrEmpty(fileName))
             {
                 // The existing file is moved aside to "name~" before the archive is written. On
-                // failure it is moved back only when no file exists at the target. The finally
+                // failure it is moved back in place of whatever the archive wrote. The finally
                 // block deletes any remaining "~" copy whether the save succeeded or not.
                 string safetyFileName = fileName + "~";           
+                bool movedAside = false;
                 try
                 {
                     // Move existing file, if exists
@@ -870,6 +871,7 @@ namespace Zennevia.BannerZest.Projects
                         if (!fileInfo.IsReadOnly)
                         {
                             File.Move(fileName, safetyFileName);
+                            movedAside = true;
                         }
                         else
                         {
@@ -892,9 +894,6 @@ namespace Zennevia.BannerZest.Projects
                         this.SeparateMediaFileNames();
                         //Sérialiser en plist le projet
                         PList plist = this.ToPList();
-                        // The saved plist becomes the new baseline, so HasChanged reports false
-                        // right after a successful save.
-                        _originalPlist = plist;
                         PListSerializer.Serialize(this.BnzXmlFile, plist);
                         package.Add(BnzXmlFile);
 
@@ -915,15 +914,19 @@ namespace Zennevia.BannerZest.Projects
 
                         //Sauvegarder l'archive
                         package.Save();
+                        // The saved plist becomes the new baseline, so HasChanged reports false
+                        // right after a successful save.
+                        _originalPlist = plist;
                         //Mettre à jour le nom du fichier
                         FileName = fileName;
                     }
                 }
                 catch (Exception e)
                 {
-                    if (File.Exists(safetyFileName)&&(!File.Exists(fileName)))
+                    if (movedAside)
                     {
                         //On crée le nouveau fichier à partir de la sauvegarde
+                        File.Delete(fileName);
                         File.Move(safetyFileName, fileName);
                     }
                     //Renvoyer l'exception

@@ -172,6 +172,14 @@ namespace Zennevia.Tests
             Assert.False(File.Exists(file + "~"));
             Assert.False(project.HasChanged());
 
+            // A save that fails while writing keeps the last saved file and the unsaved change.
+            byte[] saved = File.ReadAllBytes(file);
+            project.Publish.ImageQuality = 41;
+            File.Delete(project.Audio.AbsolutePath);
+            Assert.ThrowsAny<IOException>(() => project.Save());
+            Assert.Equal(saved, File.ReadAllBytes(file));
+            Assert.True(project.HasChanged());
+
             Project opened = NewProject();
             opened.Open(file);
 
