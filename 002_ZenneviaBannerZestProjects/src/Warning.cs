@@ -23,7 +23,7 @@ namespace Zennevia.BannerZest.Projects
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Id.GetHashCode();
         }
     }
 }

@@ -309,6 +309,7 @@ namespace Zennevia.Tests
             Assert.Equal(warning == null ? new WarningIds[0] : new[] { warning.Value }, publish.Warnings.Select(w => w.Id).ToArray());
             Assert.Equal(warning == null, publish.CanPublish);
             Assert.All(publish.Warnings, w => Assert.False(String.IsNullOrEmpty(w.Message)));
+            Assert.Equal(publish.Warnings.Count, new HashSet<IWarning>(publish.Warnings.Concat(publish.Warnings.Select(w => new Warning() { Id = w.Id }))).Count);
         }
     }
 }
