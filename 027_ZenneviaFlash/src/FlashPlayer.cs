@@ -30,6 +30,7 @@ namespace Zennevia.Flash {
             foreach (var folder in filteredList) {
                 TrustedFolders.Remove(folder);
             }
+            SaveTrustedFolder();
         }
 
         public static void AddTrustedFolder(string folder) {

@@ -207,6 +207,9 @@ namespace Zennevia.Tests
 
             Assert.Equal(new[] { folder }, TrustedFoldersInConfigFile("Adobe"));
             Assert.Equal(new[] { folder }, TrustedFoldersInConfigFile("Macromedia"));
+
+            FlashPlayer.RemoveFoldersForApplication("Other");
+            Assert.Empty(TrustedFoldersInConfigFile("Adobe"));
         }
 
         [Fact]
