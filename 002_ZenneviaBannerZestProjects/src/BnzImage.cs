@@ -134,9 +134,9 @@ namespace Zennevia.BannerZest.Projects
         {
             get { 
                 // The id is computed once, from OriginalPath plus the file's last write time, and
-                // then cached. It is only computed when AbsolutePath is set. Changing the file
-                // afterwards does not change a cached id.
-                if (_id == null && !string.IsNullOrEmpty(AbsolutePath))
+                // then cached. It is only computed when AbsolutePath and OriginalPath are set.
+                // Changing the file afterwards does not change a cached id.
+                if (_id == null && !string.IsNullOrEmpty(AbsolutePath) && !string.IsNullOrEmpty(OriginalPath))
                 {
                     _id = Crypt.Hash(this.OriginalPath + System.IO.File.GetLastWriteTime(this.OriginalPath));
                 }
@@ -315,6 +315,7 @@ namespace Zennevia.BannerZest.Projects
             {
                 ConvertToPNG = FileExtension.SupportAlpha(File.Extension);
                 imageSource = LoadBitmap(BitmapCreateOptions.None);
+                imageSource.Freeze();
             }
             else
             {
