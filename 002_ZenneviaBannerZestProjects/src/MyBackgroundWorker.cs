@@ -115,14 +115,20 @@ namespace Zennevia.BannerZest.Projects
 
                 this.th = new Thread(() =>
                     {
+                        Exception error = null;
                         try
                         {
                             OnDoWork();
                         }
+                        catch (Exception ex)
+                        {
+                            error = ex;
+                        }
                         finally
                         {
-                            // Completion is raised even when a DoWork handler throws.
-                            OnRunWorkerCompleted();
+                            // Completion is raised even when a DoWork handler throws, with its
+                            // exception as the error.
+                            OnRunWorkerCompleted(error);
                         }
                     }
                 );
@@ -149,7 +155,7 @@ namespace Zennevia.BannerZest.Projects
             }
         }
 
-        protected void OnRunWorkerCompleted()
+        protected void OnRunWorkerCompleted(Exception error)
         {
             // Runs on the worker thread, shutting down that thread's own dispatcher before it
             // exits.
@@ -165,8 +171,8 @@ namespace Zennevia.BannerZest.Projects
                             RunWorkerCompletedEventHandler handler = _runWorkerCompletedHandler;
                             if (handler != null)
                             {
-                                // Carries no error, no result and no cancel flag.
-                                handler(this, new RunWorkerCompletedEventArgs(null, null, false));
+                                // Carries the DoWork error, no result and no cancel flag.
+                                handler(this, new RunWorkerCompletedEventArgs(null, error, false));
                             }
                         }
                 )
