@@ -82,7 +82,8 @@ namespace Zennevia.Deployment
 
         /// <summary>
         /// NotDeployedViaClickOnce and the three exception statuses mirror the catch blocks in
-        /// Worker_DoWork; Restart and UpdateFailed are not set there.
+        /// Worker_DoWork; Restart and UpdateFailed are not set there. UpdateFailed stands for an
+        /// exception DoWork does not catch, in Worker_RunWorkerCompleted.
         /// </summary>
         internal enum UpdateStatuses
         {
@@ -152,16 +153,16 @@ namespace Zennevia.Deployment
         }
         public static void CheckUpdatesNoUIInteraction()
         {
-            // The flag is static and never set back to true, so after one silent check every later
-            // CheckUpdates call also suppresses the dialogs.
+            // The flag holds for this check only: Worker_RunWorkerCompleted sets it back to true,
+            // so a later CheckUpdates call shows its dialogs again.
             _uiInteraction = false;
             CheckUpdates();
         }
         static void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Cast is unchecked for null because Worker_DoWork always sets a result on normal
-            // completion; if DoWork threw, e.Result rethrows that exception here instead.
-            var resultat = e.Result as UpdateResult;
+            // Worker_DoWork always sets a result on normal completion; if it threw, e.Result would
+            // rethrow that exception here, so its error is reported as a failed update instead.
+            var resultat = e.Error == null ? e.Result as UpdateResult : new UpdateResult { Status = UpdateStatuses.UpdateFailed, Exception = e.Error };
             string message = resultat.Exception == null ? null : resultat.Exception.Message;
             if (_uiInteraction)
             {
@@ -249,6 +250,7 @@ Wpf.Controls.TaskDialogButton.Ok, Wpf.Controls.TaskDialogResult.Ok, Wpf.Controls
                         break;
                 }
             }
+            _uiInteraction = true;
         }
 
         /// <summary>
