@@ -193,12 +193,12 @@ namespace Zennevia.Modules.BannerZest.Projects.Views
             if (e.Data.GetDataPresent(DataFormats.Text)) {
                 string str = (string)e.Data.GetData(DataFormats.Text);
                 foreach (string strToken in str.Split(new char[] { ';' })) {
-                    if (strToken != string.Empty) {
-                        // Throws on a token that is not an integer; an index outside the list
-                        // throws on lookup.
-                        int indexDrag = int.Parse(strToken);
+                    int indexDrag;
+                    // A token that is not an integer, such as text dragged from another
+                    // application, or an index outside the list is skipped.
+                    if (strToken != string.Empty && int.TryParse(strToken, out indexDrag)) {
                         IList dragSource = this.miniatureList.Items;
-                        if (dragSource != null) {
+                        if (dragSource != null && indexDrag >= 0 && indexDrag < dragSource.Count) {
                             object itemToDrag = dragSource[indexDrag];
                             DragDropBehavior.Helper.AddItem(this.miniatureList, itemToDrag, ipos);
                             ipos++;
