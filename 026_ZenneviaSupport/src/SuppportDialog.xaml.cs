@@ -45,8 +45,9 @@ namespace Zennevia.Support
 
         private void supportDialog_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            // A window with no standard title bar can still be moved by dragging anywhere on it.
-            if (this.WindowStyle == WindowStyle.None)
+            // A window with no standard title bar can still be moved by dragging anywhere on it
+            // with the left button, the only one DragMove accepts.
+            if (this.WindowStyle == WindowStyle.None && e.ChangedButton == MouseButton.Left)
             {
                 this.DragMove();
             }
