@@ -24,6 +24,8 @@ namespace Zennevia.Modules.BannerZest.Publish.Views
     {
         // Keys to exclude
         private List<string> _excludeKeys = new List<string>() { "?", "|", ":", "<", ">", "*", "\"" };
+        // Class handlers hold for every PublishView, so they are registered on the first load only.
+        private static bool _handlersRegistered;
 
 
         public PublishView()
@@ -37,6 +39,11 @@ namespace Zennevia.Modules.BannerZest.Publish.Views
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (_handlersRegistered)
+            {
+                return;
+            }
+            _handlersRegistered = true;
             // We iterate through all RoutedEvents.
             foreach (RoutedEvent routedEvent in EventManager.GetRoutedEvents())
             {
