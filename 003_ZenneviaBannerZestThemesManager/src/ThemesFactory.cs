@@ -77,7 +77,9 @@ namespace Zennevia.BannerZest.ThemesManager
                     {
                         try
                         {
-                            CreateTheme(themeDirectory.FullName);
+                            var th = CreateTheme(themeDirectory.FullName);
+                            SignTheme(th as Theme);
+                            _themes.Add(th.Id, th);
                         }
                         catch (FileNotFoundException) { }
                         catch (DirectoryNotFoundException) { }
