@@ -61,8 +61,13 @@ namespace Zennevia.Modules.Projects.Views
         /// the one that lost activation sees IsActive go false too.
         /// </summary>
         private void OnIsActiveContext(object sender, EventArgs e) {
+            // A document outside a document pane, or under no manager, has no documents to resync.
             DocumentPane dparent = this.Parent as DocumentPane;
-            foreach (var dc in ((Pane)(dparent)).GetManager().Documents) {
+            DockingManager manager = dparent != null ? ((Pane)(dparent)).GetManager() : null;
+            if (manager == null) {
+                return;
+            }
+            foreach (var dc in manager.Documents) {
                 ActiveDocumentContent documentContent = dc as ActiveDocumentContent;
                 // Writing only on a difference avoids re-entering IsActivePropertyChanged, which
                 // would call SetAsActive again.
