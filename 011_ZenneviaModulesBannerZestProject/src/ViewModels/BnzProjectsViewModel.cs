@@ -187,7 +187,7 @@ namespace Zennevia.Modules.BannerZest.Projects.ViewModels
         /// dialogs it is asked for are its own.
         /// </summary>
         private void Open(OpenAction openAction) {
-            if (openAction.Action == OpenActionEnum.OpenDocument || openAction.Action == OpenActionEnum.OpenFile) {
+            if (openAction.Action == OpenActionEnum.OpenDocument) {
                 this.Open(openAction.Params[0] as string);
             }
         }
