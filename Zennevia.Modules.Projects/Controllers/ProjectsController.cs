@@ -50,9 +50,9 @@ namespace Zennevia.Modules.Projects.Controllers
 
 
         
-            MenuItemData menu = new MenuItemData { Id = "File", Name="File" };
+            MenuItemData fileMenu = new MenuItemData { Id = "File", Name="File" };
 
-            MenuItemData menu1 = new MenuItemData
+            MenuItemData newItem = new MenuItemData
             {
                 Id = "New",
                 Name = "New",
@@ -60,7 +60,7 @@ namespace Zennevia.Modules.Projects.Controllers
                 Command = new DelegateCommand(() => { New(); })
             };
 
-            MenuItemData menu2 = new MenuItemData
+            MenuItemData openItem = new MenuItemData
             {
                 Id = "Open",
                 Name = "Open",
@@ -68,7 +68,7 @@ namespace Zennevia.Modules.Projects.Controllers
                 Command = new DelegateCommand(() => { Open(null); })
             };
            
-            MenuItemData menu3 = new MenuItemData
+            MenuItemData saveItem = new MenuItemData
             {
                 Id = "Save",
                 Name = "Save",
@@ -77,34 +77,34 @@ namespace Zennevia.Modules.Projects.Controllers
             };
 
 
-            menu.MenuItems.Add(menu1);
+            fileMenu.MenuItems.Add(newItem);
          
-            menu.MenuItems.Add(menu2);
+            fileMenu.MenuItems.Add(openItem);
             // The separator is added between Open and Save, so Save appears below a divider in the
             // File menu.
-            menu.MenuItems.Add(new MenuItemData(){IsSeparator= true});
-            menu.MenuItems.Add(menu3);
+            fileMenu.MenuItems.Add(new MenuItemData(){IsSeparator= true});
+            fileMenu.MenuItems.Add(saveItem);
 
 
             // The menu is published before the key bindings are attached; the gesture text in the
             // menu only labels the item, and the shortcuts work only through the bindings below.
-            _eventAggregator.GetEvent<Zennevia.Composite.Infrastructure.MenuActionEvent>().Publish(menu);
+            _eventAggregator.GetEvent<Zennevia.Composite.Infrastructure.MenuActionEvent>().Publish(fileMenu);
 
                 // With no main window yet, the shortcuts are skipped and never added later,
                 // leaving only the menu commands.
                 if (Application.Current.MainWindow != null)
                 {
                     KeyGesture kg = new KeyGesture(System.Windows.Input.Key.N, System.Windows.Input.ModifierKeys.Control);
-                    KeyBinding newVideo = new KeyBinding(new DelegateCommand(() =>   { New(); }), kg);
-                    Application.Current.MainWindow.InputBindings.Add(newVideo);
+                    KeyBinding keyBinding = new KeyBinding(new DelegateCommand(() =>   { New(); }), kg);
+                    Application.Current.MainWindow.InputBindings.Add(keyBinding);
 
 
                     kg = new KeyGesture(System.Windows.Input.Key.O, System.Windows.Input.ModifierKeys.Control);
-                    newVideo = new KeyBinding(new DelegateCommand(() =>  { Open(null); }), kg);
-                    Application.Current.MainWindow.InputBindings.Add(newVideo);
+                    keyBinding = new KeyBinding(new DelegateCommand(() =>  { Open(null); }), kg);
+                    Application.Current.MainWindow.InputBindings.Add(keyBinding);
                     kg = new KeyGesture(System.Windows.Input.Key.S, System.Windows.Input.ModifierKeys.Control);
-                    newVideo = new KeyBinding(new DelegateCommand(() =>   { Save(); }), kg);
-                    Application.Current.MainWindow.InputBindings.Add(newVideo);
+                    keyBinding = new KeyBinding(new DelegateCommand(() =>   { Save(); }), kg);
+                    Application.Current.MainWindow.InputBindings.Add(keyBinding);
                 }
 
 
