@@ -38,12 +38,12 @@ namespace Zennevia.Modules.Projects.Services
         #region IProjectsManager Members
         public virtual IProject New()
         {
-            IProject tmpProject = _container.Resolve<IProject>();
+            IProject project = _container.Resolve<IProject>();
             // Adding fails with a duplicate key if the resolved project's Id is already in the
             // dictionary.
-            Projects.Add(tmpProject.Id, tmpProject);
+            Projects.Add(project.Id, project);
 
-            return tmpProject;
+            return project;
         }
 
         /// <summary>
