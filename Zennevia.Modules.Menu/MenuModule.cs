@@ -40,8 +40,8 @@ namespace Zennevia.Modules.Menu
             menuView.DataContext = menuViewModel;
 
             // Throws if the host has not defined a region named "Menu".
-            var toolBarTrayRegion = _regionManager.Regions["Menu"];
-            toolBarTrayRegion.Add(menuView);
+            var menuRegion = _regionManager.Regions["Menu"];
+            menuRegion.Add(menuView);
         }
 
         protected void RegisterViewsAndServices()
