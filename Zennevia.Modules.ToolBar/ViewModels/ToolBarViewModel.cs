@@ -55,21 +55,21 @@ namespace Zennevia.Modules.ToolBar.ViewModels
         /// Sorts each published tool into the list for its position; null actions are ignored and a
         /// position outside the three cases is dropped silently.
         /// </summary>
-        protected void OnToolActionEvent(ToolAction t)
+        protected void OnToolActionEvent(ToolAction toolAction)
         {
-            if (t == null)
+            if (toolAction == null)
                 return;
 
-            switch (t.Position)
+            switch (toolAction.Position)
             {
                 case ToolPosition.Center:
-                    CenterTools.Add(t);
+                    CenterTools.Add(toolAction);
                     break;
                 case ToolPosition.Right:
-                    RightTools.Add(t);
+                    RightTools.Add(toolAction);
                     break;
                 case ToolPosition.Left:
-                    LeftTools.Add(t);
+                    LeftTools.Add(toolAction);
                     break;
             }
 
@@ -153,8 +153,7 @@ namespace Zennevia.Modules.ToolBar.ViewModels
                         // The resource key is the enum member name, so each
                         // DeploymentProgressState member needs a same-named string resource or
                         // StateText ends up null.
-                        var state = Resources.ResourceManager.GetString(Enum.GetName(typeof(DeploymentProgressState), e.State));
-                        StateText = state;
+                        StateText = Resources.ResourceManager.GetString(Enum.GetName(typeof(DeploymentProgressState), e.State));
                         // Below 100 percent the text shows downloaded over total bytes, for
                         // example "1.2 MB / 4 MB"; at 100 it switches to the installing message.
                         if (e.ProgressPercentage < 100)
