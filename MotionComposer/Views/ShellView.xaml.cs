@@ -45,7 +45,7 @@ namespace RendaLin.Views
         private IEventAggregator _eventAggregator;
 
         #region ctors
-        bool isCollapsed = true;
+        bool isExpanded = true;
 
         /// <summary>
         /// Resolved through the container, so both parameters come from Unity.
@@ -137,25 +137,25 @@ namespace RendaLin.Views
 
         }
 
-        double lastPosition = 0;
+        double lastWidth = 0;
         /// <summary>
         /// Toggles the left column: the first click stores its width and sets it to zero, and the
         /// next click restores the stored width.
         /// </summary>
         private void Collapsed_Click(object sender, RoutedEventArgs e)
         {
-            if (isCollapsed)
+            if (isExpanded)
             {
-                lastPosition = LeftGrid.ColumnDefinitions[0].Width.Value;
-                isCollapsed = false;
+                lastWidth = LeftGrid.ColumnDefinitions[0].Width.Value;
+                isExpanded = false;
                 LeftGrid.ColumnDefinitions[0].Width = new GridLength(0);
                 ImageBrush ib = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/MotionComposer;Component/Images/afficher.png")));
                 collapsedButton.Background = ib;
             }
             else
             {
-                isCollapsed = true;
-                LeftGrid.ColumnDefinitions[0].Width = new GridLength(lastPosition);
+                isExpanded = true;
+                LeftGrid.ColumnDefinitions[0].Width = new GridLength(lastWidth);
                 ImageBrush ib = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/MotionComposer;Component/Images/masquer.png")));
                 collapsedButton.Background = ib;
             }
@@ -235,7 +235,7 @@ namespace RendaLin.Views
         private void shell_Closing(object sender, CancelEventArgs e)
         {
             
-            var f = WindowsHelper.GetPreviousState(this);
+            WindowsHelper.GetPreviousState(this);
         }
         private Welcome _welcome;
         #endregion
