@@ -135,7 +135,7 @@ namespace Zennevia.Settings
                     {
                         // Hidden equal to null counts as not visible, so such controls are never
                         // chosen.
-                        var ctrl = Controls[v.Item1].Where((controls) => { return controls.Hidden != null ? !controls.Hidden.Value : false; });
+                        var ctrl = Controls[v.Item1].Where((control) => { return control.Hidden != null ? !control.Hidden.Value : false; });
                         if (ctrl.Count() > 0)
                             dic[v.Item1] = ctrl.First().GetValue(v.Item1);
                     }

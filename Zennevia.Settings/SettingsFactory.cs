@@ -239,13 +239,13 @@ namespace Zennevia.Settings
     /// <returns>Le Checkbox parse</returns>
     private static ICheckBox ParseCheckBox(Dictionary<string, object> dict)
     {
-      ICheckBox theme = null;
+      ICheckBox checkBox = null;
       if (dict["control-type"].Equals("CheckBox"))
       {
-        theme = _container.Resolve<ICheckBox>();
-        ParseControl(dict, theme);
+        checkBox = _container.Resolve<ICheckBox>();
+        ParseControl(dict, checkBox);
       }
-      return theme;
+      return checkBox;
     }
 
     /// <summary>
@@ -255,13 +255,13 @@ namespace Zennevia.Settings
     /// <returns>Le TextField parse</returns>
     private static ITextField ParseTextField(Dictionary<string, object> dict)
     {
-      ITextField theme = null;
+      ITextField textField = null;
       if (dict["control-type"].Equals("TextField"))
       {
-        theme = _container.Resolve<ITextField>();
-        ParseControl(dict, theme);
+        textField = _container.Resolve<ITextField>();
+        ParseControl(dict, textField);
       }
-      return theme;
+      return textField;
     }
     
     /// <summary>

@@ -67,11 +67,11 @@ namespace Zennevia.Settings.DataModels
             {
                 // Only containers with the same type argument are expanded; other containers are
                 // yielded as leaves.
-                var settingsView = control as ContentControl<T>;
+                var contentControl = control as ContentControl<T>;
 
-                if (settingsView != null)
+                if (contentControl != null)
                 {
-                    foreach (IControl v  in settingsView.GetControls())
+                    foreach (IControl v  in contentControl.GetControls())
                     {
                         yield return v;
                     }
