@@ -53,7 +53,7 @@ namespace Zennevia.Modules.Settings.ViewModels
 
                     IContentControl contentControl = Settings.Control as IContentControl;
                     if (contentControl != null)
-                        foreach (IControl item in ((IContentControl<IControl>)contentControl).GetControls())
+                        foreach (IControl item in contentControl.GetControls())
                         {
                             // Removing before adding keeps exactly one subscription per control
                             // when the same settings are assigned again.
