@@ -54,9 +54,9 @@ namespace Zennevia.Modules.BannerZest.Themes.ViewModels
             set { _selectionChangedCommand = value; }
         }
 
-        public ThemesViewModel(IEventAggregator aggreagator)
+        public ThemesViewModel(IEventAggregator aggregator)
         {
-            _aggregator = aggreagator;
+            _aggregator = aggregator;
             // Selection requests from other parts of the application arrive through this event.
             _aggregator.GetEvent<SelectEvent<ITheme>>().Subscribe(SelectTheme);
         }
