@@ -80,8 +80,8 @@ namespace Zennevia.Modules.BannerZest.Publish.Views
         {
             if (e.Key != Key.LeftShift)
             {
-                var _converter = new KeyConverter();
-                var key = _converter.ConvertToString(e.Key)[0];
+                var converter = new KeyConverter();
+                var key = converter.ConvertToString(e.Key)[0];
             }
         }
 
