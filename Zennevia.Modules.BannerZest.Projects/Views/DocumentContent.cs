@@ -55,7 +55,7 @@ namespace Zennevia.Modules.BannerZest.Projects.Views
         private void OnIsActiveContext(object sender, EventArgs e) {
             // A document outside a document pane, or under no manager, has no documents to resync.
             DocumentPane dparent = this.Parent as DocumentPane;
-            DockingManager manager = dparent != null ? ((Pane)(dparent)).GetManager() : null;
+            DockingManager manager = dparent != null ? dparent.GetManager() : null;
             if (manager == null) {
                 return;
             }
