@@ -157,8 +157,8 @@ namespace Zennevia.Modules.BannerZest.Projects.ViewModels
                     if (!this.SelectedMedia.CropSettings.ContainsKey(theme.Id)) {
                         this.SelectedMedia.CropSettings.Add(theme.Id, new CropSetting());
                     }
-                    // Crop type 0 keeps the theme's ratio, 1 lets the frame be resized.
-                    this.Project.InitCrop(theme.Width, theme.Height, theme.AspectRatio == AspectRatio.Fixed ? 0 : 1);
+                    // A fixed crop keeps the theme's ratio, a free one lets the frame be resized.
+                    this.Project.InitCrop(theme.Width, theme.Height, theme.AspectRatio == AspectRatio.Fixed ? (int)CropTypeEnum.Fixed : (int)CropTypeEnum.Free);
                     this.Project.InitCropSettings(this.SelectedMedia);
                     this.PreviewSelected = false;
                 }
