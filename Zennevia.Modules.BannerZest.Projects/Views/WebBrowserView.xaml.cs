@@ -32,14 +32,10 @@ namespace Zennevia.Modules.BannerZest.Projects.Views
         private BnzProjectViewModel viewModel;
 
         public WebBrowserView() {
-            ElapsedEventHandler elapsedEventHandler = null;
             this.InitializeComponent();
 
             this.webBrowser.LayoutUpdated += this.OnLayoutUpdated;
-            if (elapsedEventHandler == null) {
-                elapsedEventHandler = new ElapsedEventHandler(this.OnWebBrowserExInvalidateVisual);
-            }
-            this.invalidateTimer.Elapsed += elapsedEventHandler;
+            this.invalidateTimer.Elapsed += new ElapsedEventHandler(this.OnWebBrowserExInvalidateVisual);
         }
 
         private void OnLayoutUpdated(object sender, EventArgs e) {
