@@ -30,7 +30,6 @@ namespace Zennevia.MediaManager
             // Add all available sources
             var sources = Properties.Settings.Default.LinqSources.Cast<string>()
                 .Select(source => source.Split(';'))
-                .Cast<String[]>()
                 .Where(s => s.Count() == 2)
                 .Select(s => new { SourceKey = s[0], SourceClassName = s[1] });
             
@@ -121,8 +120,7 @@ namespace Zennevia.MediaManager
             }
 
             // Returns a clone, so the registered prototype is never handed out or changed.
-            IShellSource result = _sourcesConfig[sourceKey].Clone() as IShellSource;
-            return result;
+            return _sourcesConfig[sourceKey].Clone() as IShellSource;
         }
 
         /// <summary>

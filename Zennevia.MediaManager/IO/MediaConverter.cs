@@ -53,8 +53,7 @@ namespace Zennevia.MediaManager.IO
         {
             // Non-string input is passed on as a null path to the Media constructor.
             string path = value as string;
-            IMedia media = new Media(path);
-            return media;
+            return new Media(path);
         }
 
         #endregion

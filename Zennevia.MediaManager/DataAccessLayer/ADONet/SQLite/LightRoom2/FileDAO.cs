@@ -64,13 +64,11 @@ namespace Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite.LightRoom2
 
 			// Rows are fetched now, but shell files are built and filtered only when the result is
 			// enumerated, and again on each enumeration.
-			IEnumerable<IShellFile> list = (from file in dt.Rows.Cast<DataRow>()
+			return (from file in dt.Rows.Cast<DataRow>()
 				  let name = file["stackParent_fileName"].ToString()
 				  select ShellFactory.Factory.CreateFile(folder.AbsolutePath + name) into newFile
 				  where filter(newFile)
 				  select newFile);
-
-			return list;
 		}
 
 		#endregion
