@@ -30,11 +30,11 @@ namespace Zennevia.MediaManager
         public override bool Equals(object obj)
         {
             bool returnValue = false;
-            DatabaseSourceBase owner = obj as DatabaseSourceBase;
-            if (owner == null)
+            DatabaseSourceBase other = obj as DatabaseSourceBase;
+            if (other == null)
             { returnValue = false; }
             else
-            { returnValue = _connectionString == owner.ConnectionString && base.Equals(obj); }
+            { returnValue = _connectionString == other.ConnectionString && base.Equals(obj); }
             return returnValue;
         }
         public override int GetHashCode()            

@@ -67,9 +67,9 @@ namespace Zennevia.MediaManager.IO.Shell.Vista
                     try
                     {
                         object width = _imageProperty.HorizontalSize.Value;
-                        object heith = _imageProperty.VerticalSize.Value;
+                        object height = _imageProperty.VerticalSize.Value;
 
-                        _size = new Size(Convert.ToDouble(width), Convert.ToDouble(heith));
+                        _size = new Size(Convert.ToDouble(width), Convert.ToDouble(height));
                     }
                     catch (Exception)
                     {

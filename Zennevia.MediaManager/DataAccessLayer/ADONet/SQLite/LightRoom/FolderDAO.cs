@@ -80,24 +80,24 @@ namespace Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite.LightRoom
                 }
                 #endregion
 
-                var folder2 = new Folder(folder.AbsolutePath) { Id = folder.Id, Name = folderName, Parent = parent };
+                var newFolder = new Folder(folder.AbsolutePath) { Id = folder.Id, Name = folderName, Parent = parent };
 
                 // Keys leave out the trailing '/', which matches the gparentsPath lookup. A
                 // repeated path makes Add throw ArgumentException.
-                dicoFolders.Add(parentsPath, folder2);
+                dicoFolders.Add(parentsPath, newFolder);
 
                 if (parent != null)
                 {
                     // The parent was yielded earlier, so callers holding it see its Children grow
                     // as enumeration continues.
-                    parent.Children.Add(folder2);
+                    parent.Children.Add(newFolder);
                 }
                 else
                 {
-                    resultFolders.Add(folder2);
+                    resultFolders.Add(newFolder);
                 }
 
-                yield return folder2;
+                yield return newFolder;
             }
         }
 
