@@ -45,7 +45,7 @@ namespace Zennevia.Wpf.Controls.MediaManager.ViewModels
         /// <summary>
         /// The interval comes from settings and is in milliseconds.
         /// </summary>
-        private System.Timers.Timer _timerRestart = new System.Timers.Timer((double)Wpf.Controls.MediaManager.Properties.Settings.Default.StopRestartTimerTime);
+        private System.Timers.Timer _timerRestart = new System.Timers.Timer(Wpf.Controls.MediaManager.Properties.Settings.Default.StopRestartTimerTime);
         private System.ComponentModel.BackgroundWorker _backgroundWorker;
         private Action _lastFillCollectionRequest = null;
         #endregion
@@ -173,7 +173,7 @@ namespace Zennevia.Wpf.Controls.MediaManager.ViewModels
                             // hidden. Matching is a case-insensitive substring test, so
                             // "Beach.JPG" matches "jpg", and empty or null search text shows every
                             // item.
-                            _filesCollectionView.Filter = (Predicate<object>)((obj) =>
+                            _filesCollectionView.Filter = (obj) =>
                                 {
                                     bool result = false;
 
@@ -196,7 +196,7 @@ namespace Zennevia.Wpf.Controls.MediaManager.ViewModels
                                     }
 
                                     return result;
-                                });
+                                };
                             _filesCollectionView.Refresh();
                         }
                         finally
@@ -488,7 +488,6 @@ namespace Zennevia.Wpf.Controls.MediaManager.ViewModels
         {
             // Loading is stopped at once, even when the fill itself has to wait.
             DataVirtualization.AsyncQueueDataRef<IShellFile, IShellFile>.StopQueue();
-            var source = message.Source;
 
             // A busy worker cannot be restarted, so it is cancelled and only the newest request is
             // kept. An earlier pending request is overwritten.
