@@ -515,17 +515,17 @@ namespace Zennevia.Wpf.Controls.MediaManager.ViewModels
                     {
                         // The cast in the query throws on other item types; the catch below keeps
                         // the loop alive.
-                        var filesCollection = (from AsyncQueueIFileRef c in this.FilesCollection
+                        var cachedFiles = (from AsyncQueueIFileRef c in this.FilesCollection
                                                where c.IsCached()
                                                select c).OrderBy(c => c.CachedTime);
-                        int cpt = 0;
-                        var listM = filesCollection.ToList();
+                        int count = 0;
+                        var itemsToRecycle = cachedFiles.ToList();
                         // Cached items are walked oldest first. With ImagesToFree = 10, the
                         // counter check comes after each reset, so 12 thumbnails go back to the
                         // placeholder before the loop breaks.
-                        if (listM.Count > Wpf.Controls.MediaManager.Properties.Settings.Default.ImagesCached)
+                        if (itemsToRecycle.Count > Wpf.Controls.MediaManager.Properties.Settings.Default.ImagesCached)
                         {
-                            foreach (AsyncQueueIFileRef asyncQueue in listM)
+                            foreach (AsyncQueueIFileRef asyncQueue in itemsToRecycle)
                             {
                                 lock (asyncQueue)
                                 {
@@ -537,8 +537,8 @@ namespace Zennevia.Wpf.Controls.MediaManager.ViewModels
                                                 Thumbnail = new Zennevia.MediaManager.IO.Thumbnail() { BitmapSource = _defaultImage },
                                                 Name = asyncQueue.GetData().Name,
                                             });
-                                        if (cpt <= Wpf.Controls.MediaManager.Properties.Settings.Default.ImagesToFree)
-                                            cpt++;
+                                        if (count <= Wpf.Controls.MediaManager.Properties.Settings.Default.ImagesToFree)
+                                            count++;
                                         else
                                             break;
                                     }
