@@ -426,7 +426,7 @@ namespace Zennevia.Modules.Explorer.ViewModels
             // The old collection is dropped under the write lock so Recycling and the timer never
             // walk it while it is replaced. It stays null until the new one is posted.
             _readWriteLockFilesCollection.EnterWriteLock();
-            var tempcol = new ObservableCollection<DataRefBase<IShellFile>>();
+            var newFilesCollection = new ObservableCollection<DataRefBase<IShellFile>>();
             try
             {
                 FilesCollection = null;
@@ -443,7 +443,7 @@ namespace Zennevia.Modules.Explorer.ViewModels
                 {
                     // Each file starts with a placeholder carrying its name and the default image.
                     // LoadThumbnail is the callback used to fetch the real data.
-                    tempcol.Add(new AsyncQueueIFileRef(
+                    newFilesCollection.Add(new AsyncQueueIFileRef(
                         file,
                         new Zennevia.MediaManager.IO.File()
                         {
@@ -454,7 +454,7 @@ namespace Zennevia.Modules.Explorer.ViewModels
                             Name = file.Name
                         }, LoadThumbnail, _dispatcher));
                     // Cancellation is checked after every added file. A cancelled run discards
-                    // tempcol and leaves FilesCollection null.
+                    // newFilesCollection and leaves FilesCollection null.
                     if (_backgroundWorker.CancellationPending)
                     {
                         e.Cancel = true;
@@ -474,7 +474,7 @@ namespace Zennevia.Modules.Explorer.ViewModels
                     (obj) =>
                     {
                         FilesCollection = obj;
-                    }),tempcol);
+                    }),newFilesCollection);
 
             }
             if (!e.Cancel)
@@ -490,7 +490,7 @@ namespace Zennevia.Modules.Explorer.ViewModels
                         // data.
                         _filesCollectionView.Filter = (obj) =>
                         {
-                            bool b = false;
+                            bool result = false;
                             AsyncQueueIFileRef asyncIFileRef = obj as AsyncQueueIFileRef;
                             if (asyncIFileRef != null)
                             {
@@ -501,17 +501,17 @@ namespace Zennevia.Modules.Explorer.ViewModels
                                     {
                                         if (!string.IsNullOrEmpty(SearchText))
                                         {
-                                            b = data.Name.ToLower().Contains(SearchText.ToLower());
+                                            result = data.Name.ToLower().Contains(SearchText.ToLower());
                                         }
                                         else
                                         {
-                                            b = true;
+                                            result = true;
                                         }
                                     }
                                 }
                             }
 
-                            return b;
+                            return result;
                         };
                         _filesCollectionView.Refresh();
                     }
@@ -533,7 +533,7 @@ namespace Zennevia.Modules.Explorer.ViewModels
             {
                 try
                 {
-                    var b = fi.Thumbnail.BitmapSource;
+                    var imgSource = fi.Thumbnail.BitmapSource;
                 }
                 catch (Exception e)
                 {
@@ -560,9 +560,9 @@ namespace Zennevia.Modules.Explorer.ViewModels
                     {
                         // The indices are ordered by a random key, so fetches in the visible range
                         // are queued in varying order. For example, 10 to 19 gives 10 indices.
-                        var range = from randomItems in Enumerable.Range(FirstVisibleItem, LastVisibleItem - FirstVisibleItem + 1)
-                                    orderby randomItems * randomItems * new Random().Next()
-                                    select randomItems;
+                        var range = from index in Enumerable.Range(FirstVisibleItem, LastVisibleItem - FirstVisibleItem + 1)
+                                    orderby index * index * new Random().Next()
+                                    select index;
 
                         _readWriteLockFilesCollection.EnterReadLock();
                         try
