@@ -38,13 +38,13 @@ namespace Zennevia.Modules.Explorer
 
             // Types must be registered before the Resolve calls below.
             this.RegisterViewsAndServices();
-            var viewModelXAML = _container.Resolve<IExplorerViewModel>();
-            var viewMainXAML = _container.Resolve<IMainView>();
-            viewMainXAML.DataContext = viewModelXAML;
+            var viewModel = _container.Resolve<IExplorerViewModel>();
+            var mainView = _container.Resolve<IMainView>();
+            mainView.DataContext = viewModel;
             
             // The shell must already define a region named "Left".
             var leftRegion = _regionManager.Regions["Left"];
-            leftRegion.Add(viewMainXAML);
+            leftRegion.Add(mainView);
             
             // The name must match a module in the catalog; it loads after this view is in place.
             _moduleManager.LoadModule("SourcesExplorerModule");
