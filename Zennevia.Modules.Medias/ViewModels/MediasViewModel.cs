@@ -404,14 +404,14 @@ namespace Zennevia.Modules.Medias.ViewModels
         }
 
 
-        protected void OnAction(ActionMessage<IMedia> actiomMessage)
+        protected void OnAction(ActionMessage<IMedia> actionMessage)
         {
             // Type is matched as an exact string; other values are ignored.
-            if (actiomMessage.Type == "Next")
+            if (actionMessage.Type == "Next")
             {
                 Next();
             }
-            if (actiomMessage.Type == "Previous")
+            if (actionMessage.Type == "Previous")
             {
                 Previous();
             }   
