@@ -33,8 +33,7 @@ namespace Zennevia.BannerZest.Projects
             // compare is done in lower case, so the listed values must be lower case too.
             if (path != null && extensions.Contains(Path.GetExtension(path).ToLower()))
             {
-                IMedia media = (IMedia)new BnzImage(path);
-                return media;
+                return new BnzImage(path);
             }
 
             return null;
