@@ -505,7 +505,7 @@ namespace Zennevia.BannerZest.Projects
                     ImageSource result = null;
                     // Images already marked as resized are left untouched, and their path is not
                     // changed.
-                    if (!((BnzImage)bnzMedia)._isResized)
+                    if (!bnzImage._isResized)
                     {
                         // The converted file is named by image Id in the shared temp folder and
                         // reused when it already exists. No re-encoding takes place in that case.
@@ -555,8 +555,8 @@ namespace Zennevia.BannerZest.Projects
                             }
                         }
 
-                        ((BnzImage)bnzMedia).AbsolutePath = destFile;
-                        ((BnzImage)bnzMedia).InitFromPath(destFile);
+                        bnzImage.AbsolutePath = destFile;
+                        bnzImage.InitFromPath(destFile);
                         this.OnMediasChanged();
                     }
                 }
@@ -1280,7 +1280,7 @@ namespace Zennevia.BannerZest.Projects
         {
             // Each collection change starts its own thread. Only Remove actions dispose anything;
             // Add, Replace, Move and Reset never dispose the old items here.
-            Thread obj = new Thread(new ThreadStart(
+            Thread thread = new Thread(new ThreadStart(
                 () =>
                 {
                     try
@@ -1310,7 +1310,7 @@ namespace Zennevia.BannerZest.Projects
                 }
                 ));
 
-            obj.Start();
+            thread.Start();
         }
 
         #endregion
