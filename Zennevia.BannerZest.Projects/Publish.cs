@@ -286,7 +286,7 @@ namespace Zennevia.BannerZest.Projects
         /// </summary>
         private string GetAbsoluteNetworkPath(string value)
         {
-            string tmpPath = value;
+            string path = value;
 
             if (Server != null)
             {
@@ -294,25 +294,25 @@ namespace Zennevia.BannerZest.Projects
                 {
                     if (String.IsNullOrEmpty(value))
                     {
-                        tmpPath = Server.RootFolder;
+                        path = Server.RootFolder;
                     }
                     else
                     {
-                        tmpPath = String.Format("{0}/{1}", Server.RootFolder, tmpPath);
+                        path = String.Format("{0}/{1}", Server.RootFolder, path);
                     }
                 }
                 else
                 {
-                    tmpPath = "/" + tmpPath;
+                    path = "/" + path;
                 }
             }
 
-            if (!String.IsNullOrEmpty(tmpPath))
+            if (!String.IsNullOrEmpty(path))
             {
-                tmpPath = tmpPath.Replace("\\", "/");
-                tmpPath = Regex.Replace(tmpPath, @"(/)+", "/");
+                path = path.Replace("\\", "/");
+                path = Regex.Replace(path, @"(/)+", "/");
             }
-            return tmpPath;
+            return path;
         }
 
         private void SetAbsoluteNetworkPath(string value)
@@ -864,7 +864,7 @@ namespace Zennevia.BannerZest.Projects
             OnUIThread(() => Progress = 10);
             if (_publishingCancelled) return;
 
-            // 6. Copy or upload.
+            // Copy or upload.
             Uri bannerUrl = BannerUrl;
             if (this.Location == LocationEnum.Local)
             {
@@ -905,7 +905,7 @@ namespace Zennevia.BannerZest.Projects
             images = new List<string>();
             soundPath = null;
 
-            // 1. The folder is rebuilt on every run, so nothing from an earlier run is copied,
+            // The folder is rebuilt on every run, so nothing from an earlier run is copied,
             // uploaded or shown.
             if (Directory.Exists(folder))
             {
@@ -919,7 +919,7 @@ namespace Zennevia.BannerZest.Projects
             }
             if (cancelled()) return null;
 
-            // 2. Media, their originals for the viewer, and the sound.
+            // Media, their originals for the viewer, and the sound.
             List<IBnzImage> medias = project.Medias.OfType<IBnzImage>().ToList();
             string imageFolder = Path.Combine(folder, settings.PublishImagePath);
             Directory.CreateDirectory(imageFolder);
@@ -951,7 +951,7 @@ namespace Zennevia.BannerZest.Projects
             }
             if (cancelled()) return null;
 
-            // 5. Player and viewer files.
+            // Player and viewer files.
             foreach (string playerFolder in settings.FoldersToPublish)
             {
                 string source = GetApplicationDataPath(playerFolder);
@@ -963,7 +963,7 @@ namespace Zennevia.BannerZest.Projects
                 File.Copy(source, Path.Combine(folder, Path.GetFileName(source)), true);
             }
 
-            // 4. The files that give the banner its media and settings and put it in a page.
+            // The files that give the banner its media and settings and put it in a page.
             string documentId = project.DocumentId;
             string viewerFolder = GetViewerFolder();
 
@@ -985,7 +985,7 @@ namespace Zennevia.BannerZest.Projects
             string htmlCodeWithoutJavascript = PublishFormats.GetHtmlCodeWithoutJavascript(baseUrl, theme);
             File.WriteAllText(Path.Combine(folder, settings.BzHtmlFile), PublishFormats.GetPage(theme, htmlCode));
 
-            // 3. The banner itself: the theme, or the player with the theme, the media and the
+            // The banner itself: the theme, or the player with the theme, the media and the
             // settings inside.
             string bannerFile = Path.Combine(folder, settings.BannerSwfFile);
             if (SwfStandAlone)
