@@ -11,7 +11,7 @@ namespace Zennevia.BannerZest.Projects
     /// </summary>
     public class MyBackgroundWorker
     {
-        private Thread th;
+        private Thread _thread;
         private Dispatcher _dispacther;
         private RunWorkerCompletedEventHandler _runWorkerCompletedHandler;
         private DoWorkEventHandler _doWorkHandler;
@@ -45,29 +45,29 @@ namespace Zennevia.BannerZest.Projects
         {
             add
             {
-                RunWorkerCompletedEventHandler handler2;
-                RunWorkerCompletedEventHandler handler = this._runWorkerCompletedHandler;
+                RunWorkerCompletedEventHandler expected;
+                RunWorkerCompletedEventHandler current = this._runWorkerCompletedHandler;
                 do
                 {
-                    handler2 = handler;
-                    RunWorkerCompletedEventHandler handler3 = (RunWorkerCompletedEventHandler)Delegate.Combine(handler2, value);
+                    expected = current;
+                    RunWorkerCompletedEventHandler combined = (RunWorkerCompletedEventHandler)Delegate.Combine(expected, value);
                     // Lock-free swap: retries if another thread changed the handler list between
                     // the read and the exchange.
-                    handler = Interlocked.CompareExchange<RunWorkerCompletedEventHandler>(ref this._runWorkerCompletedHandler, handler3, handler2);
+                    current = Interlocked.CompareExchange<RunWorkerCompletedEventHandler>(ref this._runWorkerCompletedHandler, combined, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                RunWorkerCompletedEventHandler handler2;
-                RunWorkerCompletedEventHandler handler = this._runWorkerCompletedHandler;
+                RunWorkerCompletedEventHandler expected;
+                RunWorkerCompletedEventHandler current = this._runWorkerCompletedHandler;
                 do
                 {
-                    handler2 = handler;
-                    RunWorkerCompletedEventHandler handler3 = (RunWorkerCompletedEventHandler)Delegate.Remove(handler2, value);
-                    handler = Interlocked.CompareExchange<RunWorkerCompletedEventHandler>(ref this._runWorkerCompletedHandler, handler3, handler2);
+                    expected = current;
+                    RunWorkerCompletedEventHandler remaining = (RunWorkerCompletedEventHandler)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange<RunWorkerCompletedEventHandler>(ref this._runWorkerCompletedHandler, remaining, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -75,27 +75,27 @@ namespace Zennevia.BannerZest.Projects
         {
             add
             {
-                DoWorkEventHandler handler2;
-                DoWorkEventHandler handler = this._doWorkHandler;
+                DoWorkEventHandler expected;
+                DoWorkEventHandler current = this._doWorkHandler;
                 do
                 {
-                    handler2 = handler;
-                    DoWorkEventHandler handler3 = (DoWorkEventHandler)Delegate.Combine(handler2, value);
-                    handler = Interlocked.CompareExchange<DoWorkEventHandler>(ref this._doWorkHandler, handler3, handler2);
+                    expected = current;
+                    DoWorkEventHandler combined = (DoWorkEventHandler)Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange<DoWorkEventHandler>(ref this._doWorkHandler, combined, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
             remove
             {
-                DoWorkEventHandler handler2;
-                DoWorkEventHandler handler = this._doWorkHandler;
+                DoWorkEventHandler expected;
+                DoWorkEventHandler current = this._doWorkHandler;
                 do
                 {
-                    handler2 = handler;
-                    DoWorkEventHandler handler3 = (DoWorkEventHandler)Delegate.Remove(handler2, value);
-                    handler = Interlocked.CompareExchange<DoWorkEventHandler>(ref this._doWorkHandler, handler3, handler2);
+                    expected = current;
+                    DoWorkEventHandler remaining = (DoWorkEventHandler)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange<DoWorkEventHandler>(ref this._doWorkHandler, remaining, expected);
                 }
-                while (handler != handler2);
+                while (current != expected);
             }
         }
 
@@ -113,7 +113,7 @@ namespace Zennevia.BannerZest.Projects
             {
                 IsBusy = true;
 
-                this.th = new Thread(() =>
+                this._thread = new Thread(() =>
                     {
                         Exception error = null;
                         try
@@ -135,23 +135,23 @@ namespace Zennevia.BannerZest.Projects
 
                 // STA lets DoWork handlers create WPF components; a background thread does not
                 // keep the process alive.
-                th.SetApartmentState(ApartmentState.STA);
-                th.IsBackground = true;
-                th.Start();
+                _thread.SetApartmentState(ApartmentState.STA);
+                _thread.IsBackground = true;
+                _thread.Start();
             }
         }
 
         protected void OnDoWork()
         {
-            DoWorkEventHandler _doWork;
+            DoWorkEventHandler handler;
             lock (this)
             {
-                _doWork = this._doWorkHandler;
+                handler = this._doWorkHandler;
             }
-            if (_doWork != null)
+            if (handler != null)
             {
                 // The argument is always null, and any Result a handler sets is discarded.
-                _doWork(this,new DoWorkEventArgs(null));
+                handler(this,new DoWorkEventArgs(null));
             }
         }
 
