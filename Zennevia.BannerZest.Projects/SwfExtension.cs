@@ -168,11 +168,11 @@ namespace Zennevia.BannerZest.Projects
 
                 // A marker that spans two tags is never found, because each tag is searched on its
                 // own.
-                string s = BitConverter.ToString(tag.Data);
+                string hexData = BitConverter.ToString(tag.Data);
 
                 foreach (string key in tokens.Keys)
                 {
-                    if (s.Contains(key))
+                    if (hexData.Contains(key))
                     {
                         // call the conversion function
                         byte[] converted = tokens[key](tag.Data);
@@ -214,7 +214,7 @@ namespace Zennevia.BannerZest.Projects
         private static byte[] CreateDataArray(List<string> files)
         {
             // Entry indexes start at 1 and go up by one for each file, in list order.
-            uint num = 1U;
+            uint index = 1U;
 
             byte[] data;
 
@@ -249,12 +249,12 @@ namespace Zennevia.BannerZest.Projects
                     writer.Write(type);
                     // Only the index is big-endian; the length on the next line is written
                     // little-endian.
-                    writer.Write(ToBigEndian(num));
+                    writer.Write(ToBigEndian(index));
                     writer.Write(data.Length);
 
                     //write data
                     writer.Write(data);
-                    num = num + 1;
+                    index = index + 1;
                 }
 
                 // An empty list gives only the four start bytes.
