@@ -185,8 +185,8 @@ namespace Zennevia.BannerZest.Projects
         [DictionaryKey("originalPath")]
         public string OriginalPath
         {
-            get { return _path; }
-            set { _path = value; }
+            get { return _originalPath; }
+            set { _originalPath = value; }
         }
 
         /// <summary>
@@ -249,7 +249,7 @@ namespace Zennevia.BannerZest.Projects
         private string _id;
         private bool _isDisposed;
         private bool _isValid = true;
-        private string _path;
+        private string _originalPath;
         private Size _size;
         /// <summary>
         /// Snapshots are keyed by crop key, while CropSettings is keyed by settings id.
@@ -283,7 +283,7 @@ namespace Zennevia.BannerZest.Projects
 
         public BnzImage(string path)
         {
-            this._path = path;
+            this._originalPath = path;
             InitFromPath(path);
         }
 
@@ -473,16 +473,16 @@ namespace Zennevia.BannerZest.Projects
         #region Private
 
         /// <summary>
-        /// Does nothing when the file does not exist. Existing _path, Name, FileName and SubTitle
+        /// Does nothing when the file does not exist. Existing OriginalPath, Name, FileName and SubTitle
         /// values are kept. The shell file is always reset so it is rebuilt for the new path.
         /// </summary>
         internal void InitFromPath(string path)
         {
             if (System.IO.File.Exists(path))
             {
-                if (string.IsNullOrEmpty(_path))
+                if (string.IsNullOrEmpty(_originalPath))
                 {
-                    _path = path;
+                    _originalPath = path;
                 }
                 
                 // The old shell file is disposed before the field is cleared, so the next access
@@ -602,7 +602,7 @@ namespace Zennevia.BannerZest.Projects
         {
             if (disposing && !_isDisposed)
             {
-                _path = null;
+                _originalPath = null;
                 _fileName = null;
                 _id = null;
                 _absolutePath = null;
