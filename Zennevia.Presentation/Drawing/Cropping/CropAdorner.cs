@@ -66,23 +66,21 @@ namespace Zennevia.Wpf.Drawing.Cropping
         /// <summary>
         /// NaN is the "not set" default, and the change callback ignores it.
         /// </summary>
-        public static readonly DependencyProperty CropPixelHeightProperty = DependencyProperty.Register("CropPixelHeight", typeof(double), typeof(CropAdorner), new UIPropertyMetadata((double)double.NaN, new PropertyChangedCallback(CropPixelHeightChangedCallback)));
-        public static readonly DependencyProperty CropPixelWidthProperty = DependencyProperty.Register("CropPixelWidth", typeof(double), typeof(CropAdorner), new UIPropertyMetadata((double)double.NaN, new PropertyChangedCallback(CropPixelWidthChangedCallback)));
+        public static readonly DependencyProperty CropPixelHeightProperty = DependencyProperty.Register("CropPixelHeight", typeof(double), typeof(CropAdorner), new UIPropertyMetadata(double.NaN, new PropertyChangedCallback(CropPixelHeightChangedCallback)));
+        public static readonly DependencyProperty CropPixelWidthProperty = DependencyProperty.Register("CropPixelWidth", typeof(double), typeof(CropAdorner), new UIPropertyMetadata(double.NaN, new PropertyChangedCallback(CropPixelWidthChangedCallback)));
 
         private bool isDragging;
 
         public CropAdorner(UIElement adornerElement)
             : base(adornerElement)
         {
-            Binding b = new Binding("IsVisible");
-            b.Source = adornerElement;
-            b.Converter = new System.Windows.Controls.BooleanToVisibilityConverter();
-            this.SetBinding(VisibilityProperty, b);
+            Binding binding = new Binding("IsVisible");
+            binding.Source = adornerElement;
+            binding.Converter = new System.Windows.Controls.BooleanToVisibilityConverter();
+            this.SetBinding(VisibilityProperty, binding);
 
             // Must exist before BuildAdornerCorner runs, because each thumb is added to it.
             visualChildren = new VisualCollection(this);
-
-            Rect contentArea = new Rect(AdornedElement.DesiredSize);
 
             BuildAdornerCorner(ref topLeft, Cursors.SizeNWSE);
             BuildAdornerCorner(ref topRight, Cursors.SizeNESW);
@@ -688,16 +686,14 @@ namespace Zennevia.Wpf.Drawing.Cropping
         /// </summary>
         static CropAdorner()
         {
-            using (System.Drawing.Graphics dc2 = System.Drawing.Graphics.FromHwnd((IntPtr)0))
+            using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
             {
-                s_dpiX = dc2.DpiX;
-                s_dpiY = dc2.DpiY;
+                s_dpiX = graphics.DpiX;
+                s_dpiY = graphics.DpiY;
             }
 
-            System.Windows.Input.Cursor grab = new System.Windows.Input.Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Presentation;component/Wpf/Images/grab.cur", UriKind.Absolute)).Stream);
-            grabCursor = grab;
-            System.Windows.Input.Cursor grabbing = new System.Windows.Input.Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Presentation;component/Wpf/Images/grabbing.cur", UriKind.Absolute)).Stream);
-            grabbingCursor = grabbing;
+            grabCursor = new System.Windows.Input.Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Presentation;component/Wpf/Images/grab.cur", UriKind.Absolute)).Stream);
+            grabbingCursor = new System.Windows.Input.Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/Zennevia.Presentation;component/Wpf/Images/grabbing.cur", UriKind.Absolute)).Stream);
         }
 
         #region IDisposable Members
