@@ -70,8 +70,8 @@ namespace Zennevia.Wpf.Drawing.Cropping
 
         private void elt_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-              FrameworkElement ff = sender as FrameworkElement;
-              ff.SizeChanged -= elt_SizeChanged;
+              FrameworkElement element = sender as FrameworkElement;
+              element.SizeChanged -= elt_SizeChanged;
               this.ClipRectangle = _clipRect;
 
               if (this.Ratio.HasValue && this.Ratio != 1 && this.Ratio != 0)

@@ -146,9 +146,9 @@ namespace Zennevia.Wpf.Drawing.Cropping
         {
             if (AdornedElement.IsVisible)
             {
-                Point If = _parent.TranslatePoint(new Point(0, 0), AdornedElement);
-                Point Is = _parent.TranslatePoint(new Point(_parent.ActualWidth, _parent.ActualHeight), AdornedElement);
-                RectangleGeometry bounds = new RectangleGeometry(new Rect(If, Is));
+                Point parentTopLeft = _parent.TranslatePoint(new Point(0, 0), AdornedElement);
+                Point parentBottomRight = _parent.TranslatePoint(new Point(_parent.ActualWidth, _parent.ActualHeight), AdornedElement);
+                RectangleGeometry bounds = new RectangleGeometry(new Rect(parentTopLeft, parentBottomRight));
                 RectangleGeometry clip =new RectangleGeometry(ActualClipRectangle);
                 // Everything inside the parent but outside the selection is darkened, at 60%
                 // black.
