@@ -241,8 +241,8 @@ namespace Zennevia.Wpf.Drawing.Cropping
         /// <summary>
         /// Called when [crop pixel width changed].
         /// </summary>
-        /// <param name="p">The p.</param>
-        protected virtual void OnCropPixelWidthChanged(double p)
+        /// <param name="pixelWidth">The pixel width.</param>
+        protected virtual void OnCropPixelWidthChanged(double pixelWidth)
         {
         }
 
@@ -272,8 +272,8 @@ namespace Zennevia.Wpf.Drawing.Cropping
         /// <summary>
         /// Called when [crop pixel height changed].
         /// </summary>
-        /// <param name="p">The p.</param>
-        protected virtual void OnCropPixelHeightChanged(double p)
+        /// <param name="pixelHeight">The pixel height.</param>
+        protected virtual void OnCropPixelHeightChanged(double pixelHeight)
         {
         }
 
@@ -578,15 +578,15 @@ namespace Zennevia.Wpf.Drawing.Cropping
         /// <summary>
         /// Called when [crop width changed].
         /// </summary>
-        /// <param name="y">The y.</param>
-        protected virtual void OnCropWidthChanged(double y)
+        /// <param name="width">The width.</param>
+        protected virtual void OnCropWidthChanged(double width)
         {
         }
         /// <summary>
         /// Called when [crop height changed].
         /// </summary>
-        /// <param name="y">The y.</param>
-        protected virtual void OnCropHeightChanged(double y)
+        /// <param name="height">The height.</param>
+        protected virtual void OnCropHeightChanged(double height)
         {
         }
         /// <summary>
@@ -842,10 +842,10 @@ namespace Zennevia.Wpf.Drawing.Cropping
         /// <summary>
         /// Called when [property changed].
         /// </summary>
-        /// <param name="f">The f.</param>
-        protected void OnNotifyPropertyChanged(System.Linq.Expressions.Expression<Func<object>> f)
+        /// <param name="property">The property, as <c>() => Name</c>.</param>
+        protected void OnNotifyPropertyChanged(System.Linq.Expressions.Expression<Func<object>> property)
         {
-            PropertyChanged.Notify(f);
+            PropertyChanged.Notify(property);
         }
 
         #endregion
