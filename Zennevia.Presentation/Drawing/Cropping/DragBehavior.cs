@@ -278,9 +278,8 @@ namespace Zennevia.Wpf.Drawing.Cropping
             // The point returned is the position, in the element's own coordinates, of the
             // element's top-left corner shifted by margin plus one along both axes of the drag
             // parent. It is used as the minimum jump needed to leave a snapped edge.
-            Point totlePT = AssociatedObject.TranslatePoint(new Point(0, 0), DragParent);
-            Point relelemt = DragParent.TranslatePoint(new Point(totlePT.X + margin + 1, totlePT.Y + margin + 1), AssociatedObject);
-            return relelemt;
+            Point elementTopLeft = AssociatedObject.TranslatePoint(new Point(0, 0), DragParent);
+            return DragParent.TranslatePoint(new Point(elementTopLeft.X + margin + 1, elementTopLeft.Y + margin + 1), AssociatedObject);
         }
         #region Public Methods
 
