@@ -43,13 +43,13 @@ namespace Zennevia.Wpf.Drawing.Cropping
             // The overlay path sits in a Stretch="Fill" viewbox over the same grid, so the frame's
             // corners are mapped into the path's own coordinates; the excluded rectangle then
             // lines up with the frame whatever the viewbox scaling.
-            var t = clippingRect.TransformToVisual(path);
-            var p1 = t.Transform(new Point(0, 0));
-            var p2 = t.Transform(new Point(clippingRect.ActualWidth, clippingRect.ActualHeight));
+            var toPath = clippingRect.TransformToVisual(path);
+            var topLeft = toPath.Transform(new Point(0, 0));
+            var bottomRight = toPath.Transform(new Point(clippingRect.ActualWidth, clippingRect.ActualHeight));
 
             // Setting the property raises change notification, which the XAML binding on the
             // overlay's Geometry2 needs in order to redraw the hole.
-            ClipRectangle = new Rect(p1, p2);
+            ClipRectangle = new Rect(topLeft, bottomRight);
         }
         #endregion
 
@@ -281,7 +281,7 @@ namespace Zennevia.Wpf.Drawing.Cropping
 
             // A requested size only shrinks the output. The scale is recomputed so that the longer
             // side of the frame comes out at size pixels, and a size of 0 is ignored.
-            if (size.HasValue && size.HasValue)
+            if (size.HasValue)
             {
                 var max = Math.Max(clipBounds.Width * scale, clipBounds.Height * scale);
                 if (max > size)
@@ -330,8 +330,7 @@ namespace Zennevia.Wpf.Drawing.Cropping
             // Draw the image
             rtb.Render(parent);
 
-            var ret = new CroppedBitmap(rtb, rect);
-            return ret;
+            return new CroppedBitmap(rtb, rect);
         }
 
         /// <summary>

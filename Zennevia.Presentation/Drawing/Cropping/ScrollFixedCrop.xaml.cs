@@ -134,9 +134,9 @@ namespace Zennevia.Wpf.Drawing.Cropping
 
         void ScrollFixedCrop_Loaded(object sender, RoutedEventArgs e)
         {
-            AdornerLayer myAdornerLayer = AdornerLayer.GetAdornerLayer(grid);
-            if (myAdornerLayer != null && VisualTreeHelper.GetParent(_adorner) == null)
-                myAdornerLayer.Add(_adorner);
+            AdornerLayer adornerLayer = AdornerLayer.GetAdornerLayer(grid);
+            if (adornerLayer != null && VisualTreeHelper.GetParent(_adorner) == null)
+                adornerLayer.Add(_adorner);
 
             ZoomTo(ScaleMode);
         }
@@ -301,7 +301,7 @@ namespace Zennevia.Wpf.Drawing.Cropping
                 scale = width / clipedRect.Width;
             }
             //Resize the image with scale
-            if (size.HasValue && size.HasValue)
+            if (size.HasValue)
             {
                 // When the native-resolution output's longer side would exceed size, scale is
                 // reduced so that side becomes exactly size.
@@ -309,7 +309,7 @@ namespace Zennevia.Wpf.Drawing.Cropping
 
                 if (max > size && size.HasValue)
                     if (size != 0 || size == null)
-                        scale = (double)size.Value / Math.Max(clipedRect.Width, clipedRect.Height);
+                        scale = size.Value / Math.Max(clipedRect.Width, clipedRect.Height);
             }
             
             // Converts the clip to pixel coordinates of the bitmap rendered below, which uses the
@@ -330,19 +330,16 @@ namespace Zennevia.Wpf.Drawing.Cropping
             dc.Close();
 
 
-            int renderWith = (int)Math.Round(dragParent.RenderSize.Width * scale);
+            int renderWidth = (int)Math.Round(dragParent.RenderSize.Width * scale);
             int renderHeight = (int)Math.Round(dragParent.RenderSize.Height * scale);
 
             // Raising the DPI by scale makes the bitmap render dragParent at scale times its
             // device-independent size, matching the pixel dimensions computed above.
-            RenderTargetBitmap bmp = new RenderTargetBitmap(renderWith, renderHeight, (96 * scale), (96 * scale), PixelFormats.Default);
+            RenderTargetBitmap bmp = new RenderTargetBitmap(renderWidth, renderHeight, (96 * scale), (96 * scale), PixelFormats.Default);
             bmp.Render(visual);
             bmp.Render(dragParent);
 
-            var cropbmp = new CroppedBitmap(bmp, imgRect);
-            
-                      
-            return cropbmp;
+            return new CroppedBitmap(bmp, imgRect);
         }
 
         #endregion
