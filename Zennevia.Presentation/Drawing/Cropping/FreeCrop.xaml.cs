@@ -99,30 +99,30 @@ namespace Zennevia.Wpf.Drawing.Cropping
                 if (_crop == null)
                 {
                     _crop = new FreeCropAdorner(preview, parent);
-                    Binding binding = new Binding("X");
-                    binding.Source = this;
-                    binding.Mode = BindingMode.TwoWay;
-                    _crop.SetBinding(FreeCropAdorner.XProperty, binding);
-                    Binding binding2 = new Binding("Y");
-                    binding2.Source = this;
-                    binding2.Mode = BindingMode.TwoWay;
-                    _crop.SetBinding(FreeCropAdorner.YProperty, binding2);
-                    Binding binding3 = new Binding("CropWidth");
-                    binding3.Source = this;
-                    binding3.Mode = BindingMode.TwoWay;
-                    _crop.SetBinding(FreeCropAdorner.CropWidthProperty, binding3);
-                    Binding binding4 = new Binding("CropHeight");
-                    binding4.Source = this;
-                    binding4.Mode = BindingMode.TwoWay;
-                    _crop.SetBinding(FreeCropAdorner.CropHeightProperty, binding4);
-                    Binding binding5 = new Binding("CropPixelWidth");
-                    binding5.Source = this;
-                    binding5.Mode = BindingMode.TwoWay;
-                    _crop.SetBinding(FreeCropAdorner.CropPixelWidthProperty, binding5);
-                    Binding binding6 = new Binding("CropPixelHeight");
-                    binding6.Source = this;
-                    binding6.Mode = BindingMode.TwoWay;
-                    _crop.SetBinding(FreeCropAdorner.CropPixelHeightProperty, binding6);
+                    Binding xBinding = new Binding("X");
+                    xBinding.Source = this;
+                    xBinding.Mode = BindingMode.TwoWay;
+                    _crop.SetBinding(FreeCropAdorner.XProperty, xBinding);
+                    Binding yBinding = new Binding("Y");
+                    yBinding.Source = this;
+                    yBinding.Mode = BindingMode.TwoWay;
+                    _crop.SetBinding(FreeCropAdorner.YProperty, yBinding);
+                    Binding cropWidthBinding = new Binding("CropWidth");
+                    cropWidthBinding.Source = this;
+                    cropWidthBinding.Mode = BindingMode.TwoWay;
+                    _crop.SetBinding(FreeCropAdorner.CropWidthProperty, cropWidthBinding);
+                    Binding cropHeightBinding = new Binding("CropHeight");
+                    cropHeightBinding.Source = this;
+                    cropHeightBinding.Mode = BindingMode.TwoWay;
+                    _crop.SetBinding(FreeCropAdorner.CropHeightProperty, cropHeightBinding);
+                    Binding cropPixelWidthBinding = new Binding("CropPixelWidth");
+                    cropPixelWidthBinding.Source = this;
+                    cropPixelWidthBinding.Mode = BindingMode.TwoWay;
+                    _crop.SetBinding(FreeCropAdorner.CropPixelWidthProperty, cropPixelWidthBinding);
+                    Binding cropPixelHeightBinding = new Binding("CropPixelHeight");
+                    cropPixelHeightBinding.Source = this;
+                    cropPixelHeightBinding.Mode = BindingMode.TwoWay;
+                    _crop.SetBinding(FreeCropAdorner.CropPixelHeightProperty, cropPixelHeightBinding);
                 }
                 else
                     adornerLayer.Remove(_crop);
@@ -320,18 +320,18 @@ namespace Zennevia.Wpf.Drawing.Cropping
 
         public override bool ContainsAlpha()
         {
-            Rect rect1 =
+            Rect cropRect =
             new Rect(
                 X * preview.ActualWidth,
                 Y * preview.ActualHeight,
                 CropWidth * preview.ActualWidth,
                 CropHeight * preview.ActualHeight);
 
-            Rect rect2 = new Rect(0, 0, preview.ActualWidth, preview.ActualHeight);
+            Rect previewRect = new Rect(0, 0, preview.ActualWidth, preview.ActualHeight);
 
             // Alpha is only possible when the frame reaches outside the picture and the uncovered
             // part shows a background colour that is absent or translucent.
-            if (!rect2.Contains(rect1))
+            if (!previewRect.Contains(cropRect))
             {
                 if (BackgroundColor != null)
                 {
