@@ -48,16 +48,16 @@ namespace Zennevia.Wpf.Controls
             {
                 // The password is copied to an unmanaged BSTR only long enough to build a managed
                 // string.
-                IntPtr b = System.Runtime.InteropServices.Marshal.SecureStringToBSTR(login.SecurePassword);
+                IntPtr bstr = System.Runtime.InteropServices.Marshal.SecureStringToBSTR(login.SecurePassword);
                 try
                 {
-                    pwd = System.Runtime.InteropServices.Marshal.PtrToStringBSTR(b);
+                    pwd = System.Runtime.InteropServices.Marshal.PtrToStringBSTR(bstr);
                 }
                 finally
                 {
                     // Zeroes the unmanaged copy before freeing it; the finally block runs even
                     // when the conversion throws.
-                    System.Runtime.InteropServices.Marshal.ZeroFreeBSTR(b);
+                    System.Runtime.InteropServices.Marshal.ZeroFreeBSTR(bstr);
                 }
             }
 

@@ -142,7 +142,6 @@ namespace Zennevia.Wpf.Drawing
             _colorPickerDialog.SetBinding(ColorPickerDialog.SelectedColorProperty, binding);
             // An owner is needed for CenterOwner placement set in the static constructor.
             _colorPickerDialog.Owner = System.Windows.Application.Current.MainWindow;
-            System.Windows.Window parentWindow = Window.GetWindow(this);
             
             // Blocks until the dialog is hidden or closed.
             _colorPickerDialog.ShowDialog();
