@@ -213,8 +213,7 @@ namespace Zennevia.Net
                 if (string.IsNullOrEmpty(path))
                     path = _ftp.GetCurrentDirectory();
                 string abspath = path.EndsWith("/") ? path : path + "/";
-                var folders = _ftp.GetDirectoryList(path).Where(f => f.IsDirectory).Select(f=> (IFolder)new TransferProtocolFolder() {Name = f.Name, AbsolutePath= abspath+f.Name});
-                return folders;
+                return _ftp.GetDirectoryList(path).Where(f => f.IsDirectory).Select(f=> new TransferProtocolFolder() {Name = f.Name, AbsolutePath= abspath+f.Name});
             }
             catch (FTPException ex)
             {
