@@ -127,7 +127,7 @@ namespace Zennevia.Wpf.Net.ViewModels
                 {
                     _topFolderCommand = new DelegateCommand(() =>
                         {
-                            (this as RootFolderViewModel).GoToParentDir();
+                            GoToParentDir();
                         });
                 }
 

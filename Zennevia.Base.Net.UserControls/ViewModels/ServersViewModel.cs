@@ -207,7 +207,7 @@ namespace Zennevia.Wpf.Net.ViewModels
                         {
                             // The percentages 0, 30, 70 and 100 drive ProgressTestConnection. Some
                             // steps report twice at the same percent, which only changes the text.
-                            _testConnectionWorker.ReportProgress(000, string.Format(Properties.Resources.ConnectToServer, SelectedServer.Host));
+                            _testConnectionWorker.ReportProgress(0, string.Format(Properties.Resources.ConnectToServer, SelectedServer.Host));
                             exTP.Connect();
                             _testConnectionWorker.ReportProgress(30, string.Format(Properties.Resources.ConnectedToServer, SelectedServer.Host));
                             _testConnectionWorker.ReportProgress(30, Properties.Resources.TestFileTransfer);
