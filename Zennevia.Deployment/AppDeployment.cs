@@ -31,9 +31,7 @@ namespace Zennevia.Deployment
                     }
                     else
                     {
-                        var exeInfo = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-
-                        _applicationDataFolder = exeInfo;
+                        _applicationDataFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                     }
 
                     // Ensures callers can write to the folder without creating it first.
