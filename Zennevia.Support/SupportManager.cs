@@ -271,7 +271,6 @@ namespace Zennevia.Support
             if (SendLog)
             {
                 string tempPath = Path.GetTempPath();
-                string executablePath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 string logFilename = Path.Combine(tempPath, Windows.Application.Name + ".log");
                 string tmpLogFilename = logFilename + ".tmp";
                 try
