@@ -29,14 +29,14 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                                 // item in Items throws InvalidCastException here.
                                 foreach (IRendaLinImage image in dragParam.Items)
                                 {
-                                    string idSlide = image.LibraryId;
+                                    string libraryId = image.LibraryId;
                                     if ((dragParam.Items).Count > 1)
                                     {
                                         // An image with no library id, or one GetMediaCount
                                         // reports as -1, is not yet in the project: its slide
                                         // placement is queued in _tasks and runs only after the
                                         // media is added.
-                                        if (string.IsNullOrEmpty(idSlide) || this.GetMediaCount(idSlide) == -1)
+                                        if (string.IsNullOrEmpty(libraryId) || this.GetMediaCount(libraryId) == -1)
                                         {
                                             // _tasks is keyed by LibraryId, so queuing a second
                                             // task under the same id throws if the first has not
@@ -54,7 +54,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                                             // A known image is placed straight away at the drop
                                             // point; with several items, all of them share that
                                             // same point.
-                                            this.AddImageToSlide(pointReferentielContainer.X, pointReferentielContainer.Y, idSlide);
+                                            this.AddImageToSlide(pointReferentielContainer.X, pointReferentielContainer.Y, libraryId);
                                         }
                                     }
                                     else
@@ -89,11 +89,11 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                                                 // component, an old id that differs from the new one
                                                 // and is not empty, and Ctrl held alone, since
                                                 // Ctrl+Shift does not match.
-                                                bool ctrlPressed = !string.IsNullOrEmpty(isInSlideContainer.ComponentId.ToString())
+                                                bool duplicate = !string.IsNullOrEmpty(isInSlideContainer.ComponentId.ToString())
                                                     && isInSlideContainer.OldId.ToString() != isInSlideContainer.NewId.ToString()
                                                     && !string.IsNullOrEmpty(isInSlideContainer.OldId.ToString())
                                                     && Keyboard.Modifiers == ModifierKeys.Control;
-                                                if( ctrlPressed == true)
+                                                if (duplicate)
                                                 {
                                                     // The copy is built from the original path, so it
                                                     // gets its own library id and can be queued
@@ -124,7 +124,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                                                 }
                                                 else
                                                 {
-                                                    if (string.IsNullOrEmpty(idSlide) || this.GetMediaCount(idSlide) == -1)
+                                                    if (string.IsNullOrEmpty(libraryId) || this.GetMediaCount(libraryId) == -1)
                                                     {
                                                         this._tasks.Add(image.LibraryId, new Zennevia.Modules.RendaLin.Projects.Models.TaskAction<IMedia>()
                                                         {
@@ -140,7 +140,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                                                         // goes through DropImage, while an unknown one is
                                                         // queued for AddImageToSlide as in the multi-item
                                                         // path.
-                                                        this.DropImage(pointReferentielContainer.X, pointReferentielContainer.Y, idSlide);
+                                                        this.DropImage(pointReferentielContainer.X, pointReferentielContainer.Y, libraryId);
                                                     }
                                                 }
                                             }
@@ -149,7 +149,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                                         {
                                             // Outside any container only unknown images are added
                                             // to the project; a known image is left as it is.
-                                            if (string.IsNullOrEmpty(idSlide) || this.GetMediaCount(idSlide) == -1)
+                                            if (string.IsNullOrEmpty(libraryId) || this.GetMediaCount(libraryId) == -1)
                                             {
                                                 this._tasks.Add(image.LibraryId, new Zennevia.Modules.RendaLin.Projects.Models.TaskAction<IMedia>()
                                                 {
