@@ -89,8 +89,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
         {
             get
             {
-                Uri quality = new Uri(string.Format("file://{0}/html/mzTest.html", AppDeployment.ApplicationDataFolder));
-                return quality;
+                return new Uri(string.Format("file://{0}/html/mzTest.html", AppDeployment.ApplicationDataFolder));
             }
             set
             {
@@ -100,7 +99,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
             }
         }
 
-        public new ExportType ExportType
+        public ExportType ExportType
         {
             get { return _exportType; }
             set
@@ -822,7 +821,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
             }
         }
 
-        public new ObservableCollection<Models.Template> Templates
+        public ObservableCollection<Models.Template> Templates
         {
             get
             {

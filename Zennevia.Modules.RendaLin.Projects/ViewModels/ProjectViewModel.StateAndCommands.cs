@@ -276,7 +276,7 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
                         {
                             // Location 0 is a local publish, which needs a banner name and a local
                             // path. Any other location needs a server and a banner name.
-                            return ((this.Project as Modules.RendaLin.Projects.Models.IProject).Publish.Location == 0) ? !string.IsNullOrEmpty((this.Project as Modules.RendaLin.Projects.Models.IProject).Publish.BannerName) && !string.IsNullOrEmpty((this.Project as Modules.RendaLin.Projects.Models.IProject).Publish.AbsoluteLocalPath) : (this.Project as Modules.RendaLin.Projects.Models.IProject).Publish.Server != null && !string.IsNullOrEmpty((this.Project as Modules.RendaLin.Projects.Models.IProject).Publish.BannerName);
+                            return ((this.Project as Modules.RendaLin.Projects.Models.IProject).Publish.Location == LocationEnum.Local) ? !string.IsNullOrEmpty((this.Project as Modules.RendaLin.Projects.Models.IProject).Publish.BannerName) && !string.IsNullOrEmpty((this.Project as Modules.RendaLin.Projects.Models.IProject).Publish.AbsoluteLocalPath) : (this.Project as Modules.RendaLin.Projects.Models.IProject).Publish.Server != null && !string.IsNullOrEmpty((this.Project as Modules.RendaLin.Projects.Models.IProject).Publish.BannerName);
                         });
                 }
                 return _publishCommand;
