@@ -184,12 +184,12 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
 
         #region ProjectDirectory
 
-        private string _fileName;
+        private string _projectDirectory;
 
         public string ProjectDirectory
         {
-            get { return _fileName; }
-            set { _fileName = value; }
+            get { return _projectDirectory; }
+            set { _projectDirectory = value; }
         }
 
         #endregion
@@ -652,19 +652,19 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
 
             while (reader.ReadToFollowing("Media"))
             {
-                var deserialize = ser.Deserialize(reader) as RendaLinImage;
+                var media = ser.Deserialize(reader) as RendaLinImage;
 
                 // File names come from the archive. Any name that resolves outside the extracted
                 // Save directory, such as "..\a.png", is skipped.
-                var absolutePath = Path.Combine(ArchiveSaveDirPath, deserialize.FileName);
+                var absolutePath = Path.Combine(ArchiveSaveDirPath, media.FileName);
                 if (!IsInsideDirectory(absolutePath, ArchiveSaveDirPath))
                 {
                     continue;
                 }
 
-                deserialize.AbsolutePath = absolutePath;
+                media.AbsolutePath = absolutePath;
 
-                _loadedMedia.Add(deserialize);
+                _loadedMedia.Add(media);
             }
 
         }

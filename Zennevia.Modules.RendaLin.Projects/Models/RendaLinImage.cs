@@ -485,13 +485,13 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
                 {
                     // Ratio is width over height; for example, a 4000 by 3000 image gives 4000 /
                     // 3000.
-                    var ratio = File.Properties.Image.Size;
+                    var size = File.Properties.Image.Size;
                     _cropSetting = new CropSetting
                                        {
                                            CropType = EnumCropType.Middle,
-                                           ImageWidth = ratio.Width,
-                                           ImageHeight = ratio.Height,
-                                           Ratio = ratio.Width / ratio.Height
+                                           ImageWidth = size.Width,
+                                           ImageHeight = size.Height,
+                                           Ratio = size.Width / size.Height
                                        };
                     // The default is snapshotted so that Crop compares later edits against it.
                     _lastCrop = (ICropSetting)_cropSetting.Clone();
@@ -512,9 +512,9 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
         {
             // The resized copy in the temp folder becomes both the working and the original image,
             // so later crops start from it.
-            var newImage = ImageUtils.Resize(this,size, Project.TempPath);
-            AbsolutePath = newImage;
-            OriginalPath = newImage;
+            var resizedPath = ImageUtils.Resize(this,size, Project.TempPath);
+            AbsolutePath = resizedPath;
+            OriginalPath = resizedPath;
         }
 
         public void Crop()
