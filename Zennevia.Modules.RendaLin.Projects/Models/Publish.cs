@@ -146,7 +146,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
         /// </summary>
         private string GetAbsoluteNetworkPath(string value)
         {
-            string tmpPath = value;
+            string path = value;
 
             if (Server != null)
             {
@@ -154,25 +154,25 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
                 {
                     if (String.IsNullOrEmpty(NetworkPath))
                     {
-                        tmpPath = Server.RootFolder;
+                        path = Server.RootFolder;
                     }
                     else
                     {
-                        tmpPath = String.Format("{0}/{1}", Server.RootFolder, tmpPath);
+                        path = String.Format("{0}/{1}", Server.RootFolder, path);
                     }
                 }
                 else
                 {
-                    tmpPath = "/" + tmpPath;
+                    path = "/" + path;
                 }
             }
 
-            if (!String.IsNullOrEmpty(tmpPath))
+            if (!String.IsNullOrEmpty(path))
             {
-                tmpPath = tmpPath.Replace("\\", "/");
-                tmpPath = Regex.Replace(tmpPath, @"(/)+", "/");
+                path = path.Replace("\\", "/");
+                path = Regex.Replace(path, @"(/)+", "/");
             }
-            return tmpPath;
+            return path;
         }
 
         public bool AlternativeBanner { get; set; }
@@ -409,7 +409,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
         private void PublishHtml5(string jsDoc, List<string> medias, PublishType publishType)
         {
 
-            string docPath = File.ReadAllText(String.Format(htmlPathFormat, Settings.Default.MzDocPath));
+            string docScript = File.ReadAllText(String.Format(htmlPathFormat, Settings.Default.MzDocPath));
 
             var commonDirPaths = medias
                 .Select(m=> Path.GetDirectoryName(m))
@@ -438,19 +438,19 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
             jsDoc = jsDoc.Replace("/AFMediaVersionBest-image", "");
 
             // The template placeholder is replaced by the whole generated script text.
-            docPath = docPath.Replace("var mzDoc = {};", jsDoc);
+            docScript = docScript.Replace("var mzDoc = {};", jsDoc);
 
             // "mzDiv" becomes PublishId, the same value the frame template gets, so the script and
             // the frame address the same element.
             if (publishType != PublishType.Html5DigitalPublishing)
-                docPath = docPath.Replace("\"mzDiv\"", "\"" + this.PublishId.ToString() + "\"");
+                docScript = docScript.Replace("\"mzDiv\"", "\"" + this.PublishId.ToString() + "\"");
 
             // mzDoc.js is written only when there is script text.
             if (!String.IsNullOrEmpty(jsDoc))
             {
                 using (FileStream _fileStream = new FileStream(Path.Combine(TempPath, @"mzDoc.js"), FileMode.Create))
                 using (StreamWriter _streamWriter = new StreamWriter(_fileStream))
-                    _streamWriter.Write(docPath);
+                    _streamWriter.Write(docScript);
             }
         }
 
@@ -526,7 +526,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
 
                         DirectoryInfo _digitalJsPath = new DirectoryInfo(String.Format(htmlPathFormat, Settings.Default.DigitalJsPath));
 
-                        _digitalJsPath.CopyTo(Path.Combine(Publish.TempPath), true);
+                        _digitalJsPath.CopyTo(Publish.TempPath, true);
 
                         break;
                 }
@@ -749,8 +749,8 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
 
                     for (int i = 0; i < subKeys.Length; i++)
                     {
-                        var keyName = key.OpenSubKey(subKeys[i]);
-                        var cmd = keyName != null ? keyName.OpenSubKey(@"shell\open\command") : null;
+                        var subKey = key.OpenSubKey(subKeys[i]);
+                        var cmd = subKey != null ? subKey.OpenSubKey(@"shell\open\command") : null;
                         var command = cmd != null ? cmd.GetValue(null) as string : null;
                         if (command != null && command.ToLower().Contains("chrome"))
                         {
