@@ -35,8 +35,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
         /// </summary>
         public T GetMedia(string id)
         {            
-            T selected = this.Where(media => ((IRendaLinImage)media).LibraryId == id).FirstOrDefault();
-            return selected;
+            return this.Where(media => ((IRendaLinImage)media).LibraryId == id).FirstOrDefault();
         }
 
         #endregion
@@ -295,10 +294,10 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
         /// </summary>
         public void SynchCrop(IMedia media)
         {
-            IRendaLinImage media2 = media as IRendaLinImage;
-            if (media2 != null)
+            IRendaLinImage image = media as IRendaLinImage;
+            if (image != null)
             {
-                media2.Crop();
+                image.Crop();
                 Application.Current.Dispatcher.Invoke(new Action(() => MediaCropped(this, new Zennevia.Events.EventArgs<IMedia>(media))));
             }
         }
@@ -385,7 +384,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
                                 CropType = TypeCrop.Auto,
                                 ImageWidth = sz.Width,
                                 ImageHeight = sz.Height,
-                                Ratio = (double)sz.Width / (double)sz.Height
+                                Ratio = sz.Width / sz.Height
                             };
                             rendalinImage.Crop();
                             ((IDisposable)oldMediaInCollection).Dispose();
@@ -419,7 +418,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
                             CropType = TypeCrop.Auto,
                             ImageWidth = sz.Width,
                             ImageHeight = sz.Height,
-                            Ratio = (double)sz.Width / (double)sz.Height
+                            Ratio = sz.Width / sz.Height
                         };
                         rendalinImage.Crop();
                         if (Application.Current != null)

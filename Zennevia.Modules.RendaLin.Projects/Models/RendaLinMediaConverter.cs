@@ -25,8 +25,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Models
 
             if(Settings.Default.FilterExtension.Contains(extension))
             {
-                IMedia result = new RendaLinImage(path);
-                return result;
+                return new RendaLinImage(path);
             }
 
             return null;

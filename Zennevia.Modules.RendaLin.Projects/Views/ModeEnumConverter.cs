@@ -12,9 +12,7 @@ namespace Zennevia.Modules.RendaLin.Projects.Views
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            int mode = (int)value;
-
-            return mode;
+            return (int)value;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
