@@ -185,8 +185,8 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
         private void InitListBox()
         {
             //Init list sizes
-            var ListSizes = Templates.Where(t => t.Size != Size.Empty).Select(t => t.Size).Distinct().Select(size => size);
-            Sizes = new ObservableCollection<Size>(ListSizes);
+            var sizes = Templates.Where(t => t.Size != Size.Empty).Select(t => t.Size).Distinct();
+            Sizes = new ObservableCollection<Size>(sizes);
             Sizes.Add(Size.Empty);
 
             if (!Sizes.Contains(FilterSize) || FilterSize.IsEmpty)
@@ -195,8 +195,8 @@ namespace Zennevia.Modules.RendaLin.Projects.ViewModels
             }
 
             //Init list categories
-            var tmpCategories = Templates.Where(t => !string.IsNullOrEmpty(t.Category)).Select(t => t.Category).Distinct().Select(category => category);
-            Categories = new ObservableCollection<string>(tmpCategories);
+            var categories = Templates.Where(t => !string.IsNullOrEmpty(t.Category)).Select(t => t.Category).Distinct();
+            Categories = new ObservableCollection<string>(categories);
             Categories.Add(AllCategories);
 
             if (!Categories.Contains(FilterCategory) || FilterCategory == AllCategories)
