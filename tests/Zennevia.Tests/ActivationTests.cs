@@ -6,7 +6,7 @@ using Zennevia.Activation;
 
 namespace Zennevia.Tests
 {
-    // Activation 001 (Zennevia.Activation), from the unactivated state: user seed, expiry, typed codes, base
+    // Activation (Zennevia.Activation), from the unactivated state: user seed, expiry, typed codes, base
     // conversion and the server's replies.
     // Every code here is typed by hand and refused; none is made valid.
     public class ActivationTests

@@ -13,9 +13,9 @@ using Zennevia.Net;
 
 namespace Zennevia.Tests
 {
-    // BannerZest publish module (012): the publish panel's view model, driven through the Prism stand-in's
-    // aggregator as the projects module drives it. The views and the projects module (011)
-    // need PresentationCore and are only built.
+    // BannerZest publish module (Zennevia.Modules.BannerZest.Publish): the publish panel's view model, driven
+    // through the Prism stand-in's aggregator as the projects module drives it. The views and the projects
+    // module (Zennevia.Modules.BannerZest.Projects) need PresentationCore and are only built.
     [Collection("BannerZest temp folder")]
     public class BannerZestModulesTests
     {

@@ -5,7 +5,7 @@ using Zennevia.BannerZest.Projects;
 
 namespace Zennevia.Tests
 {
-    // The BannerZest program's start (021) only builds here (WPF). Its exit cleaner (023) empties the shared
+    // The BannerZest program's start (BannerZest) only builds here (WPF). Its exit cleaner (Zennevia.BannerZest.FreeTemp) empties the shared
     // Project.TempPath, so this class joins the collection of the tests that use that folder.
     [Collection("BannerZest temp folder")]
     public class BannerZestStartTests

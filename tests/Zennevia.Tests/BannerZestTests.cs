@@ -17,9 +17,9 @@ using SearchOption = System.IO.SearchOption;
 
 namespace Zennevia.Tests
 {
-    // BannerZest projects (002). Project's static constructor empties <temp>/Zennevia once per process, and
+    // BannerZest projects (Zennevia.BannerZest.Projects). Project's static constructor empties <temp>/Zennevia once per process, and
     // each project works under it: tests that use Project.TempPath belong in this collection.
-    // Theme (003) holds an ImageSource field and cannot load under Mono: ThemesFactory and the signature
+    // Theme (Zennevia.BannerZest.ThemesManager) holds an ImageSource field and cannot load under Mono: ThemesFactory and the signature
     // check, like BnzImage, crops and conversions, are only built here.
     [Collection("BannerZest temp folder")]
     public class BannerZestTests : IDisposable

@@ -20,7 +20,7 @@ using SearchOption = Zennevia.Collections.SearchOption;
 
 namespace Zennevia.Tests
 {
-    // Core library 004 (Zennevia): trees, plists, serializers, zip packages, crypts and text helpers.
+    // Core library (Zennevia): trees, plists, serializers, zip packages, crypts and text helpers.
     public class CoreTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "core-" + Path.GetRandomFileName());
@@ -187,7 +187,7 @@ namespace Zennevia.Tests
             public int CropType { get; set; }
         }
 
-        // Same attribute shapes as 002's BnzImage (which cannot be referenced here).
+        // Same attribute shapes as Zennevia.BannerZest.Projects' BnzImage (which cannot be referenced here).
         public class Image
         {
             private readonly Dictionary<string, ICrop> _crops = new Dictionary<string, ICrop>();

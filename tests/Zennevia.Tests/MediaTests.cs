@@ -21,7 +21,7 @@ using LightRoomDAOFactory = Zennevia.MediaManager.DataAccessLayer.ADONet.SQLite.
 
 namespace Zennevia.Tests
 {
-    // Media sources 009 (Zennevia.MediaManager): folders, files, Lightroom catalogues, saved sources. The test
+    // Media sources (Zennevia.MediaManager): folders, files, Lightroom catalogues, saved sources. The test
     // configuration (app.config) names the Mono.Data.Sqlite provider for "Lightroom" and a rethrowing "Logging
     // Policy".
     public class MediaTests : IDisposable

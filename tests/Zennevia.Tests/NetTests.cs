@@ -117,7 +117,7 @@ FTPServer(('127.0.0.1', int(sys.argv[1])), H).serve_forever()
         }
     }
 
-    // Zennevia.Net (005): transfers against loopback FTP and SFTP servers, the HTTP helper, the server list.
+    // Zennevia.Net: transfers against loopback FTP and SFTP servers, the HTTP helper, the server list.
     public class NetTests : IClassFixture<NetServers>
     {
         private readonly NetServers _servers;

@@ -6,7 +6,7 @@ using Zennevia.Modules.Settings.ViewModels;
 
 namespace Zennevia.Tests
 {
-    // Settings 020, 018, 029: the themes sections round trip. The settings
+    // Zennevia.Settings, Zennevia.Modules.Settings, Zennevia.Modules.ToolBar: the themes sections round trip. The settings
     // controls, SettingsFactory, the settings view model, view and module, UnityConverter and the
     // toolbar view model name PresentationCore or ClickOnce types and do not load under Mono: they
     // are only built. PListParser and FormatBytes are covered in CoreTests.
@@ -20,7 +20,7 @@ namespace Zennevia.Tests
                 { "theme1", new SerializableDictionary<string, SectionDetails> { { "Text", new SectionDetails { Name = "Text", IsExpanded = true } }, { "Colors", new SectionDetails { Name = "Colors" } } } },
                 { "theme2", new SerializableDictionary<string, SectionDetails> { { "Text", new SectionDetails { Name = "Text" } } } }
             };
-            // The user setting Sections (018 Properties/Settings.Designer.cs) has no string
+            // The user setting Sections (Zennevia.Modules.Settings/Properties/Settings.Designer.cs) has no string
             // converter, so the settings provider stores it with XmlSerializer.
             XmlSerializer serializer = new XmlSerializer(typeof(ThemesSections));
             StringWriter writer = new StringWriter();

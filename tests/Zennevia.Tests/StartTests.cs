@@ -12,7 +12,8 @@ using Zennevia.Modules.Projects.Services;
 
 namespace Zennevia.Tests
 {
-    // RendaLin start: command line (008), shared events (031), menu (028), projects manager (025).
+    // RendaLin start: command line (Zennevia.Deployment), shared events (Zennevia.Composite.Infrastructure),
+    // menu (Zennevia.Modules.Menu), projects manager (Zennevia.Modules.Projects).
     public class StartTests
     {
         [Theory]
